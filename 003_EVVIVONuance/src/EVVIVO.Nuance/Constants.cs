@@ -1,0 +1,10 @@
+namespace EVVIVO.Nuance
+{
+    public class Constants
+    {
+        #region Appsetting Keys
+
+        public const string EngineTimeoutName = "KLEngineTimeout";
+        #endregion
+    }
+}

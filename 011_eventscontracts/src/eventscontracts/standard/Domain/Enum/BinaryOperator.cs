@@ -1,0 +1,9 @@
+namespace EVVIVO.Events.Contracts.Domain.Enum
+{
+    public enum BinaryOperator
+    {
+        And,
+        Or,
+        None
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace EVVIVO.Events.Contracts.Domain.Enum
+{
+    public enum ErrorAction
+    {
+        Halt,
+        Log,
+        Ignore
+    }
+}

@@ -1,0 +1,9 @@
+namespace EVVIVO.Events.Contracts.Domain.Enum
+{
+    public enum SortOrder
+    {
+        Ascending,
+        Descending,
+        None
+    }
+}

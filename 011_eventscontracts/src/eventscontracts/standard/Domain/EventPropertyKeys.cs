@@ -1,0 +1,9 @@
+using System;
+
+namespace EVVIVO.Events.Contracts.Domain
+{
+    public static class EventPropertyKeys
+    {
+        public const string Exception = "exception";
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace EVVIVO.Events.Contracts.Domain
+{
+    public class ScopeFilterConfiguration
+    {
+        public string Identifier { get; set; }
+        public List<List<string>> Allowlist { get; set; }
+    }
+}

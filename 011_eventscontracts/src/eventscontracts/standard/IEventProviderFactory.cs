@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace EVVIVO.Events.Contracts
+{
+    public interface IEventProviderFactory
+    {
+        IEnumerable<IEventProvider> GetEventProviders();
+    }
+}

@@ -1,0 +1,8 @@
+namespace EVVIVO.Events.Contracts.Objects
+{
+    public enum EventQueryScope
+    {
+        EventColumn,
+        StringProperty,
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ApiGenerator.Contracts.GenerationAttributes.Parameter
+{
+	[AttributeUsage(AttributeTargets.Parameter, AllowMultiple = false, Inherited = false)]
+	public class Required : Attribute
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace EVVIVO.ScanHost.Contracts;
+
+public class ScanCapability
+{
+    public string Name { get; set; }
+    public object Value { get; set; }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace GenerationAttributes.PSCmdlet
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class PSCmdletGenAttribute : Attribute
+    {
+        public PSCmdletGenAttribute() { }
+    }
+}

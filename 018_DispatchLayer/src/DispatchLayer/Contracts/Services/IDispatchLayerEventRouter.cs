@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace DispatchLayer.Contracts.Services
+{
+    public interface IDispatchLayerEventRouter
+    {
+        void WriteEvent(params string[] scopes);
+        void WriteEvent(IDictionary<string, string> properties, params string[] scopes);
+    }
+}

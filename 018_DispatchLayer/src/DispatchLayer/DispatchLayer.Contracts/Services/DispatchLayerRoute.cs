@@ -1,0 +1,9 @@
+namespace DispatchLayer.Contracts.Services
+{
+	public enum DispatchLayerRoute
+	{
+		Client,
+		Host,
+		Both
+	}
+}

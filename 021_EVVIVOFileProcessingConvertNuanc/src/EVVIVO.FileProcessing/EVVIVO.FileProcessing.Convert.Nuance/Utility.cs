@@ -1,0 +1,15 @@
+using EVVIVO.FileProcessing.Common.FileTypes;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace EVVIVO.FileProcessing.Convert.Nuance
+{
+    internal class Utility
+    {
+        public static IEnumerable<Stream> GetStreamCollection(IEnumerable<IFileType> files)
+        {
+            return files.Select(x => x.GetStream());
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace CoreServiceTypes.Common
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    public enum OperationResultState
+    {
+        [EnumMember]
+        Success,
+
+        [EnumMember]
+        Error,
+
+        [EnumMember]
+        CriticalError
+    }
+}

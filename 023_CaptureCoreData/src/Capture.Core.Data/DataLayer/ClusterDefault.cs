@@ -1,0 +1,24 @@
+using System.Configuration;
+using Microsoft.SqlServer.Server;
+using SCM = System.Configuration.ConfigurationManager;
+using KL.DatabaseUtility.DatabaseFactory.Enum;
+using KL.DatabaseUtility.DatabaseFactory;
+
+namespace Capture.Core.DataLayer
+{
+    internal sealed class ClusterDefault
+    {
+        public ClusterDefault()
+        {
+        }
+
+        private void SettingChangingEventHandler(object sender, SettingChangingEventArgs e)
+        {
+        }
+        private void SettingsSavingEventHandler(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+        }
+
+
+    }
+}

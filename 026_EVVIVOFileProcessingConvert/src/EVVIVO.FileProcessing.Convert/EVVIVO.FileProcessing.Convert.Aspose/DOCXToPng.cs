@@ -1,0 +1,29 @@
+using Autofac;
+using EVVIVO.FileProcessing.Convert.Common;
+using EVVIVO.FileProcessing.Common.FileTypes;
+using EVVIVO.FileProcessing.Common.Configuration.Builders;
+using EVVIVO.FileProcessing.Common.Configuration.Values;
+
+namespace EVVIVO.FileProcessing.Convert.Aspose
+{
+   
+    public class DOCXToPng : PNGFileConverter<IDOCXFileType>
+    {
+        public override string InputMimeType
+        {
+            get
+            {
+                return "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
+            }
+        }
+        public override EVVIVO.FileProcessing.Common.Configuration.IConfigDefinition GetConvertConfigDefinition()
+        {
+            IConfigurationBuilder builder = DefaultOptionsConvert.GetDefaultConvertToTIFFOptions(Builder);
+
+            builder.AddStringConfigSetting("PagesToConvertJson")
+                    .WithDefaultValue(null);
+
+            return builder.BuildConfigDefinition();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Autofac;
+using EVVIVO.FileProcessing.Convert.Common;
+using EVVIVO.FileProcessing.Common.FileTypes;
+using EVVIVO.FileProcessing.Common.Configuration.Builders;
+using EVVIVO.FileProcessing.Common.Configuration.Values;
+using System;
+
+namespace EVVIVO.FileProcessing.Convert.Aspose
+{
+    public class XMLToTiff : TIFFFileConverter<IXMLFileType>
+    {
+        public override string InputMimeType
+        {
+            get { return "application/xml"; }
+        }
+        public override EVVIVO.FileProcessing.Common.Configuration.IConfigDefinition GetConvertConfigDefinition()
+        {
+            IConfigurationBuilder builder = DefaultOptionsConvert.GetDefaultConvertToTIFFOptions(Builder);
+
+            builder.AddStringConfigSetting("PagesToConvertJson")
+                    .WithDefaultValue(null);
+
+            return builder.BuildConfigDefinition();
+        }
+    }
+}

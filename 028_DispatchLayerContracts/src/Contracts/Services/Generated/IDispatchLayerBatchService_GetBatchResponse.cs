@@ -1,0 +1,14 @@
+namespace DispatchLayer.Contracts.Services.Generated
+{
+    using DRAROLIO.Communication.Contracts.Exchange;
+    using System;
+    using Contracts.Services;
+
+    public class IDispatchLayerBatchService_GetBatchResponse : IDispatchLayerResponse
+    {
+        public Batch.CYRIRIO.Domain.Projections.BatchProjection Result { get; set; }
+        public Guid Ticket { get; set; }
+        public System.Collections.Generic.Dictionary<string, string> Errors { get; set; }
+        public DispatchLayerResponse Response { get; set; } = DispatchLayerResponse.IDispatchLayerBatchService_GetBatchResponse;
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Threading.Tasks;
+using DRAROLIO.Communication.Contracts.Exchange;
+using DispatchLayer.Contracts.Services;
+using DispatchLayer.Contracts.Domain;
+using CYRIRIO.Systems.Nodes.Domain.Events;
+using Batch.CYRIRIO.Domain.Projections;
+using Batch.CYRIRIO.Persistance.Projections;
+using Audit.CYRIRIO.Domain.Projections; using Audit.CYRIRIO.Persistance.Projections;
+
+using Batch.CYRIRIO.Services;
+using CYRIRIO.Systems.Nodes.Domain;
+
+
+using DispatchLayer.Contracts.Services;
+// generated file, do not modify
+namespace DispatchLayer.Contracts.Services.Generated
+{
+	/// <summary>
+	/// Handles requests of IDispatchLayerContainerService.CreateBatchFromStream
+	/// </summary>
+	public class IDispatchLayerContainerService_CreateBatchFromStreamRequest_TypedRequestHandler : TypedRequestHandlerBase<IDispatchLayerContainerService_CreateBatchFromStreamRequest>
+    {
+        private IDispatchLayerContainerService _svc;
+
+        public override DispatchLayerRequest RequestHandled { get; } = DispatchLayerRequest.IDispatchLayerContainerService_CreateBatchFromStreamRequest;
+
+        public IDispatchLayerContainerService_CreateBatchFromStreamRequest_TypedRequestHandler(IDispatchLayerContainerService dispatchLayerContainerService)
+        {
+            _svc = dispatchLayerContainerService;
+        }
+
+        public override async Task HandleRequestAsync(IDispatchLayerContainerService_CreateBatchFromStreamRequest command, Func<IResponse, Task> sendResponse)
+        {
+            
+            var res = await _svc.CreateBatchFromStream(command.batchId, command.streamId, command.newFileHash, command.fileDestinationConnectionStringName, null);
+            // send event
+
+            var evt = new IDispatchLayerContainerService_CreateBatchFromStreamResponse();
+
+            evt.Result = res;
+            await sendResponse(evt);
+        }
+    }
+}

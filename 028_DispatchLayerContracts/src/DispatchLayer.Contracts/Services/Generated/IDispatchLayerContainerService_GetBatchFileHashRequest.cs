@@ -1,0 +1,16 @@
+namespace DispatchLayer.Contracts.Services.Generated
+{
+    using DispatchLayer.Contracts.Domain;
+    using DRAROLIO.Communication.Contracts.Exchange;
+    using DRAROLIO.Communication.Contracts.Pipeline;
+    using System;
+    
+    public class IDispatchLayerContainerService_GetBatchFileHashRequest : IDispatchLayerRequest, IRequest<DispatchLayerRequest>, IRequest, ITicketedComm
+    {
+        public BatchToken token { get; set; }
+        
+        public System.Guid Ticket { get; set; }
+        
+        public DispatchLayerRequest Request { get; set; } = DispatchLayerRequest.IDispatchLayerContainerService_GetBatchFileHashRequest;
+    }
+}

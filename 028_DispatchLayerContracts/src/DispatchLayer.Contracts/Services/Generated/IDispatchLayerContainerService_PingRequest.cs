@@ -1,0 +1,14 @@
+namespace DispatchLayer.Contracts.Services.Generated
+{
+    using DispatchLayer.Contracts.Domain;
+    using DRAROLIO.Communication.Contracts.Exchange;
+    using DRAROLIO.Communication.Contracts.Pipeline;
+    using System;
+    
+    public class IDispatchLayerContainerService_PingRequest : IDispatchLayerRequest, IRequest<DispatchLayerRequest>, IRequest, ITicketedComm
+    {
+        public System.Guid Ticket { get; set; }
+        
+        public DispatchLayerRequest Request { get; set; } = DispatchLayerRequest.IDispatchLayerContainerService_PingRequest;
+    }
+}

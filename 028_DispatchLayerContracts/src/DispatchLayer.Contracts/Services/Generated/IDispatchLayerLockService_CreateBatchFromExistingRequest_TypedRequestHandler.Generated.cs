@@ -1,0 +1,45 @@
+using System;
+using System.Threading.Tasks;
+using DRAROLIO.Communication.Contracts.Exchange;
+using DispatchLayer.Contracts.Services;
+using DispatchLayer.Contracts.Domain;
+using CYRIRIO.Systems.Nodes.Domain.Events;
+using Batch.CYRIRIO.Domain.Projections;
+using Batch.CYRIRIO.Persistance.Projections;
+using Audit.CYRIRIO.Domain.Projections; using Audit.CYRIRIO.Persistance.Projections;
+
+using Batch.CYRIRIO.Services;
+using CYRIRIO.Systems.Nodes.Domain;
+
+
+using DispatchLayer.Contracts.Services;
+// generated file, do not modify
+namespace DispatchLayer.Contracts.Services.Generated
+{
+	/// <summary>
+	/// Handles requests of IDispatchLayerLockService.CreateBatchFromExisting
+	/// </summary>
+	public class IDispatchLayerLockService_CreateBatchFromExistingRequest_TypedRequestHandler : TypedRequestHandlerBase<IDispatchLayerLockService_CreateBatchFromExistingRequest>
+    {
+        private IDispatchLayerLockService _svc;
+
+        public override DispatchLayerRequest RequestHandled { get; } = DispatchLayerRequest.IDispatchLayerLockService_CreateBatchFromExistingRequest;
+
+        public IDispatchLayerLockService_CreateBatchFromExistingRequest_TypedRequestHandler(IDispatchLayerLockService dispatchLayerLockService)
+        {
+            _svc = dispatchLayerLockService;
+        }
+
+        public override async Task HandleRequestAsync(IDispatchLayerLockService_CreateBatchFromExistingRequest command, Func<IResponse, Task> sendResponse)
+        {
+            
+            var res = await _svc.CreateBatchFromExisting(command.batchId, command.batchName, command.locally, command.events, command.binaryInfos, command.userToken, command.preventPurge, null);
+            // send event
+
+            var evt = new IDispatchLayerLockService_CreateBatchFromExistingResponse();
+
+            evt.Result = res;
+            await sendResponse(evt);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace DispatchLayer.Contracts.Services.Generated
+{
+    using DispatchLayer.Contracts.Domain;
+    using DRAROLIO.Communication.Contracts.Exchange;
+    using DRAROLIO.Communication.Contracts.Pipeline;
+    using System;
+    
+    public class IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest : IDispatchLayerRequest, IRequest<DispatchLayerRequest>, IRequest, ITicketedComm
+    {
+        public System.Guid batchId { get; set; }
+        
+        public System.Guid documentId { get; set; }
+        
+        public System.Guid pageId { get; set; }
+        
+        public Batch.CYRIRIO.Domain.Projections.PageFileType pageFileType { get; set; }
+        
+        public System.Guid Ticket { get; set; }
+        
+        public DispatchLayerRequest Request { get; set; } = DispatchLayerRequest.IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest;
+    }
+}

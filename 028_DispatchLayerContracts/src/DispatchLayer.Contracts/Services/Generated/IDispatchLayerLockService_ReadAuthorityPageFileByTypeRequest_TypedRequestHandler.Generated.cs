@@ -1,0 +1,45 @@
+using System;
+using System.Threading.Tasks;
+using DRAROLIO.Communication.Contracts.Exchange;
+using DispatchLayer.Contracts.Services;
+using DispatchLayer.Contracts.Domain;
+using CYRIRIO.Systems.Nodes.Domain.Events;
+using Batch.CYRIRIO.Domain.Projections;
+using Batch.CYRIRIO.Persistance.Projections;
+using Audit.CYRIRIO.Domain.Projections; using Audit.CYRIRIO.Persistance.Projections;
+
+using Batch.CYRIRIO.Services;
+using CYRIRIO.Systems.Nodes.Domain;
+
+
+using DispatchLayer.Contracts.Services;
+// generated file, do not modify
+namespace DispatchLayer.Contracts.Services.Generated
+{
+	/// <summary>
+	/// Handles requests of IDispatchLayerLockService.ReadAuthorityPageFileByType
+	/// </summary>
+	public class IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest_TypedRequestHandler : TypedRequestHandlerBase<IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest>
+    {
+        private IDispatchLayerLockService _svc;
+
+        public override DispatchLayerRequest RequestHandled { get; } = DispatchLayerRequest.IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest;
+
+        public IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest_TypedRequestHandler(IDispatchLayerLockService dispatchLayerLockService)
+        {
+            _svc = dispatchLayerLockService;
+        }
+
+        public override async Task HandleRequestAsync(IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest command, Func<IResponse, Task> sendResponse)
+        {
+            
+            var res = await _svc.ReadAuthorityPageFileByType(command.batchId, command.documentId, command.pageId, command.pageFileType, null);
+            // send event
+
+            var evt = new IDispatchLayerLockService_ReadAuthorityPageFileByTypeResponse();
+
+            evt.Result = res;
+            await sendResponse(evt);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace EVVIVO.FileProcessing.Common.FileTypes {
+    public class BMPFileType : IBMPFileType {
+        public const string MimeType = "image/bmp";
+
+        private Stream _containerStream;
+
+        private Dictionary<string, string> _metadata = new Dictionary<string, string>();
+
+        public BMPFileType(Stream stream, Dictionary<string, string> metadata) {
+            _containerStream = stream;
+            _metadata = metadata;
+        }
+
+        public BMPFileType(Stream stream) {
+            _containerStream = stream;
+        }
+
+        public Dictionary<string, string> GetMetadata() {
+            return _metadata;
+        }
+
+        public string GetMimeType() {
+            return MimeType;
+        }
+
+        public Stream GetStream() {
+            return _containerStream;
+        }
+
+        public void Dispose() {
+            _containerStream.Dispose();
+        }
+    }
+}

@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using EVVIVO.Portability.Contracts;
+using System.Runtime.Serialization;
+using Ionic.Zip;
+using System.Linq;
+using System;
+using System.IO;
+
+namespace EVVIVO.Portability.Batch
+{
+    [DataContract]
+    [KnownType(typeof(DocumentFile))]
+    public class DocumentFile : IDocumentFile
+    {
+
+        [DataMember]
+        public DocumentFileType Type { get; set; }
+
+        private ZipFile _zipRef;
+        private MemoryStream _documentFileStream;
+
+        [DataMember]
+        public IDictionary<string, IDictionary<string, string>> Metadata
+        {
+            get { return _metadata; }
+            set { _metadata = value; }
+        }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string InternalName { get; set; }
+
+        [DataMember]
+        public long Size { get; set; }
+
+        [DataMember]
+        public int Index { get; set; }
+
+        internal ZipFile ZipRef
+        {
+            get
+            {
+                return _zipRef;
+            }
+            set
+            {
+                _zipRef = value;
+            }
+        }
+
+        private IDictionary<string, IDictionary<string, string>> _metadata = new Dictionary<string, IDictionary<string, string>>();
+
+
+        public string GetMetadata(string classKey, string valueKey)
+        {
+            return _metadata[classKey][valueKey];
+        }
+
+        public void SetMetadata(string classKey, string valueKey, string value)
+        {
+            if (Metadata.ContainsKey(classKey))
+            {
+                if (Metadata[classKey].ContainsKey(valueKey))
+                {
+                    Metadata[classKey][valueKey] = value;
+                    return;
+                }
+                Metadata[classKey].Add(valueKey, value);
+                return;
+            }
+
+            Metadata.Add(classKey, new Dictionary<string, string> { { valueKey, value } });
+        }
+
+
+        public Stream GetFileStream()
+        {
+
+            if (this._zipRef != null)
+            {
+                if (this._documentFileStream == null)
+                {
+                    this._documentFileStream = new MemoryStream();
+                    _zipRef.Entries.SingleOrDefault(entry => entry.FileName.Equals(this.InternalName, StringComparison.CurrentCultureIgnoreCase)).Extract(this._documentFileStream);
+                    if (this._documentFileStream.CanSeek) this._documentFileStream.Position = 0;
+                }
+                return this._documentFileStream;
+            }
+            return null;
+        }
+        /// <summary>
+        /// DO NOT USE this constructor. It is used for serializing/deserializing batch classes.
+        /// Please use BatchFactory
+        /// </summary>
+        private DocumentFile() { }
+
+        internal DocumentFile(ZipFile zipRef)
+        {
+            ZipRef = zipRef;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Runtime.Serialization;
+
+namespace CYRIRIO.Systems.Nodes.Domain.Nodes
+{
+    [DataContract]
+    public class HashOccrance
+    {
+        [DataMember]
+        public string Hash { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace CoreService
+{
+    public interface ICommandRequest
+    {
+        CommandName Command
+        {
+            get;
+            set;
+        }
+    }
+}

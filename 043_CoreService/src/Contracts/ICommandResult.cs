@@ -1,0 +1,11 @@
+namespace CoreService
+{
+    public interface ICommandResult
+    {
+        CommandName Command
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace CoreService
+{
+	using System;
+	using System.Collections.Generic;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(GetActivitiesCommandResult))] 
+	public class GetActivitiesCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<System.Collections.Generic.List<Capture.Core.Data.Api.Configuration.Activity>> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.GetActivities;
+
+		public GetActivitiesCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<System.Collections.Generic.List<Capture.Core.Data.Api.Configuration.Activity>> GetActivities)
+		{
+            this.OperationResult = GetActivities;
+		}
+	}
+}

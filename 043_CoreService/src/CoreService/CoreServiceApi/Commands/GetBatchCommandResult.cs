@@ -1,0 +1,36 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+	using Capture.Core.Data.Api.WorkItems;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(GetBatchCommandResult))] 
+	public class GetBatchCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.WorkItems.Batch> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.GetBatch;
+
+		public GetBatchCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.WorkItems.Batch> GetBatch)
+		{
+            this.OperationResult = GetBatch;
+		}
+	}
+}

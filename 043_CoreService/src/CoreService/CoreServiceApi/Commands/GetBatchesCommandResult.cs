@@ -1,0 +1,37 @@
+namespace CoreService
+{
+	using System;
+	using System.Collections.Generic;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+	using Capture.Core.Data.Api.WorkItems;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(GetBatchesCommandResult))] 
+	public class GetBatchesCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<System.Collections.Generic.List<Capture.Core.Data.Api.WorkItems.Batch>> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.GetBatches;
+
+		public GetBatchesCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<System.Collections.Generic.List<Capture.Core.Data.Api.WorkItems.Batch>> GetBatches)
+		{
+            this.OperationResult = GetBatches;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+	using Capture.Core.Data.Api.Common;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(GetRoleCommandResult))] 
+	public class GetRoleCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.Role[]> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.GetRole;
+
+		public GetRoleCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.Role[]> GetRole)
+		{
+            this.OperationResult = GetRole;
+		}
+	}
+}

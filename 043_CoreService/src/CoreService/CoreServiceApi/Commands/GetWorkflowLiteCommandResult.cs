@@ -1,0 +1,35 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(GetWorkflowLiteCommandResult))] 
+	public class GetWorkflowLiteCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.ActivityProcess[]> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.GetWorkflowLite;
+
+		public GetWorkflowLiteCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.ActivityProcess[]> GetWorkflowLite)
+		{
+            this.OperationResult = GetWorkflowLite;
+		}
+	}
+}

@@ -1,0 +1,37 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+	using Capture.Core.Data.Api.Common;
+	using Capture.Core.Data.Configuration;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(InstallServiceEndpointCommandResult))] 
+	public class InstallServiceEndpointCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.DataOperationResult<System.Guid> OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.InstallServiceEndpoint;
+
+		public InstallServiceEndpointCommandResult(
+            CoreServiceTypes.Common.DataOperationResult<System.Guid> InstallServiceEndpoint)
+		{
+            this.OperationResult = InstallServiceEndpoint;
+		}
+	}
+}

@@ -1,0 +1,33 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(MovePageCommandResult))] 
+	public class MovePageCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.OperationResult OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.MovePage;
+
+		public MovePageCommandResult(
+            CoreServiceTypes.Common.OperationResult MovePage)
+		{
+            this.OperationResult = MovePage;
+		}
+	}
+}

@@ -1,0 +1,37 @@
+namespace CoreService
+{
+	using System;
+
+	using Capture.Core.Configuration;
+	using Capture.Core.Data.Api.Configuration;
+	using Capture.Core.Data.WorkItems;
+	using Capture.Core.Data;
+	using Capture.Core.Data.Api;
+	using Capture.Core.Data.Api.Common;
+	using Capture.Core.Data.Configuration;
+
+	using CoreServiceTypes.Common;
+
+	using KL.Service.Registration.Extensions;
+
+	[System.SerializableAttribute()]
+	[System.Runtime.Serialization.KnownTypeAttribute(typeof(UninstallServiceEndpointCredentialObjectCommandResult))] 
+	public class UninstallServiceEndpointCredentialObjectCommandResult : ICommandResult 
+	{
+        public CoreServiceTypes.Common.OperationResult OperationResult;
+
+		CommandName ICommandResult.Command
+		{
+			get => this._command;
+			set => this._command = value;
+		}
+
+		private CommandName _command = CommandName.UninstallServiceEndpointCredentialObject;
+
+		public UninstallServiceEndpointCredentialObjectCommandResult(
+            CoreServiceTypes.Common.OperationResult UninstallServiceEndpointCredentialObject)
+		{
+            this.OperationResult = UninstallServiceEndpointCredentialObject;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using Capture.Core.Data.Contracts;
+using System;
+using System.Runtime.Serialization;
+
+namespace CoreService
+{
+    [Serializable]
+    [KnownType(typeof(CoreService.RemoveJobScriptByIdCommandRequest))]
+    public class RemoveJobScriptByIdCommandRequest : CoreService.ICommandRequest
+	{
+		public System.Nullable<System.Guid> Id;
+		public bool Permanent;		
+		CommandName ICommandRequest.Command
+		{
+			get => _command;
+			set => _command = value;
+		}
+
+		CommandName _command = CommandName.RemoveJobScriptById;
+		#region Constructors
+		public RemoveJobScriptByIdCommandRequest(System.Nullable<System.Guid> id,bool permanent)
+		{
+			this.Id = id;
+			this.Permanent = permanent;
+		}
+		
+		#endregion
+	}
+}

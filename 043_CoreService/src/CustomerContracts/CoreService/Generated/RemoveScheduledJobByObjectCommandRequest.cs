@@ -1,0 +1,28 @@
+using Capture.Core.Data.Api.Jobs;
+using Capture.Core.Data.Contracts;
+using System;
+using System.Runtime.Serialization;
+
+namespace CoreService
+{
+    [Serializable]
+    [KnownType(typeof(CoreService.RemoveScheduledJobByObjectCommandRequest))]
+    public class RemoveScheduledJobByObjectCommandRequest : CoreService.ICommandRequest
+	{
+		public Capture.Core.Data.Api.Jobs.ScheduledJob ScheduledJob;		
+		CommandName ICommandRequest.Command
+		{
+			get => _command;
+			set => _command = value;
+		}
+
+		CommandName _command = CommandName.RemoveScheduledJobByObject;
+		#region Constructors
+		public RemoveScheduledJobByObjectCommandRequest(Capture.Core.Data.Api.Jobs.ScheduledJob scheduledJob)
+		{
+			this.ScheduledJob = scheduledJob;
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,28 @@
+using Capture.Core.Data.Api.Jobs;
+using Capture.Core.Data.Contracts;
+using System;
+using System.Runtime.Serialization;
+
+namespace CoreService
+{
+    [Serializable]
+    [KnownType(typeof(CoreService.SetJobScheduleDailyByObjectCommandRequest))]
+    public class SetJobScheduleDailyByObjectCommandRequest : CoreService.ICommandRequest
+	{
+		public Capture.Core.Data.Api.Jobs.JobScheduleDaily JobScheduleDaily;		
+		CommandName ICommandRequest.Command
+		{
+			get => _command;
+			set => _command = value;
+		}
+
+		CommandName _command = CommandName.SetJobScheduleDailyByObject;
+		#region Constructors
+		public SetJobScheduleDailyByObjectCommandRequest(Capture.Core.Data.Api.Jobs.JobScheduleDaily jobScheduleDaily)
+		{
+			this.JobScheduleDaily = jobScheduleDaily;
+		}
+		
+		#endregion
+	}
+}

@@ -1,0 +1,29 @@
+using Capture.Core.Data.Contracts;
+using Capture.Core.Data.Contracts.Configuration;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace CoreService
+{
+    [Serializable]
+    [KnownType(typeof(CoreService.SetJobScriptParameterCommandRequest))]
+    public class SetJobScriptParameterCommandRequest : CoreService.ICommandRequest
+	{
+		public System.Collections.Generic.List<Capture.Core.Data.Contracts.Configuration.ParameterBase> ParameterList;		
+		CommandName ICommandRequest.Command
+		{
+			get => _command;
+			set => _command = value;
+		}
+
+		CommandName _command = CommandName.SetJobScriptParameter;
+		#region Constructors
+		public SetJobScriptParameterCommandRequest(System.Collections.Generic.List<Capture.Core.Data.Contracts.Configuration.ParameterBase> parameterList)
+		{
+			this.ParameterList = parameterList;
+		}
+		
+		#endregion
+	}
+}
