@@ -5,6 +5,10 @@ namespace EVVIVO.ImageProcessing.Barcode.Contracts
         TopBottom = 0,
         LeftRight = 1,
         BottomTop = 2,
-        RightLeft = 3
+        RightLeft = 3,
+        Up = TopBottom,
+        Left = LeftRight,
+        Down = BottomTop,
+        Right = RightLeft
     }
 }

@@ -312,7 +312,7 @@ namespace EVVIVO.FileProcessing.Common {
                     return new List<PPTXFileType>();
 
                 case "image/gif":
-                    return new List<PPTXFileType>();
+                    return new List<GIFFileType>();
 
                 default:
                     throw new ArgumentException(string.Format("Unsupported file type found. {0}", mimeType));

@@ -20,6 +20,29 @@ namespace ApiGenerator.Contracts.GenerationAttributes
 		/// <summary>
 		///		Generate a WCF SOAP Endpoint that calls the method
 		/// </summary>
-		SOAP
+		SOAP,
+
+		Rest = REST,
+		PowerShell,
+		Powershell = PowerShell,
+		Custom,
+		Cmdlet,
+		WebSvc,
+		WebAPI,
+		WcfService,
+		WcfImplementation,
+		Wcf,
+		RestClient,
+		PsProvider,
+		PowershellDocumentation,
+		PowershellCmdlet,
+		PowerShellExcel,
+		Library,
+		HttpApi,
+		Dot_Net_Core,
+		Data,
+		CSharpApi,
+		Api,
+		API = Api
 	}
 }

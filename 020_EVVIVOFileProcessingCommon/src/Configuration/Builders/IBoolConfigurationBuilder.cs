@@ -1,0 +1,6 @@
+namespace EVVIVO.FileProcessing.Common.Configuration.Builders
+{
+    public interface IBoolConfigurationBuilder : IConfigurationBuilder<IBoolConfigurationBuilder, bool>
+    {
+    }
+}

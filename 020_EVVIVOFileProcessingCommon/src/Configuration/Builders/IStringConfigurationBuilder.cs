@@ -1,0 +1,6 @@
+namespace EVVIVO.FileProcessing.Common.Configuration.Builders
+{
+    public interface IStringConfigurationBuilder : IConfigurationBuilder<IStringConfigurationBuilder, string>
+    {
+    }
+}
