@@ -207,6 +207,19 @@ namespace EVVIVO.Portability.Batch
                 {
                     saveStream.Position = 0;
                 }
+                if (saveStream == _stream)
+                {
+                    //DotNetZip still reads the entries from our stream: save aside, then write back and reread
+                    var saved = new MemoryStream();
+                    _zipRef.Save(saved);
+                    _stream.Position = 0;
+                    saved.WriteTo(_stream);
+                    _stream.SetLength(saved.Length);
+                    _stream.Position = 0;
+                    _zipRef = ZipFile.Read(_stream);
+                    SetRefs();
+                    return;
+                }
                 _zipRef.Save(saveStream);
             }
         }

@@ -137,7 +137,7 @@ namespace EVVIVO.Portability.Batch
             _files.Remove(_files[oldIndex]);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {
@@ -156,7 +156,7 @@ namespace EVVIVO.Portability.Batch
             this._files.Remove(f);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {
@@ -174,7 +174,7 @@ namespace EVVIVO.Portability.Batch
             this._files.Remove(_files[oldIndex]);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {

@@ -71,7 +71,7 @@ namespace EVVIVO.Portability.Batch
             _documents.Remove(doc);
             if (newIndex < oldIndex)
             {
-                _documents.Insert(newIndex - 1, doc);
+                _documents.Insert(newIndex, doc);
                 return;
             }
 
@@ -85,7 +85,7 @@ namespace EVVIVO.Portability.Batch
             _documents.Remove(doc);
             if (newIndex < oldIndex)
             {
-                _documents.Insert(newIndex - 1, doc);
+                _documents.Insert(newIndex, doc);
                 return;
             }
 

@@ -13,6 +13,7 @@ namespace EVVIVO.Portability.Batch
     public class PageFile : IPageFile
     {
 
+        [DataMember]
         public PageFileType Type { get; set; }
 
 

@@ -126,7 +126,7 @@ namespace EVVIVO.Portability.Batch
             _files.Remove(_files[oldIndex]);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {
@@ -145,7 +145,7 @@ namespace EVVIVO.Portability.Batch
             this._files.Remove(f);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {
@@ -164,7 +164,7 @@ namespace EVVIVO.Portability.Batch
             this._files.Remove(_files[oldIndex]);
             if (newIndex < oldIndex)
             {
-                _files.Insert(newIndex - 1, f);
+                _files.Insert(newIndex, f);
             }
             else
             {

@@ -76,7 +76,7 @@ namespace EVVIVO.Portability.Batch
             _pages.Remove(doc);
             if (newIndex < oldIndex)
             {
-                _pages.Insert(newIndex - 1, doc);
+                _pages.Insert(newIndex, doc);
                 return;
             }
 
@@ -91,7 +91,7 @@ namespace EVVIVO.Portability.Batch
             _pages.Remove(doc);
             if (newIndex < oldIndex)
             {
-                _pages.Insert(newIndex - 1, doc);
+                _pages.Insert(newIndex, doc);
                 return;
             }
 

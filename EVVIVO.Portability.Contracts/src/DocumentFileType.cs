@@ -1,0 +1,8 @@
+namespace EVVIVO.Portability.Contracts
+{
+    public enum DocumentFileType
+    {
+        Generic,
+        PDF
+    }
+}

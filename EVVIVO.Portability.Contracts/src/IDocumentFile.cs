@@ -1,0 +1,7 @@
+namespace EVVIVO.Portability.Contracts
+{
+    public interface IDocumentFile : IFile
+    {
+        DocumentFileType Type { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EVVIVO.Portability.Contracts
+{
+    public interface IPageFile : IFile
+    {
+        PageFileType Type { get; }
+    }
+}
