@@ -92,7 +92,7 @@ namespace Capture.Core.Data.Contracts.Access
 
         List<ILogEntry> GetLogEntries(DateTime startDate, DateTime endDate);
 
-        List<IHold> GetHolds(Guid? holdId, string name, string displayName);
+        List<IHold> GetHolds(Guid? holdId, string name = null, string displayName = null);
 
         void UpdateHold(IHold hold);
 

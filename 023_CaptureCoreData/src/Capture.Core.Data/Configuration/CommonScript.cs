@@ -3,8 +3,6 @@ using Capture.Core.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
 using ApiGenerator.Contracts.GenerationAttributes.Method;

@@ -1,8 +1,6 @@
 using System.Configuration;
 using Microsoft.SqlServer.Server;
 using SCM = System.Configuration.ConfigurationManager;
-using KL.DatabaseUtility.DatabaseFactory.Enum;
-using KL.DatabaseUtility.DatabaseFactory;
 
 namespace Capture.Core.DataLayer
 {

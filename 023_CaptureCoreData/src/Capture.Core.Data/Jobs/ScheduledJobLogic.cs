@@ -110,7 +110,7 @@ namespace Capture.Core.Data.Jobs
                         scheduleIdPtr,
                         enabledPtr ?? true,
                         null,
-                        systemCreated:systemCreatedPtr.Value);
+                        sysCreated:systemCreatedPtr.Value);
 
                 clusterPtr.CoreDB.CreateScheduledJob(scheduledJob);
 

@@ -68,10 +68,10 @@ namespace Capture.Core.Data.Jobs
                 if (result.HasErrors()) return result;
 
                 var jx = cx.JobSchedules.SingleOrDefault(js => js.ID == (jsx?.Id ?? jsIdX)) as JobSchedule;
-                var dx = new JobScheduleMonthly(cx, dayx, lastDayx, parentJobScheduleId: jx.ID, specifiedId: specIdx.Value);
+                var dx = new JobScheduleMonthly(cx, dayx, lastDayx, false, parentJobScheduleId: jx.ID, id: specIdx ?? Guid.Empty);
                 dx.AddToDB();
                 jx.JobSchedulesMonthly.Add(dx);
-                if (jsx != null) JobSchedule.Replace(jx, jsx);
+                if (jsx != null) Api.Jobs.JobSchedule.Replace(jx, jsx);
 
                 result.Payload = dx;
             }
@@ -198,7 +198,7 @@ namespace Capture.Core.Data.Jobs
                 jsmx.SetProperty(nameof(jsmx.LastDay), Logic.SetHelper(jsdx.LastDay, lastDayX));
 
                 jsmx.UpdateInDB();
-                JobScheduleMonthly.Replace(jsmx, jsdx);
+                Api.Jobs.JobScheduleMonthly.Replace(jsmx, jsdx);
 
                 result.Payload = jsmx;
             }
@@ -282,7 +282,7 @@ namespace Capture.Core.Data.Jobs
                 if (permX) jsd.RemoveFromDB();
                 else jsd.UpdateInDB();
 
-                JobScheduleMonthly.Replace(jsd, dx);
+                Api.Jobs.JobScheduleMonthly.Replace(jsd, dx);
                 jss.JobSchedulesMonthly.Remove(jsd);
 
             }

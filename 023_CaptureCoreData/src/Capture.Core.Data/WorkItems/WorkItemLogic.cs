@@ -1,21 +1,17 @@
 using System;
 using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
-using ApiGenerator.Contracts.GenerationAttributes.Input;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.Objects;
 using Capture.Core.Data.Access;
 using Capture.Core.Data.Configuration;
 using Capture.Core.Data.Contracts.Configuration;
-using Capture.Core.Data.Contracts.Workflows;
 using Capture.Core.Data.Extensions;
 using Capture.Core.Data.Serialization;
-using Capture.Core.Data.Utility;
 using Capture.Core.Data.Contracts.WorkItems;
 using Capture.Core.Data.Jobs;
 using Capture.Core.Data.WorkItems;
-using Capture.Core.Data.Workflows;
 using Capture.Core.Utility;
 
 namespace Capture.Core.Data.WorkItems

@@ -1,5 +1,6 @@
 namespace Capture.Core.DataLayer
 {
+    using ApiGenerator.Contracts.GenerationAttributes;
     using ApiGenerator.Contracts.GenerationAttributes.Class;
     using ApiGenerator.Contracts.GenerationAttributes.Method;
     using ApiGenerator.Contracts.GenerationAttributes.Parameter;
@@ -435,11 +436,34 @@ namespace Capture.Core.DataLayer
             return result;
         }
 
+        /// <summary>
+        /// Sets the given values on one work item (<paramref name="id"/> or <paramref name="workItemId"/>),
+        /// or on every item at the activity <paramref name="updatedBy"/>.
+        /// </summary>
+        public static ApiReturn<bool> Set(
+            [SessionInject] ApiParameter<ICluster> cluster
+            , ApiParameter<Guid?> id = null
+            , ApiParameter<Guid?> workItemId = null
+            , ApiParameter<bool?> active = null
+            , ApiParameter<Guid?> activityId = null
+            , ApiParameter<Guid?> workerId = null
+            , ApiParameter<DateTime?> dueDate = null
+            , ApiParameter<ItemStatus?> status = null
+            , ApiParameter<Guid?> holdId = null
+            , ApiParameter<HoldStatus?> holdStatus = null
+            , ApiParameter<DateTime?> scheduledHoldVerification = null
+            , ApiParameter<Guid?> updatedBy = null)
+        {
+            return Set(cluster, null, null, null, activityId, workerId, dueDate, status, null, null, null, active, null,
+                null, null, null, updatedBy, null, null, null, null, null, null, id.GetApiParameterValue(workItemId.GetApiParameterValue()), null, null,
+                null, null, null, holdId, holdStatus, scheduledHoldVerification, null);
+        }
+
         [ApiMethod(Verb = "Delete", Noun = "WorkQueue")]
         public static ApiReturn DeleteWorkQueueItem(
             [SessionInject] ApiParameter<ICluster> cluster
             , [ParamSet("ByObject")] ApiParameter<WorkQueue> workQueue
-            , [ParamSet("ById")] ApiParameter<Guid?> workQueueId)
+            , [ParamSet("ById")] ApiParameter<Guid?> workQueueId = null)
         {
             ApiReturn result = new ApiReturn();
             try

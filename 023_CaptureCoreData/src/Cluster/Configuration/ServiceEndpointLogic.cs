@@ -7,11 +7,11 @@ using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
-using Api = Capture.Core.Data.Api.Configuration;
 using Capture.Core.Data.Contracts.Configuration;
 
 namespace Capture.Core.Data.Configuration
 {
+    using Api = Capture.Core.Data.Api.Configuration;
     [GenerateApi(ApiTarget.HttpApi, ApiTarget.CSharpApi)]
     public class ServiceEndpointLogic
     {

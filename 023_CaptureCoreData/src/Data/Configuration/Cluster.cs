@@ -75,7 +75,7 @@ namespace Capture.Core.Data.Configuration
             LoadEverything();
         }
 
-        public Cluster() : this(null,  null, null, false)
+        public Cluster() : this(new Access.CoreDB(Access.Sql.GetCoreConnectionString()),  null, null, false)
         {
             CacheExpiration = DateTime.MaxValue;
             LoadEverything();

@@ -14,6 +14,9 @@ namespace Capture.Core.Data.Contracts.Configuration
         [EnumMember]
         DisplayFrame = 3,
         [EnumMember]
-        Job = 100
+        Job = 100,
+        ScheduledJob = Job,
+        [EnumMember]
+        None = 255
     }
 }

@@ -33,7 +33,9 @@ namespace Capture.Core.Data.Contracts.Jobs
         [global::System.Runtime.Serialization.EnumMember]
         Cluster = 2,
         [global::System.Runtime.Serialization.EnumMember]
-        Role = 3
+        Role = 3,
+        [global::System.Runtime.Serialization.EnumMember]
+        Migration = 4
     }
 
     [global::System.Runtime.Serialization.DataContractAttribute]
@@ -48,6 +50,8 @@ namespace Capture.Core.Data.Contracts.Jobs
         [global::System.Runtime.Serialization.EnumMember]
         System = 3,
         [global::System.Runtime.Serialization.EnumMember]
-        Health = 4
+        Health = 4,
+        [global::System.Runtime.Serialization.EnumMember]
+        Activity = 5
     }
 }

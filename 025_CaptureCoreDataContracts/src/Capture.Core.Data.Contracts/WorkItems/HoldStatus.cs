@@ -10,6 +10,9 @@ namespace Capture.Core.Data.Contracts.WorkItems
         [global::System.Runtime.Serialization.EnumMember]
         CallbackHold = 2,
         [global::System.Runtime.Serialization.EnumMember]
-        PostHold = 3
+        PostHold = 3,
+        Verify = VerifyHold,
+        [global::System.Runtime.Serialization.EnumMember]
+        Released = 4
     }
 }

@@ -109,6 +109,21 @@ namespace Capture.Core.Data.Contracts.WorkItems
         [global::System.Runtime.Serialization.EnumMember]
         Error = 100,
         [global::System.Runtime.Serialization.EnumMember]
-        Deleted = 255
+        Deleted = 255,
+        [global::System.Runtime.Serialization.EnumMember]
+        Unassigned = 4,
+        [global::System.Runtime.Serialization.EnumMember]
+        Created = 6,
+        [global::System.Runtime.Serialization.EnumMember]
+        Initiated = 7,
+        [global::System.Runtime.Serialization.EnumMember]
+        NotStarted = 8,
+        [global::System.Runtime.Serialization.EnumMember]
+        Normal = 9,
+        [global::System.Runtime.Serialization.EnumMember]
+        Released = 13,
+        [global::System.Runtime.Serialization.EnumMember]
+        Pending = 14,
+        Completed = Complete
     }
 }

@@ -10,6 +10,11 @@ namespace ApiGenerator.Contracts.Objects
 			return parameter != null && parameter.HasValue ? parameter.Payload : defaultValue;
 		}
 
+		public static T GetValue<T>(this ApiParameter<T> parameter, T defaultValue = default(T))
+		{
+			return parameter.GetApiParameterValue(defaultValue);
+		}
+
 		public static bool HasErrors(this ApiReturn apiReturn)
 		{
 			return apiReturn.HasError();

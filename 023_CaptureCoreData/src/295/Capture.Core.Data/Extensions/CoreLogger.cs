@@ -38,7 +38,7 @@ namespace Capture.Core.Data.Extensions
             WriteLog(LoggingLevel.Verbose, properties, newScopes);
         }
 
-        public static void LogWorkItemStatusChange(Guid batchID, ItemStatus? batchStatus, string clusterID, Guid? documentID,
+        public static void LogWorkItemStatusChange(this Guid batchID, ItemStatus? batchStatus, string clusterID, Guid? documentID,
             int documentCount, ItemStatus? documentStatus, string indexUserID, int pageCount, Guid? activityId,
             string activityDefName, Guid? activityProcessId, string activityProcessName, string workerName)
         {
@@ -67,7 +67,7 @@ namespace Capture.Core.Data.Extensions
             WriteLog(LoggingLevel.Verbose, properties, newScopes);
         }
 
-        public static void LogJobStatusChange(string clusterID, Guid? jobScriptID, string jobScriptName, JobType jobType, 
+        public static void LogJobStatusChange(this string clusterID, Guid? jobScriptID, string jobScriptName, JobType jobType, 
             ItemStatus jobStatus, string scheduledJobName, string workerName)
         {
             var scopes = GetWorkItemScopes();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using Alphaleonis.Win32.Filesystem;
 using System.Runtime.Serialization;
 
 namespace Capture.Core.Data.External
@@ -38,7 +37,7 @@ namespace Capture.Core.Data.External
         /// <summary>
         /// Initializes Ini using the provided file path.
         /// </summary>
-        public Ini(Alphaleonis.Win32.Filesystem.FileInfo fileInfo)
+        public Ini(System.IO.FileInfo fileInfo)
         {
             using (StreamReader sr = new StreamReader(fileInfo.OpenRead()))
             {

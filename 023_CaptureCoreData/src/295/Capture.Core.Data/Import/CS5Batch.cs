@@ -6,7 +6,6 @@ using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.WorkItems;
 using Capture.Core.Data.Extensions;
 using Capture.Core.Data.Import.Collate;
-using Capture.Core.Data.Interop;
 using Capture.Core.Data.WorkItems;
 using Capture.Core.Utility;
 using EVVIVO.Portability.Batch;

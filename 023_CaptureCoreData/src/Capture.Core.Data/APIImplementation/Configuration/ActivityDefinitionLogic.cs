@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
@@ -295,7 +296,7 @@ namespace Capture.Core.Data.Configuration
                     activities.ForEach(a =>
                     {
                         if (activePtr.Value)
-                            WorkQueueLogic.Set(cluster, updatedBy: a.ID);
+                            WorkQueueLogic.Set(cluster, updatedBy: a.ID, active: true);
                     });
                 }
 

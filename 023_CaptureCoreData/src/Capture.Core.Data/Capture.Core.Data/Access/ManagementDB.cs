@@ -68,9 +68,9 @@ namespace Capture.Core.Data.Access
         {
             switch (action)
             {
-                case ManagementAction.Create: // Handle object creation
+                case ManagementAction.Insert: // Handle object creation
                     return _buildInsertScript(executor, mgmtObject);
-                case ManagementAction.Alter: // Handle object reconfiguration
+                case ManagementAction.Update: // Handle object reconfiguration
                     return _buildUpdateScript(executor, mgmtObject);
                 case ManagementAction.Delete: // Handle object deletion
                     return _buildDeleteScript(executor, mgmtObject);
@@ -93,7 +93,7 @@ namespace Capture.Core.Data.Access
 
             // Setup keys and values
             foreach (ManagementParameter parameter in mgmtObject.Parameters)
-                if (_includeParameter(ManagementAction.Create, parameter))
+                if (_includeParameter(ManagementAction.Insert, parameter))
                 {
                     queryKeyString.AppendFormat("{0},", parameter.Key);
                     queryValueString.AppendFormat("@{0},", parameter.Key);
@@ -130,7 +130,7 @@ namespace Capture.Core.Data.Access
             queryKeyString.AppendFormat("UPDATE {0} SET ", mgmtObject.TableName);
             // Setup keys and values
             foreach (ManagementParameter parameter in mgmtObject.Parameters)
-                if (_includeParameter(ManagementAction.Alter, parameter))
+                if (_includeParameter(ManagementAction.Update, parameter))
                 {
                     queryKeyString.AppendFormat("{0}=@{0},", parameter.Key);
                     executor.AddParameter(parameter.Key, GetParameterValue(parameter.Value) ?? DBNull.Value);
@@ -172,7 +172,7 @@ namespace Capture.Core.Data.Access
         {
             // Configure insert script
             foreach (ManagementParameter entry in managementParameter)
-                if (entry.Type == ManagementPropertyType.Identity)
+                if (entry.Type == ManagementPropertyType.SQLIdentity)
                 {
                     executor.AddParameter(entry.Key, GetParameterValue(entry.Value));
                     return string.Format(" WHERE {0}=@{0}", entry.Key);
@@ -189,14 +189,14 @@ namespace Capture.Core.Data.Access
         {
             switch (action)
             {
-                case ManagementAction.Create: // Create action specific
+                case ManagementAction.Insert: // Create action specific
                     if (parameter.Value == null)
                         return false;
-                    return parameter.Type != ManagementPropertyType.Identity || parameter.Value.GetType() == typeof(Guid);
+                    return parameter.Type != ManagementPropertyType.SQLIdentity || parameter.Value.GetType() == typeof(Guid);
                 case ManagementAction.Delete: // Delete action specific
-                    return parameter.Type == ManagementPropertyType.Identity;
-                case ManagementAction.Alter: // Update action spcific
-                    return parameter.Type != ManagementPropertyType.Identity;
+                    return parameter.Type == ManagementPropertyType.SQLIdentity;
+                case ManagementAction.Update: // Update action spcific
+                    return parameter.Type != ManagementPropertyType.SQLIdentity;
                 default: // Any parameter
                     return true;
             }

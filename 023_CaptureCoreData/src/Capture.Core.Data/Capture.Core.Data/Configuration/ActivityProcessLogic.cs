@@ -410,7 +410,7 @@ namespace Capture.Core.Data.Configuration
 
                 // Check for associated scheduled jobs
                 string activityProcessName = $"%$activityProcessName='{domainActivityProcess.Name}'%";
-                var jobsAssociatedWithActivityProcess = ScheduledJobLogic.Get(cluster, new ApiParameter<JobScript>(), new ApiParameter<Guid?>(), new ApiParameter<JobSchedule>(), new ApiParameter<Guid?>(), new ApiParameter<Guid?>(), new ApiParameter<ParameterList>(), new ApiParameter<string>(activityProcessName), new ApiParameter<Capture.Core.Data.Contracts.Jobs.JobType?>(), null, null);
+                var jobsAssociatedWithActivityProcess = ScheduledJobLogic.Get(cluster, new ApiParameter<Api.Jobs.JobScript>(), new ApiParameter<Guid?>(), new ApiParameter<Api.Jobs.JobSchedule>(), new ApiParameter<Guid?>(), new ApiParameter<Guid?>(), new ApiParameter<ParameterList>(), new ApiParameter<string>(activityProcessName), new ApiParameter<Capture.Core.Data.Contracts.Jobs.JobType?>(), null, null);
                 apiReturn.AppendOutputRecords(jobsAssociatedWithActivityProcess.OutputRecords);
 
                 if (jobsAssociatedWithActivityProcess.HasErrors())

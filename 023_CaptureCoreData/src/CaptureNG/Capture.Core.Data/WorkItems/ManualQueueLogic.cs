@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Capture.Core.Data.Contracts.Access;
 using Capture.Core.Data.Contracts.Configuration;
+using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.GenerationAttributes.Class;

@@ -31,7 +31,7 @@ namespace Capture.Core.Data.Configuration
             ApiParameter<Guid> activityDefinitionId,
             ApiParameter<string> activityParameters,
             ApiParameter<string> routingExpression,
-            ApiParameter<string> metaData)
+            ApiParameter<string> metaData = null)
         {
             ApiReturn<ApiActivity> apiReturn = new ApiReturn<ApiActivity>();
 
@@ -176,8 +176,8 @@ namespace Capture.Core.Data.Configuration
             [Pipeline]
             [ParamSet("ById")]
             ApiParameter<Guid?> activityProcessId,
-            ApiParameter<string> name,
-            ApiParameter<Guid?> activityId)
+            ApiParameter<string> name = null,
+            ApiParameter<Guid?> activityId = null)
         {
             ApiReturn<ApiActivity[]> apiReturn = new ApiReturn<ApiActivity[]>();
 
@@ -260,11 +260,11 @@ namespace Capture.Core.Data.Configuration
             ApiParameter<Guid?> activityId,
             ApiParameter<Guid?> positiveNextActivity,
             ApiParameter<Guid?> negativeNextActivity,
-            ApiParameter<Guid?> activityDefinitionId,
-            ApiParameter<short?> retryCount,
-            ApiParameter<string> metaData,
-            ApiParameter<string> activityParameters,
-            ApiParameter<string> routingExpression)
+            ApiParameter<Guid?> activityDefinitionId = null,
+            ApiParameter<short?> retryCount = null,
+            ApiParameter<string> metaData = null,
+            ApiParameter<string> activityParameters = null,
+            ApiParameter<string> routingExpression = null)
         {
             ApiReturn<ApiActivity> apiReturn = new ApiReturn<ApiActivity>();
 

@@ -92,7 +92,7 @@ namespace Capture.Core.Data.Jobs
                 jobScheduleIdPtr = jobScheduleIdPtr ?? jobSchedulePtr.Id;
                 var jobScheduleInternal = clusterPtr.JobSchedules.SingleOrDefault(js => js.ID == jobScheduleIdPtr) as JobSchedule;
                 var ownerId = specifiedIdPtr ?? Guid.Empty;
-                var jobScheduleDailyInternal = new JobScheduleDaily(clusterPtr, startTimePtr.Value, endTimePtr.Value, overlappingTime: false, ownerJobScheduleId: jobScheduleInternal.ID, specifiedId: ownerId);
+                var jobScheduleDailyInternal = new JobScheduleDaily(clusterPtr, startTimePtr.Value, endTimePtr.Value, deleted: false, parentJobScheduleId: jobScheduleInternal.ID, id: ownerId);
                 
                 // save the schedule
                 jobScheduleDailyInternal.AddToDB();

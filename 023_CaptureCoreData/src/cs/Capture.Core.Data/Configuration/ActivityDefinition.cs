@@ -12,7 +12,6 @@ using System.Runtime.Serialization;
 using Capture.Core.Data.Api.Configuration;
 using ActivityDefinitionApi = Capture.Core.Data.Api.Configuration.ActivityDefinition;
 using Capture.Core.Data.Access;
-using QueueScope = Capture.Core.Data.Contracts.Configuration.QueueScope;
 using Capture.Core.Data.Contracts;
 using System.Linq.Expressions;
 

@@ -5,7 +5,6 @@ using ApiGenerator.Contracts.GenerationAttributes.Class;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.Objects;
-using Cluster = Capture.Core.Data.Api.WorkingFormat.Cluster;
 using Capture.Core.Data.Contracts.Configuration;
 
 namespace Capture.Core.Data.Configuration

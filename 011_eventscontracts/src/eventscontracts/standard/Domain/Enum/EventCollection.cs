@@ -8,6 +8,10 @@ namespace EVVIVO.Events.Contracts.Domain.Enum
         LongTerm = 1,
         WorkItem = 2,
         Events = 3,
-        KWorkItem = 4
+        KWorkItem = 4,
+        Processing = 5,
+        METRIC_EVENTS = 6,
+        MANAGEMENT_EVENTS = 7,
+        BATCH_EVENTS = 8
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Capture.Core.Data.Access;
-using Capture.Core.Data.Configuration.Workers;
 using Capture.Core.Data.Contracts.Configuration;
 using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Class;

@@ -1,11 +1,11 @@
 using Capture.Core.Data.Api.Configuration;
 using Capture.Core.Data.Api.Jobs;
 using Capture.Core.Data.Configuration;
-using Capture.Core.Data.Contracts.Auditing;
 using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.Jobs;
 using Capture.Core.Data.Jobs;
 using Capture.Core.Utility;
+using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
@@ -13,10 +13,7 @@ using ApiGenerator.Contracts.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Capture.Core.Data.Logging;
-using Capture.Core.Data.Auditing;
 using EVVIVO.Logging.Contracts;
-using Capture.Core.Data.Contracts.Logging;
 
 
 namespace Capture.Core.Data.Jobs

@@ -146,7 +146,7 @@ namespace Capture.Core.Data.Configuration
         /// <param name="serviceName">The service name.</param>
         /// <returns>The matching Worker.</returns>
         [ApiMethod(Verb = "Get", Noun = "Worker"), DefaultParamSet(ParamSet = "None")]
-        public static ApiReturn<Api.Configuration.Worker[]> Get([SessionInject] ApiParameter<ICluster> cluster, ApiParameter<int?> workerId,
+        public static ApiReturn<Api.Configuration.Worker[]> Get([SessionInject] ApiParameter<ICluster> cluster, ApiParameter<int?> workerId = null,
             ApiParameter<string> machineName = null, ApiParameter<string> serviceName = null)
         {
             var ret = new ApiReturn<Api.Configuration.Worker[]>();
@@ -351,7 +351,7 @@ namespace Capture.Core.Data.Configuration
 
             if ((worker == null) && (workerId != null))
             {
-                worker = Get(cluster.Payload, workerId.Payload, null, null).Payload.FirstOrDefault();
+                worker = Get(cluster, workerId.Payload, null, null).Payload.FirstOrDefault();
             }
 
             if (worker == null)
@@ -383,7 +383,7 @@ namespace Capture.Core.Data.Configuration
 
             if ((worker == null) && (workerId != null))
             {
-                worker = Get(cluster.Payload, workerId.Payload, null, null).Payload.FirstOrDefault();
+                worker = Get(cluster, workerId.Payload, null, null).Payload.FirstOrDefault();
             }
 
             if (worker == null)

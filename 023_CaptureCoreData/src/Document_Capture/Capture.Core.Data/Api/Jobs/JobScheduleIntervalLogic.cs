@@ -9,7 +9,6 @@ using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
 using ApiGenerator.Contracts.Objects;
 
-using Capture.Core.Data.Management;
 using Capture.Core.Utility;
 #endregion Using Statements
 

@@ -163,7 +163,7 @@ namespace Capture.Core.Data.WorkItems
                      { "Message", e.Message },
                      { "StackTrace", e.StackTrace }
                  };
-                CoreLogger.WriteLog(LoggingLevel.ERROR, props);
+                CoreLogger.WriteLog(LoggingLevel.Error, props);
             }
             return rtn;
         }
@@ -444,7 +444,7 @@ namespace Capture.Core.Data.WorkItems
 
                 var internalCompBatch = Api.WorkItems.Batch.ConvertToIBatch(clusterPointer, batchPointer);
 
-                var relatedTansactions = Capture.Core.DataLayer.WorkQueueLogic.Search(cluster: cluster, workerId: batchPointer.Id).Payload.Item1;
+                var relatedTansactions = Capture.Core.DataLayer.WorkQueueLogic.Search(cluster: cluster, itemId: batchPointer.Id).Payload.Item1;
                 
                 foreach (var relatedTansaction in relatedTansactions)
                 {

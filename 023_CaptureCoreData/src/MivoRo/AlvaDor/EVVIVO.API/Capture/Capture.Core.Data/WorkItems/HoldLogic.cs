@@ -7,7 +7,6 @@ using ApiGenerator.Contracts.GenerationAttributes;
 using ApiGenerator.Contracts.GenerationAttributes.Class;
 using ApiGenerator.Contracts.GenerationAttributes.Method;
 using ApiGenerator.Contracts.GenerationAttributes.Parameter;
-using ApiGenerator.Contracts.Helpers;
 using ApiGenerator.Contracts.Objects;
 using System;
 using System.Linq;
@@ -180,7 +179,7 @@ namespace Capture.Core.Data.WorkItems
                 }
 
                 BatchLogic.Save(cluster, batchValue);
-                BatchLogic.Set(cluster, batchValue, batchValue.Status, batchHoldId: batchValue.HoldId, batchHoldStatus: batchValue.HoldStatus);
+                BatchLogic.Set(cluster, batchValue, batchValue.Status, holdId: batchValue.HoldId, holdStatus: batchValue.HoldStatus);
                 var ibatch = Api.WorkItems.Batch.ConvertToIBatch(clusterValue, batchValue);
                 var workItem = (IWorkItem)ibatch;
                 var activityId = workItem.Activity == null ? Guid.Empty : workItem.Activity.ID;
