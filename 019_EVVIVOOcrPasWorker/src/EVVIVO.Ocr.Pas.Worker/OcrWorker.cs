@@ -56,18 +56,24 @@ namespace EVVIVO.Ocr.Pas.Worker
                     }
 
                     System.Threading.Thread.Sleep(200);
-                    isManagerAlive = isManagerAlive || Directory.GetFiles(PIPE_FILE_NAME).Contains(@"\\.\pipe\OcrWorkPipe");
+                    isManagerAlive = isManagerAlive || ManagerPipeExists();
                     if (isManagerAlive)
                     {
                         isTimeToDie = true;
                     }
                 }
-                System.Console.WriteLine("Worker dying because no server pipe found... " + Directory.GetFiles(PIPE_FILE_NAME).Contains(@"\\.\pipe\OcrWorkPipe").ToString());
+                System.Console.WriteLine("Worker dying because no server pipe found... " + ManagerPipeExists().ToString());
             }
             catch (Exception e)
             {
                 Console.WriteLine(e);
             }
+        }
+        bool ManagerPipeExists()
+        {
+            string pipeName = OcrWork.OCR_WORK_PIPE_NAME + Name;
+            return Environment.OSVersion.Platform == PlatformID.Unix ? File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + pipeName))
+                : Directory.GetFiles(PIPE_FILE_NAME).Contains(PIPE_FILE_NAME + pipeName);
         }
         public void SetKeepAlive(bool keepAlive)
         {
@@ -94,7 +100,7 @@ namespace EVVIVO.Ocr.Pas.Worker
                 }
                 catch (TimeoutException)
                 {
-                    isManagerAlive = Directory.GetFiles(PIPE_FILE_NAME).Contains(@"\\.\pipe\OcrWorkPipe");
+                    isManagerAlive = ManagerPipeExists();
                 }
                 catch (IOException)
                 {

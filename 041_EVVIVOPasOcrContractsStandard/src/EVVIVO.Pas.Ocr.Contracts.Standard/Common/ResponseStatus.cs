@@ -5,10 +5,13 @@ namespace EVVIVO.Pas.Ocr.Contracts
         public enum Status
         {
             OK,
-            ERROR
+            ERROR,
+            Failed = ERROR
         };
 
+        [Newtonsoft.Json.JsonProperty]
         private Status Stat;
+        [Newtonsoft.Json.JsonProperty]
         private string Message;
 
         public ResponseStatus(Status status, string message = null)
