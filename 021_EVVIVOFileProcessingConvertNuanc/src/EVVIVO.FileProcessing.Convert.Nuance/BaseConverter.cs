@@ -1,9 +1,7 @@
 using EVVIVO.FileProcessing.Common.Configuration;
 using EVVIVO.FileProcessing.Common.Configuration.Builders;
 using EVVIVO.FileProcessing.Common.Configuration.Values;
-using EVVIVO.FileProcessing.Common.Exceptions;
 using EVVIVO.FileProcessing.Common.FileTypes;
-using EVVIVO.FileProcessing.Common.Interfaces;
 using EVVIVO.Nuance;
 using Kofax.OmniPageCSDK.ArgTypes;
 using Kofax.OmniPageCSDK.Objects;

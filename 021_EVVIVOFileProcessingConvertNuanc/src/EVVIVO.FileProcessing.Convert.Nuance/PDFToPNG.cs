@@ -1,6 +1,5 @@
 using EVVIVO.FileProcessing.Common.Configuration;
 using EVVIVO.FileProcessing.Common.Configuration.Values;
-using EVVIVO.FileProcessing.Common.Exceptions;
 using EVVIVO.FileProcessing.Common.FileTypes;
 using Kofax.OmniPageCSDK.ArgTypes;
 using Kofax.OmniPageCSDK.Objects;

@@ -7,6 +7,7 @@ namespace EVVIVO.FileProcessing.Convert.Common
         Rle,
         LZW,
         None,
-        JPEG
+        JPEG,
+        JBIG
     }
 }

@@ -24,17 +24,17 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
             var compression = (FileCompression)Enum.Parse(typeof(FileCompression), convertParameters.StringParameters.First(p => p.Name == "Compression").Value);
             var configureOutputFiles = convertParameters.BooleanParameters.First(p => p.Name == "ConfigureFiles").Value;
 
-            if (compression.Equals(FileCompression.CCITT))
+            if (compression.Equals(FileCompression.CCITT4))
                 return IMF_FORMAT.IMF_TIF_G4;
-            else if (compression.Equals(FileCompression.PACK_BITS))
+            else if (compression.Equals(FileCompression.Rle))
                 return IMF_FORMAT.IMF_TIF_PACKBITS;
-            if (compression.Equals(FileCompression.NONE))
+            if (compression.Equals(FileCompression.None))
                 return IMF_FORMAT.IMF_TIF_NOCOMPR;
-            else if (compression.Equals(FileCompression.JPG))
+            else if (compression.Equals(FileCompression.JPEG))
                 return IMF_FORMAT.IMF_TIF_JPEG;
             else if (compression.Equals(FileCompression.JBIG))
                 return IMF_FORMAT.IMF_TIF_JBIG;
-            else if (compression.Equals(FileCompression.TIF_LZW))
+            else if (compression.Equals(FileCompression.LZW))
                 return IMF_FORMAT.IMF_TIF_LZW_TIFF;
             throw new ArgumentException($"Found unknown compression type: {compression}");
         }
@@ -47,7 +47,7 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
 
             SettingCollection settings = new SettingCollection();
 
-            if (compression.Equals(FileCompression.JPG))
+            if (compression.Equals(FileCompression.JPEG))
             {
                 var quality = convertParameters.IntegerParameters.First(p => p.Name == "JpegQuality").Value;
                 settings["Kernel.Imf.JPG.Quality"].IntValue = quality;

@@ -5,9 +5,9 @@ using System.Linq;
 
 namespace EVVIVO.FileProcessing.Convert.Nuance
 {
-    internal class Utility
+    internal static class Utility
     {
-        public static IEnumerable<Stream> GetStreamCollection(IEnumerable<IFileType> files)
+        public static IEnumerable<Stream> GetStreamCollection(this IEnumerable<IFileType> files)
         {
             return files.Select(x => x.GetStream());
         }
