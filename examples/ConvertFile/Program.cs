@@ -18,8 +18,9 @@ namespace ConvertFile
                 Console.Error.WriteLine("usage: ConvertFile <input file> <output MIME type> <output folder>");
                 return 2;
             }
-            // The OmniPage stand-in is unlicensed until its test-only switch is set; no licence key exists.
+            // The OmniPage and Aspose stand-ins are unlicensed until their test-only switches are set; no licence key exists.
             Kofax.OmniPageCSDK.Objects.Engine.SetLicensedForTesting();
+            Aspose.Licensing.SetLicensedForTesting();
 
             var locator = new FileTypeLocator();
             var inputMimeType = locator.GetMimeTypeFromName(args[0]);

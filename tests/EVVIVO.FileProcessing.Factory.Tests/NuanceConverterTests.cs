@@ -21,7 +21,9 @@ namespace EVVIVO.FileProcessing.Factory.Tests
 
         public NuanceConverterTests()
         {
+            // every lookup by MIME type builds the converters of both plug-ins
             Engine.SetLicensedForTesting();
+            Aspose.Licensing.SetLicensedForTesting();
             _factory = new FileProcessingFactory(AppDomain.CurrentDomain.BaseDirectory);
         }
 
@@ -41,8 +43,8 @@ namespace EVVIVO.FileProcessing.Factory.Tests
         [Fact]
         public void TypesThatNoPluginServesAreRefused()
         {
-            Assert.Null(_factory.GetConverterByName("application/msword", "image/png"));
-            Assert.Throws<ComponentNotRegisteredException>(() => _factory.GetConverter<IDOCFileType, IPNGFileType>());
+            Assert.Null(_factory.GetConverterByName("image/png", "application/msword"));
+            Assert.Throws<ComponentNotRegisteredException>(() => _factory.GetConverter<IXPSFileType, IPDFFileType>());
         }
 
         [Fact]
@@ -139,34 +141,7 @@ namespace EVVIVO.FileProcessing.Factory.Tests
         [Fact]
         public void UnlicensedEngineGivesItsLicensingError()
         {
-            // The licence state lasts for the process: a fresh application domain starts unlicensed.
-            var domain = AppDomain.CreateDomain("unlicensed", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                var probe = (UnlicensedProbe)domain.CreateInstanceAndUnwrap(typeof(UnlicensedProbe).Assembly.FullName, typeof(UnlicensedProbe).FullName);
-                Assert.Contains("LicensingException: The OmniPage engine is not licensed", probe.ConvertPdf(AppDomain.CurrentDomain.BaseDirectory));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        public class UnlicensedProbe : MarshalByRefObject
-        {
-            public string ConvertPdf(string pluginPath)
-            {
-                try
-                {
-                    using (var factory = new FileProcessingFactory(pluginPath))
-                        factory.GetConverterByName("application/pdf", "image/png");
-                    return "converted";
-                }
-                catch (Exception e)
-                {
-                    return e.ToString();
-                }
-            }
+            Assert.Contains("LicensingException: The OmniPage engine is not licensed", UnlicensedProbe.ErrorOfLookup("application/pdf", "image/png", false, true));
         }
 
         /// <summary>A two-page PDF of 288 x 144 pt pages, or a three-page TIFF of 300 x 150 px pages.</summary>

@@ -1,6 +1,5 @@
 using Aspose.Cells;
 using Aspose.Words;
-using Aspose.Words.Saving;
 using EVVIVO.FileProcessing.Convert.Common;
 using System;
 using System.Collections.Generic;
@@ -129,10 +128,10 @@ namespace EVVIVO.FileProcessing.Convert.Aspose
                 case FileCompression.None:
                     saveCompression = (Int32)EncoderValue.CompressionCCITT4;
                     break;
-                case FileCompression.FAX3:
+                case FileCompression.CCITT3:
                     saveCompression = (Int32)EncoderValue.CompressionCCITT3;
                     break;
-                case FileCompression.FAX4:
+                case FileCompression.CCITT4:
                 case FileCompression.LZW:
                     saveCompression = (Int32)EncoderValue.CompressionLZW;
                     break;

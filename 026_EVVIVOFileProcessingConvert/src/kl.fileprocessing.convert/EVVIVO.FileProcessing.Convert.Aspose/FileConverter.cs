@@ -3,7 +3,6 @@ using Aspose.Words;
 using Aspose.Words.Rendering;
 using EVVIVO.FileProcessing.Common.Configuration;
 using EVVIVO.FileProcessing.Common.Configuration.Builders;
-using EVVIVO.FileProcessing.Common.Configuration.Definitions;
 using EVVIVO.FileProcessing.Common.Configuration.Values;
 using EVVIVO.FileProcessing.Common.FileTypes;
 using EVVIVO.FileProcessing.Convert.Common;
@@ -16,7 +15,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Aspose.Words.Drawing;
 using System.Collections;
 
 namespace EVVIVO.FileProcessing.Convert.Aspose

@@ -217,7 +217,7 @@ using EVVIVO.FileProcessing.Convert.Common;
                     /// pipeline.  This will improve performance as the JPEGs would previously
                     /// convert to PNG, if the compression came out as JPEG.
 
-                    if (fileCompression == FileCompression.Jpeg)
+                    if (fileCompression == FileCompression.JPEG)
                     {
                         option.ImageType = global::Aspose.Cells.Drawing.ImageType.Jpeg;
                         option.Quality = convertParameters.IntegerParameters.First(p => p.Name == "JpegQuality").Value;
@@ -243,12 +243,12 @@ using EVVIVO.FileProcessing.Convert.Common;
             {
                 switch (fileCompression)
                 {
-                    case FileCompression.Ccitt3: return global::Aspose.Cells.Rendering.TiffCompression.CompressionCCITT3;
-                    case FileCompression.Ccitt4: return global::Aspose.Cells.Rendering.TiffCompression.CompressionCCITT4;
-                    case FileCompression.Lzw: return global::Aspose.Cells.Rendering.TiffCompression.CompressionLZW;
+                    case FileCompression.CCITT3: return global::Aspose.Cells.Rendering.TiffCompression.CompressionCCITT3;
+                    case FileCompression.CCITT4: return global::Aspose.Cells.Rendering.TiffCompression.CompressionCCITT4;
+                    case FileCompression.LZW: return global::Aspose.Cells.Rendering.TiffCompression.CompressionLZW;
                     case FileCompression.Rle: return global::Aspose.Cells.Rendering.TiffCompression.CompressionRle;
                     case FileCompression.None: return global::Aspose.Cells.Rendering.TiffCompression.CompressionNone;
-                    case FileCompression.Jpeg: return global::Aspose.Cells.Rendering.TiffCompression.CompressionNone;
+                    case FileCompression.JPEG: return global::Aspose.Cells.Rendering.TiffCompression.CompressionNone;
                 }
                 return global::Aspose.Cells.Rendering.TiffCompression.CompressionNone;
             }

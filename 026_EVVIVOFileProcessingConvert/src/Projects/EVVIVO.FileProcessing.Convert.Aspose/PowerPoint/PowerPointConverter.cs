@@ -36,7 +36,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.PowerPoint
             {
                 try
                 {
-                    License.SetLicense(new MemoryStream(Properties.Resources.Aspose_Total));
+                    License.SetLicense(new MemoryStream(Resources.Aspose_Total));
                 }
                 catch (NullReferenceException ex)
                 {

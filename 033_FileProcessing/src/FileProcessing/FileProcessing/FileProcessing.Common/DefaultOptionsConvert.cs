@@ -19,7 +19,7 @@ namespace EVVIVO.FileProcessing.Convert.Common {
         public const string ResultingColumnNames = "resultingcolumnnames";
         public const string CloseStream = "CloseStream";
 
-        public static IConfigurationBuilder GetDefaultConvertToTIFFOptions(IConfigurationBuilder builder, bool requireConfig = false) {
+        public static IConfigurationBuilder GetDefaultConvertToTIFFOptions(this IConfigurationBuilder builder, bool requireConfig = false) {
             builder.AddIntegerConfigSetting(ColorDepthName)
                 .WithDefaultValue(24);
 

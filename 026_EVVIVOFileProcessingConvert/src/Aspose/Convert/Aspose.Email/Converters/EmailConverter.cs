@@ -1,6 +1,5 @@
 using Aspose.Email;
 using Aspose.Email.Mapi;
-using Aspose.Email.Storage.Pst;
 using EVVIVO.FileProcessing.Common;
 using EVVIVO.FileProcessing.Common.Configuration;
 using EVVIVO.FileProcessing.Common.Configuration.Values;
@@ -99,7 +98,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
             {
                 using (var message = MapiMessage.Load(stream, GetOptions()))
                 {
-                    if (attachmentOption != EmailAttachment.OnlyAttachments)
+                    if (attachmentOption != EmailAttachment.AttachmentsOnly)
                     {
                         var msgStream = new MemoryStream();
                         message.Save(msgStream, SaveOptions.DefaultMhtml);
@@ -113,7 +112,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
                     }
 
                     //extract attachments
-                    if (attachmentOption != EmailAttachment.Ignore)
+                    if (attachmentOption != EmailAttachment.MessageOnly)
                         GetAttachments(message, attachmentOption, ref preparedStreams);
                 }
             }
@@ -146,7 +145,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
             {
                 using (var message = MapiMessage.Load(stream, GetOptions()))
                 {
-                    if (attachmentOption != EmailAttachment.OnlyAttachments)
+                    if (attachmentOption != EmailAttachment.AttachmentsOnly)
                     {
                         var msgStream = new MemoryStream();
                         message.Save(msgStream, SaveOptions.DefaultMhtml);
@@ -160,7 +159,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
                     }
 
                     //extract attachments
-                    if (attachmentOption != EmailAttachment.Ignore)
+                    if (attachmentOption != EmailAttachment.MessageOnly)
                         GetAttachments(message, attachmentOption, ref preparedStreams);
                 }
             }
@@ -336,7 +335,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
         {
             var builder = Builder.GetDefaultConvertToTIFFOptions(false);
             builder.AddStringConfigSetting("PagesToConvertJson").WithDefaultValue(null);
-            builder.AddEnumConfigSetting<EmailAttachment>(Attachment).WithDefaultValue(EmailAttachment.Ignore.ToString());
+            builder.AddEnumConfigSetting<EmailAttachment>(Attachment).WithDefaultValue(EmailAttachment.MessageOnly.ToString());
 
             return builder.BuildConfigDefinition();
         }
