@@ -1,0 +1,9 @@
+namespace ScreenShot.Contracts
+{
+    public interface IWindow
+    {
+        nint Handle { get; set; }
+        string Name { get; set; }
+        string Icon { get; set; }
+    }
+}
