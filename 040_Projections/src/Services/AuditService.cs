@@ -1,6 +1,7 @@
 using Audit.CYRIRIO.Domain.Projections;
 using Audit.CYRIRIO.Domain.Services;
 using Audit.CYRIRIO.Utilities;
+using CYRIRIO.Systems.Nodes.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Events;
 using CYRIRIO.Systems.Nodes.Domain.Nodes;
 using CYRIRIO.Systems.Nodes.Utilities;
@@ -42,7 +43,7 @@ namespace Audit.CYRIRIO.Services
 
             NodeState state = await system.NodeSystem.GetCurrentStateAsync();
 
-            var found = state.Node.GetChildrenOfNodeType(Constants.Audit.NodeType).Any(n => n.NodeId == auditId);
+            var found = state.Node.FindNode(auditId)?.GetChildrenOfNodeType(Constants.Audit.NodeType).Any() == true;
 
             if (found) 
             {

@@ -43,7 +43,7 @@ namespace CYRIRIO.Systems.Nodes.Stores.Sqlite.Storage.Operations
             using (var cmd = connection.CreateCommand())
             {
                 cmd.CommandText = string.Format("PRAGMA table_info({0})", tableName);
-                var rdr = cmd.ExecuteReader();
+                using var rdr = cmd.ExecuteReader();
 
                 int ixName = rdr.GetOrdinal("Name");
 

@@ -15,7 +15,7 @@ namespace CYRIRIO.Systems.Nodes.Stores.Sqlite.Storage.Utilities
                 cmd.CommandText = string.Format("PRAGMA table_info({0})", tableName);
                 cmd.Transaction = transaction;
 
-                var r = cmd.ExecuteReader();
+                using var r = cmd.ExecuteReader();
                 int ixName = r.GetOrdinal("Name");
                 while (r.Read())
                 {

@@ -1,5 +1,5 @@
 using CYRIRIO.Stores.Sqlite.Storage.Operations.Read;
-using CYRIRIO.Systems.Binary.Storage.Tables;
+using static CYRIRIO.Systems.Binary.Storage.Tables;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

@@ -1,6 +1,6 @@
 using CYRIRIO.Stores.Sqlite.Storage.Operations;
 using System.Data.SQLite;
-using CYRIRIO.Systems.Binary.Storage.Tables;
+using static CYRIRIO.Systems.Binary.Storage.Tables;
 
 namespace CYRIRIO.Systems.Binary.Stores.Sqlite.Storage.Operations.Write
 {

@@ -2,7 +2,7 @@ using CYRIRIO.Stores.Sqlite.Storage.Operations;
 using System.Data.SQLite;
 using System.Runtime.ExceptionServices;
 using CYRIRIO.Common.Contracts;
-using CYRIRIO.Systems.Binary.Storage.Tables;
+using static CYRIRIO.Systems.Binary.Storage.Tables;
 using CYRIRIO.Stores.Sqlite.Utilities;
 using Newtonsoft.Json;
 using CYRIRIO.Systems.Binary.Stores.Sqlite.Storage.Operations.Read;

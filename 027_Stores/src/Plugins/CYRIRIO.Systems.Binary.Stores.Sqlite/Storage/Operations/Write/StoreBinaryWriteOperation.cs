@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Runtime.ExceptionServices;
 using System.IO;
 using CYRIRIO.Common.Contracts;
-using CYRIRIO.Systems.Binary.Storage.Tables;
+using static CYRIRIO.Systems.Binary.Storage.Tables;
 using CYRIRIO.Stores.Sqlite.Utilities;
 using Newtonsoft.Json;
 using CYRIRIO.Systems.Binary.Stores.Sqlite.Storage.Operations.Read;

@@ -1,7 +1,7 @@
 using CYRIRIO.Stores.Sqlite.Storage.Operations.Read;
 using CYRIRIO.Stores.Sqlite.Utilities;
 using CYRIRIO.Systems.Nodes.Domain.Events;
-using CYRIRIO.Systems.Nodes.Storage.Tables;
+using static CYRIRIO.Systems.Nodes.Storage.Tables;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

@@ -1,5 +1,5 @@
 using CYRIRIO.Stores.Sqlite.Storage.Operations.Read;
-using CYRIRIO.Systems.Nodes.Storage.Tables;
+using static CYRIRIO.Systems.Nodes.Storage.Tables;
 using System;
 using System.Data.SQLite;
 using System.Threading.Tasks;
