@@ -21,7 +21,7 @@ namespace CYRIRIO.SystemsLayer.Tests
     /// </summary>
     public sealed class SystemsHost : IDisposable
     {
-        public SystemsHost(IBlobConnectionStringManager blobConnectionStrings = null)
+        public SystemsHost(IBlobConnectionStringManager blobConnectionStrings = null, Action<ContainerBuilder, string> register = null)
         {
             Folder = Path.Combine(Path.GetTempPath(), "cyririo-tests", Guid.NewGuid().ToString("N"));
             var builder = new ContainerBuilder();
@@ -39,6 +39,7 @@ namespace CYRIRIO.SystemsLayer.Tests
             builder.RegisterType<CYRIRIOEnvironment>().As<IMAHEnvironment>().SingleInstance();
             builder.Register(c => new SqliteMAHContainerCache(Path.Combine(Folder, "cache"), "Cache", c.Resolve<IMAHEnvironment>())).As<IMAHContainerCache>().SingleInstance();
             builder.Register(c => new SqliteMAHContainerCache(Path.Combine(Folder, "authority"), "Authority", c.Resolve<IMAHEnvironment>())).As<IMAHContainerCache>().SingleInstance();
+            register?.Invoke(builder, Folder);
             Container = builder.Build();
         }
 

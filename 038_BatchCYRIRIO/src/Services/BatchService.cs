@@ -1,7 +1,5 @@
 using Batch.CYRIRIO.Domain.Projections;
-using Batch.CYRIRIO.Domain.Queries;
 using Batch.CYRIRIO.Domain.Services;
-using Batch.CYRIRIO.External.Common;
 using Batch.CYRIRIO.Utilities.Projections;
 using CYRIRIO.Systems.Binary;
 using CYRIRIO.Systems.Binary.Domain;
@@ -10,17 +8,13 @@ using CYRIRIO.Systems.Nodes.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Nodes;
 using CYRIRIO.Systems.Nodes.Domain.Events;
 using CYRIRIO.Systems.Nodes.Domain.Services;
-using CYRIRIO.Systems.Nodes.Operations;
 using CYRIRIO.Systems.Nodes.Utilities;
-using CYRIRIO.ThreadLocking;
-using CYRIRIO.Systems.Nodes.Events;
 using CYRIRIO.SystemsLayer.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using Batch.CYRIRIO.Domain.Commands;
 using CYRIRIO.Systems.Nodes;
 using CYRIRIO.SystemsLayer;
 using CYRIRIO.Systems.Nodes.Domain.Builders;
@@ -84,36 +78,36 @@ namespace Batch.CYRIRIO.Services
                     nextPageIndex++;
 
 
-                    var pageFiles = pageNode.GetChildrenOfNodeType(NodeTypes.PageFile);
+                    var pageFiles = pageNode.GetChildrenOfNodeType("PAGEFILE");
                     foreach (var file in pageFiles)
                     {
-                        var binaryInfo = file.GetBinaryInfo();
+                        var binaryInfo = await _copyBinaryInfoAsync(bs, file.ToPageFileProjection(state).LocationHash, file.NodeId);
                         binaryInfos.Add(binaryInfo);
                         var extension = Path.GetExtension(binaryInfo.FileNameHint);
 
-                        string pageFileType = file.GetProperty("Key_PageFileType");
+                        var pageFileType = (PageFileType)file.Properties.GetIntegerPropertyValue("Key_PageFileType");
                         eventBuilder = eventBuilder.AddPageFileOperations(pageId, binaryInfo, extension, pageFileType);
                     }
 
-                    var metadataNodes = pageNode.GetChildrenOfNodeType(NodeTypes.PageMetadata);
+                    var metadataNodes = pageNode.GetChildrenOfNodeType("PAGE_METADATA");
                     if (metadataNodes.Any())
-                        eventBuilder = eventBuilder.AddPageMetadataOperations(pageId, metadataNodes.Select(x => (x.GetProperty("Key_MetaKey"), x.GetProperty($"{state.GetTypeSchema(NodeTypes.PageMetadata)}_Value"))));
+                        eventBuilder = eventBuilder.CopyChildNodes(pageNode, pageId, "PAGE_METADATA");
 
                 }
 
                 foreach (var file in documentFileNodes)
                 {
-                    var binaryInfo = file.GetBinaryInfo();
+                    var binaryInfo = await _copyBinaryInfoAsync(bs, file.ToDocumentFileProjection(state).LocationHash, file.NodeId);
                     binaryInfos.Add(binaryInfo);
                     var extension = Path.GetExtension(binaryInfo.FileNameHint);
-                        string documentFileType = file.GetProperty("Key_DocumentFileType");
+                        var documentFileType = (DocumentFileType)file.Properties.GetIntegerPropertyValue("Key_DocumentFileType");
 
-                    eventBuilder = eventBuilder.AddDocumentFileOperations(newDocumentId, binaryInfo, extension, documentFileType);
+                    eventBuilder = eventBuilder.AddDocumentFileNodes(newDocumentId, binaryInfo, extension, documentFileType);
                 }
 
-                var metadataNode = sourceDocumentNode.GetChildrenOfNodeType(NodeTypes.DocumentMetadata);
+                var metadataNode = sourceDocumentNode.GetChildrenOfNodeType("DOCUMENT_METADATA");
                 if (metadataNode.Any())
-                    eventBuilder = eventBuilder.AddDocumentMetadataOperations(newDocumentId, metadataNode.Select(docMd => (docMd.GetProperty("Key_MetaKey"), docMd.GetProperty($"{state.GetTypeSchema(NodeTypes.DocumentMetadata)}_Value"))));
+                    eventBuilder = eventBuilder.CopyChildNodes(sourceDocumentNode, newDocumentId, "DOCUMENT_METADATA");
 
             });
 
@@ -167,15 +161,15 @@ namespace Batch.CYRIRIO.Services
                 if (pageFiles != null && pageFiles.Any())
                     foreach (var file in pageFiles)
                     {
-                        var binaryInfo = file.GetBinaryInfo();
+                        var binaryInfo = await _copyBinaryInfoAsync(bs, file.ToPageFileProjection(state).LocationHash, file.NodeId);
                         var extension = Path.GetExtension(binaryInfo.FileNameHint);
-                        string pageFileType = file.GetProperty("Key_PageFileType");
+                        var pageFileType = (PageFileType)file.Properties.GetIntegerPropertyValue("Key_PageFileType");
 
                         eventBuilder = eventBuilder.AddPageFileOperations(newPageId, binaryInfo, extension, pageFileType);
                     }
 
                 if (metadataNodes != null && metadataNodes.Any())
-                    eventBuilder = eventBuilder.AddPageMetadataOperations(newPageId, metadataNodes.Select(x => (x.GetProperty("Key_MetaKey"), x.GetProperty($"{state.GetTypeSchema(NodeTypes.PageMetadata)}_Value"))));
+                    eventBuilder = eventBuilder.CopyChildNodes(sourcePageNode, newPageId, "PAGE_METADATA");
 
             });
 
@@ -280,21 +274,21 @@ namespace Batch.CYRIRIO.Services
             {
                 var op = builder.CreateNewOperation(Guid.NewGuid(), opName);
                 if (batchMetadata != null)
-                    op.AddUpsertMetadataNodes(batchNode, NodeTypes.BatchMetadata, batchMetadata);
+                    op.AddUpsertMetadataNodes(batchNode, "BATCH_METADATA", batchMetadata);
                 if (docNodes != null)
                 {
                     IEnumerable<DocumentProjection> docsInBatch = ns.ToBatchProjection(batchId).Documents;
                     foreach (var (docNode, md) in docNodes)
                     {
-                        var docProj = docsInBatch.SingleOrDefault(dp => dp.Id == docNode.GetId());
+                        var docProj = docsInBatch.SingleOrDefault(dp => dp.Id == docNode.NodeId);
                         if (docProj == null)
-                            throw new Exception($"Cannot set document metadata, cannot find document with Id {docNode.GetId()}.");
-                        op.AddUpsertMetadataNodes(docNode, NodeTypes.DocumentMetadata, md);
+                            throw new Exception($"Cannot set document metadata, cannot find document with Id {docNode.NodeId}.");
+                        op.AddUpsertMetadataNodes(docNode, "DOCUMENT_METADATA", md);
                     }
                 }
                 if (pageNodes != null)
                     foreach (var (pageNode, md) in pageNodes)
-                        op.AddUpsertMetadataNodes(pageNode, NodeTypes.PageMetadata, md);
+                        op.AddUpsertMetadataNodes(pageNode, "PAGE_METADATA", md);
             });
 
             if (returnBatchProjection)

@@ -7,7 +7,6 @@ using Batch.CYRIRIO.Utilities.Projections;
 using CYRIRIO.Common.Contracts;
 using CYRIRIO.Systems.Binary;
 using CYRIRIO.Systems.Binary.Domain;
-using CYRIRIO.Systems.Binary.Domain.Commands.Extensions;
 using CYRIRIO.Systems.Binary.Domain.Services;
 using CYRIRIO.Systems.Nodes.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Builders;
@@ -16,8 +15,6 @@ using CYRIRIO.Systems.Nodes.Domain.Nodes;
 using CYRIRIO.Systems.Nodes.Domain.Properties;
 using CYRIRIO.Systems.Nodes.Utilities;
 using CYRIRIO.SystemsLayer.Domain;
-using MoreLinq.Extensions;
-using NodeBinaryIdentifierCache;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,14 +55,19 @@ namespace Batch.CYRIRIO.Services
                 extensionLst.Add(Path.GetExtension(it.FileNameHint));
             }
 
+            var nextIdx = getNextPageIndex(batchId, documentId, state);
             var completed = await system.NodeSystem.CommitChangesAsync(builder => {
                 var eb = builder.CreateNewOperation(Guid.NewGuid(), opName);
 
                 foreach (var it in lst.Select((p, idx) => new { Element = p, Index = idx }))
                 {
-                    eb.AddPageFileNodes(documentId, it.Element.PageId, it.Element.PageFileId, binaryInfoLst[it.Index].Identifier, PageFileType.Main, $".{string.Join(":", it.Element.Metadata.Select(m => m.Key + "=" + m.Value))}");
+                    if (!pageExists[it.Index] && !lst.Take(it.Index).Any(p => p.PageId == it.Element.PageId))
+                        eb.AddPageOperations(documentId, it.Element.PageId, nextIdx++, string.Empty);
 
-                    eb.AddPageFileBinaryAssignments(it.Element.PageId, it.Element.PageFileId, binaryInfoLst[it.Index], PageFileType.Main, extensionLst[it.Index]);
+                    eb.AddPageFileOperations(it.Element.PageId, binaryInfoLst[it.Index], extensionLst[it.Index], it.Element.PageFileType)
+                        .UpsertBatchFileNodes(state.Node, binaryInfoLst[it.Index], extensionLst[it.Index]);
+                    if (it.Element.MetadataToSet != null)
+                        eb.AddMetadataNodes(binaryInfoLst[it.Index].Identifier, "PAGEFILE_METADATA", it.Element.MetadataToSet);
                 }
             });
 
@@ -98,7 +100,7 @@ namespace Batch.CYRIRIO.Services
             var docPages = batchProj.Documents.Single(x => x.Id == documentId).Pages;
             var nextIdx = docPages.Any() ? docPages.Max(d => d.Index) + 1 : 1;
 
-            var targetPage = docPages.First(x => x.Id == pageId);
+            var targetPage = docPages.FirstOrDefault(x => x.Id == pageId);
             if(pageNodeExists && targetPage.PageFiles != null && targetPage.PageFiles.Any(x => x.Type == pageFileType))
             {
                 throw new Exception($"Page file binary not added to the page. The page {pageId} already has a page file with id {pageFileId}");
@@ -111,11 +113,7 @@ namespace Batch.CYRIRIO.Services
                 if (!pageNodeExists)
                     eb.AddPageOperations(documentId, pageId, nextIdx, string.Empty);
 
-                eb.AddPageFileNodes(pageId, pageFileId, binaryInfo.Identifier, pageFileType);
-
-                eb.AddPageFileBinaryAssignments(pageId, pageFileId, binaryInfo, pageFileType, extension);
-
-                eb.AddPageFastPageAssignment(documentId, pageId, pageFileId, pageFileType);
+                eb.AddPageFileOperations(pageId, binaryInfo, extension, pageFileType);
             });
 
             state = await system.NodeSystem.GetCurrentStateAsync();
@@ -251,7 +249,7 @@ namespace Batch.CYRIRIO.Services
 
 
             var documentFileNodes = fromDocumentNode.GetChildrenOfNodeType("DOCUMENTFILE");
-            var documentFiles = documentFileNodes.Select(n => n.Identifier);
+            var documentFiles = documentFileNodes.Select(n => n.NodeId);
 
             IEnumerable<Guid> pageFiles;
             if (docToMove.Pages != null)
@@ -291,7 +289,7 @@ namespace Batch.CYRIRIO.Services
                 }
                 else
                 {
-                    var sourceParams = Newtonsoft.Json.JsonConvert.DeserializeObject<CYRIRIO.Systems.Binary.BlobStorageFetchBinaryStrategy.BlobStorageFetchBinaryStrategyParameters>(binaryInfo.FetchBinaryStrategyParameters);
+                    var sourceParams = Newtonsoft.Json.JsonConvert.DeserializeObject<global::CYRIRIO.Systems.Binary.BlobStorageFetchBinaryStrategy.BlobStorageFetchBinaryStrategyParameters>(binaryInfo.FetchBinaryStrategyParameters);
                     sourceParams.BlobId = (await _copyBlobAsync(sourceParams.ConnectionStringName, fromBatchId, toBatchId, binaryInfo.Hash, binaryInfo.LengthHint ?? -1, binaryInfo.FileNameHint, binaryInfo.MimeTypeHint)).BlobId;
 
                     binaryInfo.FetchBinaryStrategyParameters = Newtonsoft.Json.JsonConvert.SerializeObject(sourceParams);
@@ -302,40 +300,33 @@ namespace Batch.CYRIRIO.Services
             var saved = await toBatchContainer.NodeSystem.CommitChangesAsync(builder => {
                     var eb = builder.CreateNewOperation(opid, opName);
                     eb.AddDocumentNodes(toBatchId, newDocId, nextIdx);
-                    foreach(var n in documentFiles)
+                    eb.CopyChildNodes(fromDocumentNode, newDocId, "DOCUMENT_METADATA");
+                    foreach(var n in documentFileNodes)
                     {
-                        eb.MoveNodeToParent(n, newDocId);
+                        var bi = bis.First(b => b.Identifier == n.NodeId);
+                        var extension = Path.GetExtension(bi.FileNameHint);
+                        eb.AddDocumentFileNodes(newDocId, bi, extension, (DocumentFileType)n.Properties.GetIntegerPropertyValue("Key_DocumentFileType"))
+                            .UpsertBatchFileNodes(toState.Node, bi, extension);
                     }
 
                     if(docToMove.Pages != null)
                     {
                         foreach (var page in docToMove.Pages)
                         {
-                            eb.MoveNodeToParent(page.Id, newDocId);
+                            // the pages keep their ids, their metadata (external files included) and their files
+                            eb.AddPageOperations(newDocId, page.Id, page.Index, page.OriginFileName);
+                            eb.CopyChildNodes(fromState.GetPageNode(fromBatchId, fromDocumentId, page.Id), page.Id, "PAGE_METADATA");
                             foreach(var f in page.PageFiles)
                             {
-                                eb.MoveNodeToParent(f.Id, page.Id);
+                                var bi = bis.First(b => b.Identifier == f.Id);
+                                eb.AddPageFileOperations(page.Id, bi, f.Extension, f.Type).UpsertBatchFileNodes(toState.Node, bi, f.Extension);
                             }
                         }
-                    }
-                    foreach (var ext in externalPages)
-                    {
-                        var externalMetadataNode = fromState.Node.GetSingleChildNodeByIdentifier(ext);
-                        var association = Newtonsoft.Json.JsonConvert.DeserializeObject<MetadataAssociation>(externalMetadataNode.Name);
-                        var metadataNode = toState.Node.GetSingleChildNodeByIdentifier(association.EnvelopeId).GetChildrenOfNodeType("EXTERNAL_METADATA_BLOCK").First(x => x.Identifier == association.PageNodeId);
-                        eb.MoveNodeToParent(ext, metadataNode.Identifier);
-                        
-                    }
-                    var k = Kvp.Create("BatchId", toBatchId.ToString()).Append(Kvp.Create("BATCH_ID", toBatchId.ToString())).Append(Kvp.Create("BATCH_DOCUMENT_ID", newDocId.ToString())).Append(Kvp.Create("DOCUMENT_ID", fromDocumentId.ToString()));
-                    foreach (var n in bis.Select(bi => bi.Identifier).Concat(externalPages))
-                    {
-                        eb.UpdateNodeProperties(n, k);
-                        
                     }
             });
 
             var savedFiles = await toBatchContainer.BinarySystem.CommitChangesAsync(builder => {
-                bis.ForEach(bi => builder.CreateNewOperation(Guid.NewGuid()).OperationFilesStored(bi, opName));
+                bis.ForEach(bi => builder.CreateNewOperation(Guid.NewGuid(), opName).StoreRemoteBinaryInfo(bi));
             });
 
             if (!saved || !savedFiles) throw new Exception("Document not added");

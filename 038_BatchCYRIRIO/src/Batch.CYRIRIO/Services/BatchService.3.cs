@@ -6,17 +6,13 @@ using CYRIRIO.Systems.Binary;
 using CYRIRIO.Systems.Binary.Domain;
 using CYRIRIO.Systems.Binary.Domain.Builders;
 using CYRIRIO.Systems.Binary.Domain.Services;
+using CYRIRIO.Systems.Binary.Strategies;
 using CYRIRIO.Systems.Nodes.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Builders;
 using CYRIRIO.Systems.Nodes.Domain.Nodes;
-using CYRIRIO.Systems.Nodes.Domain.Projections;
 using CYRIRIO.Systems.Nodes.Domain.Properties;
 using CYRIRIO.Systems.Nodes.Domain.Services;
-using CYRIRIO.Systems.Nodes.Node;
 using CYRIRIO.SystemsLayer.Domain;
-using CYRIRIO.SystemsLayer.Domain.Builders;
-using CYRIRIO.SystemsLayer.Domain.Services;
-using CYRIRIO.SystemsLayer.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -184,7 +180,7 @@ namespace Batch.CYRIRIO.Services
                 var len = str.Length;
                 var blobID = bms.GetBlobId(streamHash, batchId.ToString(), str.Length, mimeTypeHint, fileNameHint);
 
-                var result = await bms.StoreStreamAsync(connectionStringName, str, blobID, mimeTypeHint: mimeTypeHint, hashHint: streamHash).ConfigureAwait(false);
+                var result = await bms.StoreStreamAsync(connectionStringName, str, blobID, mimeType: mimeTypeHint, hash: streamHash).ConfigureAwait(false);
 
                 var blobIdentifiedWithHash = new BlobIdentifierWithInfo
                 {
@@ -234,7 +230,7 @@ namespace Batch.CYRIRIO.Services
             var success = await ns.CommitChangesAsync(asm =>
             {
                 var atBuilder = asm.CreateNewOperation(opId, operationName);
-                atBuilder.SetupStoreBinary(binaryInfo, currentState, batchId);
+                atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
             });
             return binaryInfo;
         }
@@ -316,7 +312,7 @@ namespace Batch.CYRIRIO.Services
                 foreach (var binaryInfo in binaryInfos)
                 {
                     var atBuilder = atsm.CreateNewOperation(opId, operationName);
-                    atBuilder.SetupStoreBinary(binaryInfo, currentState, batchId);
+                    atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
                 }
             });
         }
@@ -355,7 +351,7 @@ namespace Batch.CYRIRIO.Services
             var saved = await binarySystem.CommitChangesAsync(builder =>
             {
                 builder.CreateNewOperation(opId, operationName)
-                    .StoreBlobBinary(binaryIdentifier, blobIdentifier, blobIdentifier.Hash, blobIdentifier.Length, fileNameHint, mimeTypeHint);
+                    .AddBlobStorageFetchBinary(binaryIdentifier, blobIdentifier, blobIdentifier.Hash, mimeTypeHint, fileNameHint, blobIdentifier.Length, strat.HashBinaryStrategyId);
             });
 
             if (!saved)
@@ -372,7 +368,7 @@ namespace Batch.CYRIRIO.Services
             var saved = await system.CommitChangesAsync(builder =>
             {
                 builder.CreateNewOperation(opId, operationName)
-                    .StoreLocationBinary(binaryIdentifier, accessiblePath);
+                    .AddFileSystemFetchBinary(binaryIdentifier, accessiblePath);
             });
 
             if (!saved)
@@ -386,7 +382,7 @@ namespace Batch.CYRIRIO.Services
             var success = await ns.CommitChangesAsync(asm =>
             {
                 var atBuilder = asm.CreateNewOperation(opId, operationName);
-                atBuilder.SetupStoreBinary(binaryInfo, currentState, batchId);
+                atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
             });
 
             return binaryInfo;

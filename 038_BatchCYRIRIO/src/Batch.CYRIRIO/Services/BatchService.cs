@@ -9,8 +9,8 @@ using CYRIRIO.Systems.Nodes.Domain;
 using Batch.CYRIRIO.Domain.Projections;
 using static Batch.CYRIRIO.Domain.Services.IBatchService;
 using Batch.CYRIRIO.Utilities;
+using Batch.CYRIRIO.Utilities.Projections;
 using Batch.CYRIRIO.Domain;
-using Batch.CYRIRIO.Utilities.Exceptions;
 using Batch.CYRIRIO.Domain.Common;
 using Batch.CYRIRIO.Domain.Services;
 using Batch.CYRIRIO.Domain.Events;
@@ -34,7 +34,7 @@ namespace Batch.CYRIRIO.Services
 
       Guid opId = Guid.NewGuid();
 
-      state = await this.ensureBatchFilesNode(system, state);
+      state = await ensureBatchFilesNode(system, state);
       var saved = await system.NodeSystem.CommitChangesAsync
       (
         async builder =>
@@ -61,7 +61,7 @@ namespace Batch.CYRIRIO.Services
                   DocumentId = documentId,
                   GroupEventType = GroupedEventType.CreateDocument,
                   IterationEventId = Guid.NewGuid(),
-                  BinaryIdentifier = fileAdded.PageFileId.ToString(),
+                  BinaryIdentifier = fileAdded.PageFileId,
                   Extension = Path.GetExtension(fileAdded.FileNameHint),
                   Id = fileAdded.PageFileId,
                   PageId = fileAdded.PageId,
@@ -76,7 +76,7 @@ namespace Batch.CYRIRIO.Services
                 NodeId = batchId
               }
             );
-            if (fileAdded.Type == PageFileType.Ocr)
+            if (fileAdded.PageFileType == PageFileType.OCR)
             {
               builder.AddCommand
               (
@@ -122,7 +122,7 @@ namespace Batch.CYRIRIO.Services
 
       Guid opId = Guid.NewGuid();
 
-      state = await this.ensureBatchFilesNode(system, state);
+      state = await ensureBatchFilesNode(system, state);
 
       var pageIds = new List<Guid>();
       var saved = await system.NodeSystem.CommitChangesAsync
@@ -160,7 +160,7 @@ namespace Batch.CYRIRIO.Services
                   DocumentId = documentId,
                   GroupEventType = GroupedEventType.CreateDocument,
                   IterationEventId = Guid.NewGuid(),
-                  BinaryIdentifier = fileAdded.PageFileId.ToString(),
+                  BinaryIdentifier = fileAdded.PageFileId,
                   Extension = Path.GetExtension(fileAdded.FileNameHint),
                   Id = fileAdded.PageFileId,
                   PageId = finalPageId,
@@ -177,7 +177,7 @@ namespace Batch.CYRIRIO.Services
                 NodeId = batchId
               }
             );
-            if (fileAdded.Type == PageFileType.Ocr)
+            if (fileAdded.Type == PageFileType.OCR)
             {
               builder.AddCommand
               (
@@ -245,7 +245,7 @@ namespace Batch.CYRIRIO.Services
 
       Guid opId = Guid.NewGuid();
 
-      state = await this.ensureBatchFilesNode(system, state);
+      state = await ensureBatchFilesNode(system, state);
 
       int nextIdx = batchProj.Documents.Any()
                     ? batchProj.Documents.Max(doc => doc.Index) + 1
@@ -274,7 +274,7 @@ namespace Batch.CYRIRIO.Services
                   DocumentId = fileAdded.DocumentId,
                   GroupEventType = GroupedEventType.CreateDocument,
                   IterationEventId = Guid.NewGuid(),
-                  BinaryIdentifier = fileAdded.DocumentFileId.ToString(),
+                  BinaryIdentifier = fileAdded.DocumentFileId,
                   Extension = Path.GetExtension(fileAdded.FileNameHint),
                   Id = fileAdded.DocumentFileId,
                   Type = fileAdded.Type,
@@ -786,7 +786,7 @@ namespace Batch.CYRIRIO.Services
       var nextIdx = docPages.Any()
               ? docPages.Max(doc => doc.Index) + 1
               : 1;
-      var targetPage = docPages.First(x => x.Id == pageId);
+      var targetPage = docPages.FirstOrDefault(x => x.Id == pageId);
       if (pageNodeExists && targetPage.PageFiles != null && targetPage.PageFiles.Any(pf => pf.PageFileId == pageFileId))
       {
         throw new Exception("Page file binary not added to the page. The page " + pageId.ToString() + " already has a page file with id " + pageFileId.ToString());
@@ -858,7 +858,7 @@ namespace Batch.CYRIRIO.Services
                 DocumentId = documentId,
                 GroupEventType = GroupedEventType.UpdatePage,
                 IterationEventId = Guid.NewGuid(),
-                Parameters = metadataToSet.Select(bp => new MetadataParameterValue() { Category = bp.Category, ReferenceType = bp.ReferenceType, ParameterName = bp.ParameterName, ParameterValue = bp.ParameterValue }).ToList(),
+                Parameters = metadataToSet.Select(bp => new MetadataParameterValue() { Category = bp.Bucket, ParameterName = bp.Key, ParameterValue = bp.Value }).ToList(),
                 SessionId = Guid.Empty,
                 SessionType = "",
                 OperationId = opId

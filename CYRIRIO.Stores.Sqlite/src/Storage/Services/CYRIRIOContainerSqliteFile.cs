@@ -51,12 +51,12 @@ namespace CYRIRIO.Stores.Sqlite.Storage.Services
         {
             if (ReadOnly)
                 throw new InvalidOperationException($"Container file {FilePath} is open read-only; {op.OperationName} refused");
-            await _writeLock.WaitAsync(ct ?? CancellationToken.None);
+            await _writeLock.WaitAsync(ct ?? CancellationToken.None).ConfigureAwait(false);
             try
             {
                 if (IsDisposing)
                     throw new ObjectDisposedException(FilePath);
-                await Task.Run(() => _runWrite(op));
+                await Task.Run(() => _runWrite(op)).ConfigureAwait(false);
                 return true;
             }
             finally
@@ -67,12 +67,12 @@ namespace CYRIRIO.Stores.Sqlite.Storage.Services
 
         public async Task<bool> Enqueue(ISqliteFileReadOperation op, CancellationToken? ct = null)
         {
-            await _readLock.WaitAsync(ct ?? CancellationToken.None);
+            await _readLock.WaitAsync(ct ?? CancellationToken.None).ConfigureAwait(false);
             try
             {
                 if (IsDisposing)
                     throw new ObjectDisposedException(FilePath);
-                return await Task.Run(() => op.DoOperation(_readConnection));
+                return await Task.Run(() => op.DoOperation(_readConnection)).ConfigureAwait(false);
             }
             finally
             {

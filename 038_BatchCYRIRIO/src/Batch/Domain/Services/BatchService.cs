@@ -5,10 +5,8 @@ namespace Batch.CYRIRIO.Services
     using System.Linq;
     using System.Threading.Tasks;
     using Batch.CYRIRIO.Domain;
-    using Batch.CYRIRIO.Domain.Exceptions;
     using Batch.CYRIRIO.Domain.Projections;
     using Batch.CYRIRIO.Domain.Services;
-    using Batch.CYRIRIO.Services.Events;
     using Batch.CYRIRIO.Utilities;
     using Batch.CYRIRIO.Utilities.Projections;
     using global::CYRIRIO.SystemsLayer.Domain;

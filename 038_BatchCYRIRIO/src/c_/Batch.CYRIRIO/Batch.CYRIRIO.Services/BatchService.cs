@@ -13,7 +13,9 @@ using CYRIRIO.Systems.Binary.Domain;
 using CYRIRIO.Systems.Binary.Domain.Services;
 using CYRIRIO.Systems.Nodes.Domain.Builders;
 using CYRIRIO.Systems.Nodes.Domain.Events;
+using CYRIRIO.Systems.Nodes.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Nodes;
+using CYRIRIO.Systems.Nodes.Domain.Properties;
 using CYRIRIO.SystemsLayer.Domain;
 using Newtonsoft.Json;
 
@@ -108,7 +110,7 @@ namespace Batch.CYRIRIO.Services
             
             var lst = await system.BinarySystem.GetBinaryInfoAsync(identifier:id);
             var bi = lst.Single();
-            var dup = await system.BinarySystem.GetBinaryInfoAsync(bi.Hash, fetchBinaryStrategyId:"SQLITE");
+            var dup = await system.BinarySystem.GetBinaryInfoAsync(bi.Hash, strategy:"SQLITE");
             var opId = Guid.NewGuid();
             if (bi.FetchBinaryStrategyId == "SQLITE" && connectionStringName != null)
             {
@@ -204,7 +206,7 @@ namespace Batch.CYRIRIO.Services
         {
             var lst = await system.BinarySystem.GetBinaryInfoAsync(identifier: fileId);
             var bi = lst.Single();
-            var sameHashFiles = await system.BinarySystem.GetBinaryInfoAsync(bi.Hash, fetchBinaryStrategyId: "SQLITE");
+            var sameHashFiles = await system.BinarySystem.GetBinaryInfoAsync(bi.Hash, strategy: "SQLITE");
             var nodup = sameHashFiles.Count() == 1;
             if (connectionStringName != null)
             {
@@ -256,7 +258,7 @@ namespace Batch.CYRIRIO.Services
         public async Task<bool> DeleteBlobsAsync(Guid locationId, Guid batchId)
         {
             var system = _getContainer(locationId, batchId);
-            var lst = await system.BinarySystem.GetBinaryInfoAsync(fetchBinaryStrategyId:BlobStorageFetchBinaryStrategy.StrategyId);
+            var lst = await system.BinarySystem.GetBinaryInfoAsync(strategy:BlobStorageFetchBinaryStrategy.StrategyId);
             // group by the connection string name
             var tuples = new List<Tuple<string,string>>();
             foreach (var bi in lst)
@@ -373,35 +375,20 @@ namespace Batch.CYRIRIO.Services
              * given binaryinfos are the as those uploaded events and they were the ones referenced by those events, we will find the same binaries and upload them in the new format.
              */
 
+            foreach (var bi in binaryInfos)
+                await system.BinarySystem.StoreBinaryInfoAsync(bi);
             await system.NodeSystem.CommitChangesAsync(tc =>
             {
                 // the binaryInfo.Hash is used as the key, so to properly reference it from a document, we use the serialized
                 // Binaryinfo to update a document
                 foreach (var bi in binaryInfos)
                 {
-                    var doc = state.GetDocumentFromChildIdentifier(bi.Identifier);
-                    var docProj = doc.ToDocumentProjection(state);
-                    if (!docProj.Children.Select(x => x.Key).Contains(bi.Hash))
-                    {
-                        tc.CreateNewOperation(Guid.NewGuid(), "AddFileToDocument")
-                            .ForNode(doc.Identifier)
-                            .UpsertChild(bi.Hash, doc, isList: false,
-                                ordinalProvider: ps => -1, // end of list.
-                                defaultVersion: -1);
-                    }
-                    else
-                    {
-                        var origEvent = docProj.Files.First(x => x.Id == doc.Identifier);
-                        tc.CreateNewOperation(Guid.NewGuid(), "UpdateDocumentFile")
-                            .UpdateProperties(origEvent.Id, doc,
-                                ps => new
-                                {
-                                    LocationHash = bi.Hash,
-                                    FileLength = origEvent.FileLength,
-                                    MimeType = origEvent.MimeType,
-                                    FileName = origEvent.FileName
-                                });
-                    }
+                    // the file node that refers to the binary now points at the binary's location
+                    var file = state.Node.FindNode(bi.Identifier);
+                    var op = tc.CreateNewOperation(Guid.NewGuid(), "AddFileToDocument")
+                        .UpsertBatchFileNodes(state.Node, bi, Path.GetExtension(bi.FileNameHint));
+                    if (file != null && file.Properties.GetStringPropertyValue("Key_LocationHash") != bi.Hash)
+                        op.SetupUpdateNodeProperties(file.NodeId, new PropertyList().SetStringProperty("Key_LocationHash", bi.Hash));
                 }
                 
             });

@@ -2,9 +2,6 @@
   using System.Collections.Concurrent;
   using Batch.CYRIRIO.Domain.Services;
   using CYRIRIO.Common;
-  using CYRIRIO.Common.Extensions;
-  using CYRIRIO.Interfaces.Systems;
-  using CYRIRIO.Interfaces.Systems.Nodes;
   
   namespace Batch.CYRIRIO.Services
   {
