@@ -60,6 +60,10 @@ namespace Batch.CYRIRIO.Tests
                 batch = await svc.AddDocumentFile_ByStreamAsync(host.Cache, batchId, Text("original"), doc, original, DocumentFileType.Original, fileNameHint: "in.eml");
                 Assert.Equal(2, batch.Documents.Count);
                 Assert.Equal("original", await Read(svc.GetDocumentFileAsync(host.Cache, batchId, doc, original)));
+                Guid scanned = Guid.NewGuid();
+                batch = await ((Batch.CYRIRIO.Services.BatchService)svc).AddDocumentFile_ByLocationAsync(host.Cache, batchId, path, doc, scanned, DocumentFileType.Generic);
+                Assert.Equal(new[] { original, scanned }, batch.Documents[0].Files.Select(f => f.Id));
+                Assert.Equal("<page/>", await Read(svc.GetDocumentFileAsync(host.Cache, batchId, doc, scanned)));
                 batch = await svc.MoveDocumentFileAsync(host.Cache, batchId, original, newDoc);
                 Assert.Equal(new[] { pdf, original }, batch.Documents.Single(d => d.Id == newDoc).Files.Select(f => f.Id));
                 batch = await svc.RemoveDocumentFileAsync(host.Cache, batchId, newDoc, pdf);

@@ -10,13 +10,14 @@ using CYRIRIO.Systems.Binary.Domain;
 namespace CYRIRIO.SystemsLayer.Tests
 {
     /// <summary>
-    /// Azure blob storage for tests: Azurite's blob service on 127.0.0.1:10000, started here unless it already runs.
+    /// Azure blob storage for tests: Azurite's blob service on 127.0.0.1 (each test project its own port, as test
+    /// projects run side by side), started here unless it already runs.
     /// </summary>
     public sealed class Azurite : IDisposable
     {
-        public const string ConnectionString = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;"
+        public static readonly string ConnectionString = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;"
             + "AccountKey=Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==;"
-            + "BlobEndpoint=http://127.0.0.1:10000/devstoreaccount1;";
+            + $"BlobEndpoint=http://127.0.0.1:{AzuritePort.Blob}/devstoreaccount1;";
         private readonly Process _process;
         private readonly string _folder;
 
@@ -26,7 +27,7 @@ namespace CYRIRIO.SystemsLayer.Tests
                 return;
             _folder = Path.Combine(Path.GetTempPath(), "azurite-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_folder);
-            _process = Process.Start(new ProcessStartInfo("azurite-blob", $"--blobHost 127.0.0.1 --blobPort 10000 --silent --location \"{_folder}\"")
+            _process = Process.Start(new ProcessStartInfo("azurite-blob", $"--blobHost 127.0.0.1 --blobPort {AzuritePort.Blob} --silent --location \"{_folder}\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -40,7 +41,7 @@ namespace CYRIRIO.SystemsLayer.Tests
             while (!_listening())
             {
                 if (_process.HasExited || sw.Elapsed > TimeSpan.FromSeconds(60))
-                    throw new InvalidOperationException("Azurite did not start on 127.0.0.1:10000");
+                    throw new InvalidOperationException($"Azurite did not start on 127.0.0.1:{AzuritePort.Blob}");
                 Thread.Sleep(200);
             }
         }
@@ -51,7 +52,7 @@ namespace CYRIRIO.SystemsLayer.Tests
             {
                 try
                 {
-                    client.Connect("127.0.0.1", 10000);
+                    client.Connect("127.0.0.1", AzuritePort.Blob);
                     return true;
                 }
                 catch (SocketException)

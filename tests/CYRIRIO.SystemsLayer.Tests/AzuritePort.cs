@@ -1,0 +1,7 @@
+namespace CYRIRIO.SystemsLayer.Tests
+{
+    internal static class AzuritePort
+    {
+        public const int Blob = 10000;
+    }
+}
