@@ -51,7 +51,7 @@ namespace SqlServerStandIn
     public class Engine
     {
         internal const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
-        static readonly string[] Starters = { "BEGIN", "END", "ELSE", "IF", "DECLARE", "RETURN", "INSERT", "DELETE", "UPDATE", "COMMIT", "ROLLBACK", "WHILE", "RAISERROR", "CREATE", "DROP" };
+        static readonly string[] Starters = { "BEGIN", "END", "ELSE", "IF", "DECLARE", "RETURN", "INSERT", "DELETE", "UPDATE", "COMMIT", "ROLLBACK", "WHILE", "RAISERROR", "CREATE", "DROP", "EXEC", "EXECUTE" };
 
         readonly SQLiteConnection db;
         readonly Dictionary<string, Procedure> procedures = new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
@@ -86,28 +86,30 @@ namespace SqlServerStandIn
                 if (unknown != null)
                     throw new SqlFault(8145, 16, "@" + unknown + " is not a parameter for procedure " + procedure.Name + ".") { Procedure = procedure.Name };
 
-                var context = new Context { Output = output };
-                Run(context, procedure.Name, () =>
-                {
-                    foreach (var declaration in procedure.Parameters)
-                    {
-                        Parameter parameter;
-                        given.TryGetValue(declaration.Name, out parameter);
-                        List<Declaration> columns;
-                        if (tableTypes.TryGetValue(declaration.Type, out columns))
-                        {
-                            FillTable(context, declaration.Name, columns, parameter?.Value as List<object[]>);
-                            continue;
-                        }
-                        object value;
-                        if (parameter != null && !parameter.IsDefault) value = parameter.Value;
-                        else if (declaration.Default != null) value = Scalar(declaration.Default, context);
-                        else throw new SqlFault(201, 16, "Procedure or function '" + procedure.Name + "' expects parameter '@" + declaration.Name + "', which was not supplied.");
-                        context.Declare(declaration.Name, declaration.Type, value);
-                    }
-                    Run(procedure.Body, context);
-                });
+                Run(procedure.Name, () => Call(procedure, given, output));
             }
+        }
+
+        void Call(Procedure procedure, Dictionary<string, Parameter> given, IOutput output)
+        {
+            var context = new Context { Output = output };
+            foreach (var declaration in procedure.Parameters)
+            {
+                Parameter parameter;
+                given.TryGetValue(declaration.Name, out parameter);
+                List<Declaration> columns;
+                if (tableTypes.TryGetValue(declaration.Type, out columns))
+                {
+                    FillTable(context, declaration.Name, columns, parameter?.Value as List<object[]>);
+                    continue;
+                }
+                object value;
+                if (parameter != null && !parameter.IsDefault) value = parameter.Value;
+                else if (declaration.Default != null) value = Scalar(declaration.Default, context);
+                else throw new SqlFault(201, 16, "Procedure or function '" + procedure.Name + "' expects parameter '@" + declaration.Name + "', which was not supplied.");
+                context.Declare(declaration.Name, declaration.Type, value);
+            }
+            Run(procedure.Body, context);
         }
 
         public void ExecuteBatch(string text, List<Parameter> parameters, IOutput output)
@@ -116,11 +118,11 @@ namespace SqlServerStandIn
             {
                 var context = new Context { Output = output };
                 foreach (var parameter in parameters) context.Vars[parameter.Name.TrimStart('@')] = parameter.Value;
-                Run(context, null, () => Run(new Parser(Tokenize(text)).ParseAll(), context));
+                Run(null, () => Run(new Parser(Tokenize(text)).ParseAll(), context));
             }
         }
 
-        void Run(Context context, string procedure, Action action)
+        void Run(string procedure, Action action)
         {
             using (var transaction = db.BeginTransaction())
             {
@@ -211,7 +213,7 @@ namespace SqlServerStandIn
                 foreach (var statement in statements.OfType<Simple>().Where(s => Is(s.Tokens, 0, "CREATE") && Is(s.Tokens, 1, "TABLE")))
                     statement.Tokens = TableDefinition(statement.Tokens);
                 if (fresh)
-                    Run(new Context(), null, () => Run(statements, new Context()));
+                    Run(null, () => Run(statements, new Context()));
             }
         }
 
@@ -293,6 +295,14 @@ namespace SqlServerStandIn
                 case "SET":
                     if (t.Count > 2 && t[1].Kind == 'v' && t[2].Text == "=")
                         context.Assign(t[1].Text.TrimStart('@'), Scalar(t.Skip(3).ToList(), context));
+                    return;
+                case "EXEC":
+                case "EXECUTE":
+                    Procedure called;
+                    if (procedures.TryGetValue(t[1].Text, out called))
+                        Call(called, new Dictionary<string, Parameter>(), context.Output);
+                    else
+                        Run(new Parser(Tokenize((string)Scalar(Split(t.Skip(2).ToList())[0], context))).ParseAll(), context);
                     return;
                 case "RAISERROR":
                     throw new SqlFault(50000, 16, t.First(k => k.Kind == 's').Text);
@@ -574,7 +584,7 @@ namespace SqlServerStandIn
                         sql.Append("\"" + k.Text + "\" ");
                         break;
                     default:
-                        sql.Append(word == "ISNULL" ? "IFNULL" : word == "LEN" ? "LENGTH" : k.Text).Append(' ');
+                        sql.Append(word == "ISNULL" ? "IFNULL" : word == "LEN" ? "LENGTH" : word == "STRING_AGG" ? "GROUP_CONCAT" : k.Text).Append(' ');
                         break;
                 }
             }
