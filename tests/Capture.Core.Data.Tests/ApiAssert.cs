@@ -15,14 +15,19 @@ namespace Capture.Core.Data.Tests
 
         public static void Ok(ApiReturn result)
         {
-            Assert.False(result.HasError(), string.Join("; ", result.OutputRecords.Select(r => r.Payload)));
+            if (result.HasError()) Assert.Fail(Text(result));
         }
 
         /// <summary>The text of the errors of a call that must have failed.</summary>
         public static string Errors(ApiReturn result)
         {
             Assert.True(result.HasError());
-            return string.Join("; ", result.OutputRecords.Select(r => r.Payload));
+            return Text(result);
+        }
+
+        private static string Text(ApiReturn result)
+        {
+            return string.Join("; ", (result.OutputRecords ?? Enumerable.Empty<ApiReturnOutputRecord>()).Select(r => r.Payload));
         }
     }
 }
