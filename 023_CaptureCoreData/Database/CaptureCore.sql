@@ -349,6 +349,7 @@ GO
 
 -------------------------------------------------------------------------------- queues
 
+-- A worker id of -2 means any worker.
 CREATE PROCEDURE SearchWorkQueue @UserId int = NULL, @WorkerId int = NULL, @LockWorkerChildId uniqueidentifier = NULL, @ActivityID uniqueidentifier = NULL, @RoleId uniqueidentifier = NULL,
     @DueDateFrom datetime = NULL, @DueDateTo datetime = NULL, @Status tinyint = NULL, @WorkItemType tinyint = NULL, @ItemId uniqueidentifier = NULL, @ActivityActive bit = NULL,
     @Suspended bit = NULL, @WorkerLockTimestampFrom datetime = NULL, @WorkerLockTimestampTo datetime = NULL, @UserToken nvarchar(255) = NULL, @ActivityName nvarchar(255) = NULL,
@@ -356,7 +357,7 @@ CREATE PROCEDURE SearchWorkQueue @UserId int = NULL, @WorkerId int = NULL, @Lock
 SELECT COUNT(*) OVER () AS TotalCount, w.BatchName, w.ItemID, w.ItemType, w.ActivityID, w.Status, w.RoleID, w.DueDate, w.LockWorkerID, w.LockWorkerChildId, w.ActivityActive, w.Suspended,
     w.UserLockTimeStamp, w.WorkerLockTimeStamp, w.ScheduledDeletion, w.HoldID, w.HoldStatus, w.ScheduledHoldVerification
 FROM WorkQueue w LEFT JOIN Activities a ON a.ID = w.ActivityID LEFT JOIN ActivityDefinitions d ON d.ID = a.DefinitionID LEFT JOIN ActivityProcesses p ON p.ID = a.ActivityProcessID
-WHERE (@UserId IS NULL OR w.LockUserID = @UserId) AND (@WorkerId IS NULL OR w.LockWorkerID = @WorkerId) AND (@LockWorkerChildId IS NULL OR w.LockWorkerChildId = @LockWorkerChildId)
+WHERE (@UserId IS NULL OR w.LockUserID = @UserId) AND (@WorkerId IS NULL OR @WorkerId = -2 OR w.LockWorkerID = @WorkerId) AND (@LockWorkerChildId IS NULL OR w.LockWorkerChildId = @LockWorkerChildId)
     AND (@ActivityID IS NULL OR w.ActivityID = @ActivityID) AND (@RoleId IS NULL OR w.RoleID = @RoleId) AND (@DueDateFrom IS NULL OR w.DueDate >= @DueDateFrom)
     AND (@DueDateTo IS NULL OR w.DueDate <= @DueDateTo) AND (@Status IS NULL OR w.Status = @Status) AND (@WorkItemType IS NULL OR w.ItemType = @WorkItemType)
     AND (@ItemId IS NULL OR w.ItemID = @ItemId) AND (@ActivityActive IS NULL OR w.ActivityActive = @ActivityActive) AND (@Suspended IS NULL OR w.Suspended = @Suspended)

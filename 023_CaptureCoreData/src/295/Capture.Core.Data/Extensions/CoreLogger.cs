@@ -57,7 +57,7 @@ namespace Capture.Core.Data.Extensions
                 { "activityProcessId", (activityProcessId.HasValue) ? activityProcessId.ToString() : String.Empty},
                 { "clusterID", clusterID},
                 { "documentCount", documentCount.ToString()},
-                { "indexUserID", indexUserID.ToString()},
+                { "indexUserID", indexUserID},
                 { "pageCount", pageCount.ToString()},
                 { "activityDefName", activityDefName},
                 { "activityProcessName", activityProcessName},

@@ -350,7 +350,7 @@ namespace Capture.Core.Data.WorkItems
 
             if (this.Status == ItemStatus.Unassigned)
             {
-                this.CoreDb.CreateWorkItem(this.BatchID, this.RoleID, this.Activity.ID, this.GUID.ToString());
+                this.CoreDb.CreateWorkItem(this.BatchID, this.RoleID, this.Activity.ID, (this as Batch)?.Name ?? this.GUID.ToString());
                 this.Version = 1;
                 this.Status = ItemStatus.Created;
             }

@@ -576,7 +576,7 @@ namespace Capture.Core.Data.Access
                 var jobType = ParseEnum<JobType>(reader["JobType"]);
                 var parameters = reader["parameters"].ToString();
                 var nextRuntime = (DateTime)reader["NextRuntime"];
-                var lastRuntime = (DateTime)reader["LastRuntime"];
+                var lastRuntime = reader["LastRuntime"] != DBNull.Value ? (DateTime)reader["LastRuntime"] : default(DateTime);
                 var id = (Guid)reader["Id"];
                 var enabled = (bool)reader["Enabled"];
                 var status = (ItemStatus)reader["Status"];

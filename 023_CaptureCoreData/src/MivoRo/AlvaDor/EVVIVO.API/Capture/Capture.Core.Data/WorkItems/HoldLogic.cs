@@ -40,7 +40,7 @@ namespace Capture.Core.Data.WorkItems
 
             var id = clusterValue.CoreDB.AddHold(ihold);
 
-            ihold.Id = id;
+            hold.Id = ihold.Id = id;
 
             response.Payload = hold;
 
