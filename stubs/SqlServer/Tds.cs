@@ -3,7 +3,7 @@
 // SQL batches, RPC calls (stored procedures and sp_executesql, table-valued parameters included),
 // result sets, row counts and errors. Engine.cs keeps the data in a SQLite file and runs the
 // product's T-SQL script on it.
-// Usage: SqlServer <port> <data file> <script.sql>...   (stops when its standard input closes)
+// Usage: SqlServer <port> <data file> <script.sql>...
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,6 @@ namespace SqlServerStandIn
             var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();
             Console.WriteLine("SqlServer stand-in listening on 127.0.0.1:" + args[0]);
-            new Thread(() => { while (Console.In.ReadLine() != null) { } Environment.Exit(0); }) { IsBackground = true }.Start();
             while (true)
             {
                 var client = listener.AcceptTcpClient();

@@ -29,7 +29,6 @@ namespace Capture.Core.Data.Tests
             _server = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(folder, "SqlServer.exe")}\" {port} \"{_file}\" \"{Path.Combine(folder, "CaptureCore.sql")}\"")
             {
                 UseShellExecute = false,
-                RedirectStandardInput = true,
                 RedirectStandardOutput = true
             });
             _server.StandardOutput.ReadLine();
@@ -63,8 +62,8 @@ namespace Capture.Core.Data.Tests
 
         public void Dispose()
         {
-            _server.StandardInput.Close();
-            if (!_server.WaitForExit(5000)) _server.Kill();
+            _server.Kill();
+            _server.WaitForExit();
             File.Delete(_file);
         }
     }
