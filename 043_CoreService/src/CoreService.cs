@@ -1,6 +1,7 @@
 namespace CoreService
 {
 	using System;
+	using OperationState = CoreServiceTypes.Common.OperationResultState;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Linq.Expressions;
@@ -14,38 +15,22 @@ namespace CoreService
 	using Capture.Core.Data;
 	using Capture.Core.Data.Api;
 	using Capture.Core.Data.Api.Configuration;
-	using Capture.Core.Data.Api.Data;
-	using Capture.Core.Data.Api.Formatted;
-	using Capture.Core.Data.Api.Lite;
 	using Capture.Core.Data.Api.WorkItems;
 	using Capture.Core.Data.Contracts;
 	using Capture.Core.Data.Contracts.Configuration;
 	using Capture.Core.Utility;
 
 	using CoreServiceTypes.Common;
-	using CoreServiceTypes.HostCommon;
 
 	using DispatchLayer;
-	using DispatchLayer.Data;
 
-	using EVVIVO.Events.Contracts.Consumers;
 
 	using EVVIVO.Portability.Contracts;
-	using EVVIVO.Portability.Contracts.Extensions;
-	using EVVIVO.Portability.Contracts.Machine;
-	using EVVIVO.Portability.Contracts.Services;
 
-	using EVVIVO.PubSub.Contracts;
-	using EVVIVO.PubSub.NATS;
 
-	using EVVIVO.Service.Registration.Contracts;
-	using EVVIVO.Service.Registration.Extensions;
-	using EVVIVO.Service.Registration.Selectors;
 
 	using Microsoft.Extensions.Logging;
-	using CYRIRIO.CommandLine.Scriptlets;
 
-	using StepDefinition = Capture.Core.Data.Api.Data.StepDefinition;
 	using SystemsLayer = CYRIRIO.SystemsLayer;
 
 	public partial class CoreService : ICoreService

@@ -7,5 +7,7 @@ namespace CoreService
             get;
             set;
         }
+
+        CoreServiceTypes.Common.OperationResult OperationResult { get; }
     }
 }

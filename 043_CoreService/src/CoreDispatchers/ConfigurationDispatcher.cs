@@ -22,6 +22,7 @@ namespace CoreService
 	public class SetWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetWorkflowByObject;
 		public SetWorkflowByObjectCommandResult(DataOperationResult<ActivityProcess> SetWorkflowByObject)
 		{
@@ -33,6 +34,7 @@ namespace CoreService
 	public class SetWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetWorkflowById;
 		public SetWorkflowByIdCommandResult(DataOperationResult<ActivityProcess> SetWorkflowById)
 		{
@@ -44,6 +46,7 @@ namespace CoreService
 	public class RemoveWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveWorkflowByObject;
 		public RemoveWorkflowByObjectCommandResult(DataOperationResult<Boolean> RemoveWorkflowByObject)
 		{
@@ -55,6 +58,7 @@ namespace CoreService
 	public class RemoveWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveWorkflowById;
 		public RemoveWorkflowByIdCommandResult(DataOperationResult<Boolean> RemoveWorkflowById)
 		{
@@ -66,6 +70,7 @@ namespace CoreService
 	public class CopyWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CopyWorkflowByObject;
 		public CopyWorkflowByObjectCommandResult(DataOperationResult<ActivityProcess> CopyWorkflowByObject)
 		{
@@ -77,6 +82,7 @@ namespace CoreService
 	public class CopyWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CopyWorkflowById;
 		public CopyWorkflowByIdCommandResult(DataOperationResult<ActivityProcess> CopyWorkflowById)
 		{
@@ -88,6 +94,7 @@ namespace CoreService
 	public class CheckOutWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CheckOutWorkflowByObject;
 		public CheckOutWorkflowByObjectCommandResult(DataOperationResult<ActivityProcess> CheckOutWorkflowByObject)
 		{
@@ -99,6 +106,7 @@ namespace CoreService
 	public class CheckOutWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CheckOutWorkflowById;
 		public CheckOutWorkflowByIdCommandResult(DataOperationResult<ActivityProcess> CheckOutWorkflowById)
 		{
@@ -110,6 +118,7 @@ namespace CoreService
 	public class CheckInWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CheckInWorkflowByObject;
 		public CheckInWorkflowByObjectCommandResult(DataOperationResult<ActivityProcess> CheckInWorkflowByObject)
 		{
@@ -121,6 +130,7 @@ namespace CoreService
 	public class CheckInWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.CheckInWorkflowById;
 		public CheckInWorkflowByIdCommandResult(DataOperationResult<ActivityProcess> CheckInWorkflowById)
 		{
@@ -132,6 +142,7 @@ namespace CoreService
 	public class UndoCheckOutWorkflowByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.UndoCheckOutWorkflowByObject;
 		public UndoCheckOutWorkflowByObjectCommandResult(DataOperationResult<ActivityProcess> UndoCheckOutWorkflowByObject)
 		{
@@ -143,6 +154,7 @@ namespace CoreService
 	public class UndoCheckOutWorkflowByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<ActivityProcess>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.UndoCheckOutWorkflowById;
 		public UndoCheckOutWorkflowByIdCommandResult(DataOperationResult<ActivityProcess> UndoCheckOutWorkflowById)
 		{
@@ -154,6 +166,7 @@ namespace CoreService
 	public class AddActivityByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddActivityByObject;
 		public AddActivityByObjectCommandResult(DataOperationResult<Activity> AddActivityByObject)
 		{
@@ -165,6 +178,7 @@ namespace CoreService
 	public class AddActivityByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddActivityById;
 		public AddActivityByIdCommandResult(DataOperationResult<Activity> AddActivityById)
 		{
@@ -176,6 +190,7 @@ namespace CoreService
 	public class GetActivityByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetActivityByObject;
 		public GetActivityByObjectCommandResult(DataOperationResult<Activity[]> GetActivityByObject)
 		{
@@ -187,6 +202,7 @@ namespace CoreService
 	public class GetActivityByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetActivityById;
 		public GetActivityByIdCommandResult(DataOperationResult<Activity[]> GetActivityById)
 		{
@@ -198,6 +214,7 @@ namespace CoreService
 	public class SetActivityByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetActivityByObject;
 		public SetActivityByObjectCommandResult(DataOperationResult<Activity> SetActivityByObject)
 		{
@@ -209,6 +226,7 @@ namespace CoreService
 	public class SetActivityByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Activity>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetActivityById;
 		public SetActivityByIdCommandResult(DataOperationResult<Activity> SetActivityById)
 		{
@@ -220,6 +238,7 @@ namespace CoreService
 	public class RemoveActivityByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveActivityByObject;
 		public RemoveActivityByObjectCommandResult(DataOperationResult<Boolean> RemoveActivityByObject)
 		{
@@ -231,6 +250,7 @@ namespace CoreService
 	public class RemoveActivityByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveActivityById;
 		public RemoveActivityByIdCommandResult(DataOperationResult<Boolean> RemoveActivityById)
 		{
@@ -242,6 +262,7 @@ namespace CoreService
 	public class AddJobScheduleIntervalByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleIntervalByObject;
 		public AddJobScheduleIntervalByObjectCommandResult(DataOperationResult<JobScheduleInterval> AddJobScheduleIntervalByObject)
 		{
@@ -253,6 +274,7 @@ namespace CoreService
 	public class AddJobScheduleIntervalByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleIntervalById;
 		public AddJobScheduleIntervalByIdCommandResult(DataOperationResult<JobScheduleInterval> AddJobScheduleIntervalById)
 		{
@@ -264,6 +286,7 @@ namespace CoreService
 	public class GetJobScheduleIntervalByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleIntervalByObject;
 		public GetJobScheduleIntervalByObjectCommandResult(DataOperationResult<JobScheduleInterval[]> GetJobScheduleIntervalByObject)
 		{
@@ -275,6 +298,7 @@ namespace CoreService
 	public class GetJobScheduleIntervalByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleIntervalById;
 		public GetJobScheduleIntervalByIdCommandResult(DataOperationResult<JobScheduleInterval[]> GetJobScheduleIntervalById)
 		{
@@ -286,6 +310,7 @@ namespace CoreService
 	public class SetJobScheduleIntervalByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetJobScheduleIntervalByObject;
 		public SetJobScheduleIntervalByObjectCommandResult(DataOperationResult<JobScheduleInterval> SetJobScheduleIntervalByObject)
 		{
@@ -297,6 +322,7 @@ namespace CoreService
 	public class SetJobScheduleIntervalByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleInterval>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetJobScheduleIntervalById;
 		public SetJobScheduleIntervalByIdCommandResult(DataOperationResult<JobScheduleInterval> SetJobScheduleIntervalById)
 		{
@@ -308,6 +334,7 @@ namespace CoreService
 	public class RemoveJobScheduleIntervalByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveJobScheduleIntervalByObject;
 		public RemoveJobScheduleIntervalByObjectCommandResult(DataOperationResult<Boolean> RemoveJobScheduleIntervalByObject)
 		{
@@ -319,6 +346,7 @@ namespace CoreService
 	public class RemoveJobScheduleIntervalByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveJobScheduleIntervalById;
 		public RemoveJobScheduleIntervalByIdCommandResult(DataOperationResult<Boolean> RemoveJobScheduleIntervalById)
 		{
@@ -330,6 +358,7 @@ namespace CoreService
 	public class AddJobScheduleMonthlyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleMonthlyByObject;
 		public AddJobScheduleMonthlyByObjectCommandResult(DataOperationResult<JobScheduleMonthly> AddJobScheduleMonthlyByObject)
 		{
@@ -341,6 +370,7 @@ namespace CoreService
 	public class AddJobScheduleMonthlyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleMonthlyById;
 		public AddJobScheduleMonthlyByIdCommandResult(DataOperationResult<JobScheduleMonthly> AddJobScheduleMonthlyById)
 		{
@@ -352,6 +382,7 @@ namespace CoreService
 	public class GetJobScheduleMonthlyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleMonthlyByObject;
 		public GetJobScheduleMonthlyByObjectCommandResult(DataOperationResult<JobScheduleMonthly[]> GetJobScheduleMonthlyByObject)
 		{
@@ -363,6 +394,7 @@ namespace CoreService
 	public class GetJobScheduleMonthlyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleMonthlyById;
 		public GetJobScheduleMonthlyByIdCommandResult(DataOperationResult<JobScheduleMonthly[]> GetJobScheduleMonthlyById)
 		{
@@ -374,6 +406,7 @@ namespace CoreService
 	public class SetJobScheduleMonthlyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetJobScheduleMonthlyByObject;
 		public SetJobScheduleMonthlyByObjectCommandResult(DataOperationResult<JobScheduleMonthly> SetJobScheduleMonthlyByObject)
 		{
@@ -385,6 +418,7 @@ namespace CoreService
 	public class SetJobScheduleMonthlyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleMonthly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetJobScheduleMonthlyById;
 		public SetJobScheduleMonthlyByIdCommandResult(DataOperationResult<JobScheduleMonthly> SetJobScheduleMonthlyById)
 		{
@@ -396,6 +430,7 @@ namespace CoreService
 	public class RemoveJobScheduleMonthlyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveJobScheduleMonthlyByObject;
 		public RemoveJobScheduleMonthlyByObjectCommandResult(DataOperationResult<Boolean> RemoveJobScheduleMonthlyByObject)
 		{
@@ -407,6 +442,7 @@ namespace CoreService
 	public class RemoveJobScheduleMonthlyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<Boolean>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.RemoveJobScheduleMonthlyById;
 		public RemoveJobScheduleMonthlyByIdCommandResult(DataOperationResult<Boolean> RemoveJobScheduleMonthlyById)
 		{
@@ -418,6 +454,7 @@ namespace CoreService
 	public class AddJobScheduleWeeklyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleWeekly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleWeeklyByObject;
 		public AddJobScheduleWeeklyByObjectCommandResult(DataOperationResult<JobScheduleWeekly> AddJobScheduleWeeklyByObject)
 		{
@@ -429,6 +466,7 @@ namespace CoreService
 	public class AddJobScheduleWeeklyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleWeekly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.AddJobScheduleWeeklyById;
 		public AddJobScheduleWeeklyByIdCommandResult(DataOperationResult<JobScheduleWeekly> AddJobScheduleWeeklyById)
 		{
@@ -440,6 +478,7 @@ namespace CoreService
 	public class GetJobScheduleWeeklyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleWeekly[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleWeeklyByObject;
 		public GetJobScheduleWeeklyByObjectCommandResult(DataOperationResult<JobScheduleWeekly[]> GetJobScheduleWeeklyByObject)
 		{
@@ -451,6 +490,7 @@ namespace CoreService
 	public class GetJobScheduleWeeklyByIdCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleWeekly[]>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.GetJobScheduleWeeklyById;
 		public GetJobScheduleWeeklyByIdCommandResult(DataOperationResult<JobScheduleWeekly[]> GetJobScheduleWeeklyById)
 		{
@@ -462,6 +502,7 @@ namespace CoreService
 	public class SetJobScheduleWeeklyByObjectCommandResult : ICommandResult
 	{
 		public DataOperationResult<JobScheduleWeekly>	OperationResult;
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command { get; set; } = CommandName.SetJobScheduleWeeklyByObject;
 		public SetJobScheduleWeeklyByObjectCommandResult(DataOperationResult<JobScheduleWeekly> SetJobScheduleWeeklyByObject)
 		{

@@ -4,18 +4,13 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using CoreServiceTypes.Common;
-using Capture.Core.Data.Api.Backup;
 using Capture.Core.Data.Api.WorkItems;
-using Capture.Core.Data.Backup;
 using Capture.Core.Data.Configuration;
-using Capture.Core.Data.Contracts.Backup;
 using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.WorkItems;
 using Capture.Core.Data.Api.Configuration;
-using Capture.Core.Data.StatusManagers;
 using Capture.Core.Data.WorkItems;
 using KL.PubSub.Contracts;
-using Batch = DispatchLayer.Batch;
 using ActivityDefinition = Capture.Core.Data.Api.Configuration.ActivityDefinition;
 using DispatchLayer;
 using Capture.Core.Utility;
@@ -24,7 +19,6 @@ namespace CoreService
 {
     public partial class CoreService : ICoreService
     {
-        private IPubSub _corePubSub;
 
         public DataOperationResult<List<IWorkItem>> GetWorkItems(WorkItemType type, Guid? workItemId, string userToken, ItemStatus? status, Guid? activityId, string name = "", bool allVersions = false, int? version = null)
         {
@@ -173,7 +167,7 @@ namespace CoreService
             try
             {
                IEnumerable<Capture.Core.Data.Configuration.ActivityDefinition> activityDefinitionEnumerable =
-                    from IActivityDefinition activeDef in Cluster.ActivityDefinitions where activeDef.ActivityType == ActivityType.ManualQueue
+                    from IActivityDefinition activeDef in Cluster.ActivityDefinitions where activeDef.ActivityType == ActivityType.Manual
                     select (Capture.Core.Data.Configuration.ActivityDefinition)activeDef;
 
                 result = new DataOperationResult<List<ActivityDefinition>>();

@@ -85,6 +85,12 @@ namespace CoreService.Extensions
                     case LoggingLevel.Verbose:
                         logger.Verbose(outMessage);
                         break;
+                    case LoggingLevel.Debug:
+                        logger.Debug(outMessage);
+                        break;
+                    case LoggingLevel.Fatal:
+                        logger.Fatal(outMessage);
+                        break;
                     default:
                         break;
                 }

@@ -1,14 +1,10 @@
 using System;
 using Batch.CYRIRIO;
 using Autofac;
-using Capture.Core.Batch.IntelligentCapture.Impl.Scripts.Batch.Transactions;
 using Capture.Core.Data.Api.Jobs;
 using Capture.Core.Data.Contracts.Configuration;
-using Capture.Core.Data.Contracts.Database;
 using Capture.Core.Data.Contracts.Jobs;
-using Capture.Core.Data.Contracts.Services;
 using Capture.Core.Data.Contracts.WorkItems;
-using Capture.Core.Dispatch;
 using Capture.Core.Utility;
 using ICluster = Capture.Core.Data.Contracts.Configuration.ICluster;
 using KL.PubSub;
@@ -19,39 +15,17 @@ using KL.Service.Registration.Extensions;
 using KL.Service.Registration.Contracts;
 using KL.Service.Registration.Selectors;
 using Microsoft.Extensions.Logging.Abstractions;
-using Capture.Core.Dispatch.IntelligentCapture;
-using KL.Batch.CYRIRIO.Scripts;
-using Capture.Core.Utility.Extensions;
-using KL.Batch.Definition;
 using EVVIVO.Events;
 using EVVIVO.Events.Contracts;
 using CoreServiceTypes.Common;
-using Capture.Core.Shared.Extensions;
-using ApiGenerator.Shared;
 using Capture.Core.Data.Api.WorkItems;
-using Capture.Core.Data.Api.BATCH;
 using Capture.Core.Data.Api;
-using Capture.Core.Data.Api.Extensions;
-using Capture.Core.Data.Api.Configuration.Services;
 using Capture.Core.Data.Api.Configuration;
-using Capture.Core.Data.Contracts.WorkItems.Status;
-using Capture.Core.Utility.Constants;
-using Capture.Core.Data.Contracts.Configuration.SystemLayer;
-using Capture.Core.Data.Contracts.Poller;
-using KL.Configuration.Installer;
-using Mcf.Core.Domain;
-using Mcf.Core.Domain.Authentication;
-using Mcf.Core.Domain.Commands.StatusCommands;
-using Mcf.Core.Domain.Services.StatusUpdates;
-using Capture.Core.Data.Factory;
 using EVVIVO.Logging.Contracts;
 using EVVIVO.Logging;
-using Capture.Core.Data.Api.Text;
 using CoreServiceTypes;
 using ApiGenerator.Contracts.Objects;
 using Capture.Core.Data;
-using Capture.Core.Data.Contracts.Api.ASB;
-using Mcf.Communication.MCFHandler;
 using DispatchLayer;
 using DispatchLayer.DRAROLIO;
 
@@ -78,9 +52,8 @@ namespace CoreService
                     workerIdWhere, cacheDatabaseIdWhere, stepIdWhere, roleIdWhere, dueDateFromWhere, dueDateToWhere, statusWhere, workItemTypeWhere, cachePathIdWhere, itemIdWhere, stepActiveWhere, suspendedWhere,
                     workerWorkerLockTimeStamp,
                     userLockTimeStamp, scheduledDeletion, holdId, holdStatus, scheduledHoldVerification,
-                    null, null, null,
                     batchNameSet
-                ));
+                ).Payload);
         }
         public OperationResult UnlockWorkQueue(Guid itemId)
         {
@@ -100,6 +73,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddJobScheduleDailyByObjectCommandResult))]
     public class AddJobScheduleDailyByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddJobScheduleDailyByObject;
         public DataOperationResult<JobScheduleDaily> OperationResult;
@@ -113,6 +87,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddJobScheduleDailyByIdCommandResult))]
     public class AddJobScheduleDailyByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddJobScheduleDailyById;
         public DataOperationResult<JobScheduleDaily> OperationResult;
@@ -126,6 +101,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetJobScheduleDailyByObjectCommandResult))]
     public class GetJobScheduleDailyByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetJobScheduleDailyByObject;
         public DataOperationResult<JobScheduleDaily[]> OperationResult;
@@ -139,6 +115,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetJobScheduleDailyByIdCommandResult))]
     public class GetJobScheduleDailyByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetJobScheduleDailyById;
         public DataOperationResult<JobScheduleDaily[]> OperationResult;
@@ -152,6 +129,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScheduleDailyByObjectCommandResult))]
     public class SetJobScheduleDailyByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScheduleDailyByObject;
         public DataOperationResult<JobScheduleDaily> OperationResult;
@@ -165,6 +143,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScheduleDailyByIdCommandResult))]
     public class SetJobScheduleDailyByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScheduleDailyById;
         public DataOperationResult<JobScheduleDaily> OperationResult;
@@ -178,6 +157,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScheduleDailyByObjectCommandResult))]
     public class RemoveJobScheduleDailyByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScheduleDailyByObject;
         public DataOperationResult<bool> OperationResult;
@@ -191,6 +171,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScheduleDailyByIdCommandResult))]
     public class RemoveJobScheduleDailyByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScheduleDailyById;
         public DataOperationResult<bool> OperationResult;
@@ -204,6 +185,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddJobScheduleCommandResult))]
     public class AddJobScheduleCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddJobSchedule;
         public DataOperationResult<JobSchedule> OperationResult;
@@ -217,6 +199,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetJobScheduleCommandResult))]
     public class GetJobScheduleCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetJobSchedule;
         public DataOperationResult<JobSchedule[]> OperationResult;
@@ -230,6 +213,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScheduleByObjectCommandResult))]
     public class SetJobScheduleByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScheduleByObject;
         public DataOperationResult<JobSchedule> OperationResult;
@@ -243,6 +227,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScheduleByIdCommandResult))]
     public class SetJobScheduleByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScheduleById;
         public DataOperationResult<JobSchedule> OperationResult;
@@ -256,6 +241,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScheduleByObjectCommandResult))]
     public class RemoveJobScheduleByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScheduleByObject;
         public DataOperationResult<bool> OperationResult;
@@ -269,6 +255,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScheduleByIdCommandResult))]
     public class RemoveJobScheduleByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScheduleById;
         public DataOperationResult<bool> OperationResult;
@@ -282,6 +269,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddJobScriptSerializedParameterCommandResult))]
     public class AddJobScriptSerializedParameterCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddJobScriptSerializedParameter;
         public DataOperationResult<JobScript> OperationResult;
@@ -295,6 +283,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddJobScriptParameterCommandResult))]
     public class AddJobScriptParameterCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddJobScriptParameter;
         public DataOperationResult<JobScript> OperationResult;
@@ -308,6 +297,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetJobScriptCommandResult))]
     public class GetJobScriptCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetJobScript;
         public DataOperationResult<JobScript[]> OperationResult;
@@ -321,6 +311,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScriptByObjectCommandResult))]
     public class SetJobScriptByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScriptByObject;
         public DataOperationResult<bool> OperationResult;
@@ -334,6 +325,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScriptByIdCommandResult))]
     public class SetJobScriptByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScriptById;
         public DataOperationResult<bool> OperationResult;
@@ -347,6 +339,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScriptSerializedParameterCommandResult))]
     public class SetJobScriptSerializedParameterCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScriptSerializedParameter;
         public DataOperationResult<bool> OperationResult;
@@ -360,6 +353,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetJobScriptParameterCommandResult))]
     public class SetJobScriptParameterCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetJobScriptParameter;
         public DataOperationResult<bool> OperationResult;
@@ -373,6 +367,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScriptByObjectCommandResult))]
     public class RemoveJobScriptByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScriptByObject;
         public DataOperationResult<bool> OperationResult;
@@ -386,6 +381,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(RemoveJobScriptByIdCommandResult))]
     public class RemoveJobScriptByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.RemoveJobScriptById;
         public DataOperationResult<bool> OperationResult;
@@ -399,6 +395,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddScheduledJobByObjectCommandResult))]
     public class AddScheduledJobByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddScheduledJobByObject;
         public DataOperationResult<ScheduledJob> OperationResult;
@@ -412,6 +409,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(AddScheduledJobByIdCommandResult))]
     public class AddScheduledJobByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.AddScheduledJobById;
         public DataOperationResult<ScheduledJob> OperationResult;
@@ -425,6 +423,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetScheduledJobByObjectCommandResult))]
     public class GetScheduledJobByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetScheduledJobByObject;
         public DataOperationResult<ScheduledJob[]> OperationResult;
@@ -438,6 +437,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(GetScheduledJobByIdCommandResult))]
     public class GetScheduledJobByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.GetScheduledJobById;
         public DataOperationResult<ScheduledJob[]> OperationResult;
@@ -451,6 +451,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetScheduledJobByObjectCommandResult))]
     public class SetScheduledJobByObjectCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetScheduledJobByObject;
         public DataOperationResult<ScheduledJob> OperationResult;
@@ -464,6 +465,7 @@ namespace CoreService
     [System.Runtime.Serialization.KnownType(typeof(SetScheduledJobByIdCommandResult))]
     public class SetScheduledJobByIdCommandResult : ICommandResult
     {
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } }
         private CommandName _command = CommandName.SetScheduledJobById;
         public DataOperationResult<ScheduledJob> OperationResult;

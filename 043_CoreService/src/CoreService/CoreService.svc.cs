@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Capture.Core.Data.WorkItems;
-using Capture.Core.Utility.String;
 using ApiGenerator.Contracts.Objects;
 using Capture.Core.Data.Api.Configuration;
 using Capture.Core.Data.Configuration;
 using Capture.Core.Data.Contracts.Configuration;
-using Capture.Core.Data.Contracts.Instrumentation;
 using Capture.Core.Data.Contracts.WorkItems;
-using Capture.Core.Utility.Email;
 using CoreServiceTypes.Common;
 using System.Configuration;
 using CoreService.Extensions;
@@ -24,8 +21,6 @@ namespace CoreService
     /// </remarks>
     public partial class CoreService : ICoreService
     {
-        private static Capture.Core.Data.Configuration.Cluster _cluster;
-        private EVVIVO.Logging.Contracts.ILogger _logger;
 
         #region activities
 

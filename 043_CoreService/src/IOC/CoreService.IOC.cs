@@ -14,7 +14,7 @@ namespace CoreService.IOC
             base.Load(builder);
             builder.RegisterInstance(new TTLRoundRobinServiceSelector()).AsImplementedInterfaces().SingleInstance();
             builder.RegisterType<ServiceRegistry>().AsImplementedInterfaces().SingleInstance();
-            builder.RegisterType<Batch.BatchServiceFactory>().SingleInstance();
+            builder.RegisterType<Dispatch.BatchServiceFactory>().SingleInstance();
             builder.RegisterModule<ServiceRegistrationModule>();
             if (bool.Parse(ConfigurationManager.AppSettings["NatsEnabled"]))
             {

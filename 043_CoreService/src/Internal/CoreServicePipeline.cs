@@ -6,36 +6,27 @@ using Capture.Core.Data;
 using Capture.Core.Data.Api.Configuration;
 using Capture.Core.Data.Api.Jobs;
 using Capture.Core.Data.Api.WorkItems;
-using Capture.Core.Data.Api.Security;
 
 using Capture.Core.Data.Configuration;
 using Capture.Core.Data.Contracts.Configuration;
 
 using Capture.Core.DataLayer;
-using Capture.Core.Data.Contracts.Logging;
-using Capture.Core.Data.Sets;
 using Capture.Core.Data.WorkItems;
 
 using CoreServiceTypes;
 using CoreServiceTypes.Common;
 
-using IEvent = Capture.Core.Data.Api.IEvent;
-using Capture.Core.Data.ApiWrapper;
-using Capture.Core.Data.Comparator;
 using Capture.Core.Data.Contracts.WorkItems;
-using Capture.Core.Data.Contracts.Notification;
 
-using Capture.Core.Data.Notification;
-using Capture.Core.Utility.CommonCode.SystemLayer;
-using Capture.Core.Utility.CommonCode.SystemLayer.Enums;
 
-using CoreServiceTypes.Host;
 using KL.Service.Registration;
 
-using KL.Service.Registration.Types;
 
 namespace CoreService
 {
+    using Batch = Capture.Core.Data.Api.WorkItems.Batch;
+    using Hold = Capture.Core.Data.Api.WorkItems.Hold;
+    using ManualQueueItem = Capture.Core.Data.WorkItems.ManualQueueItem;
 	public partial class CoreService : ICoreService
 	{
 		#region JobLogic
@@ -90,7 +81,7 @@ namespace CoreService
 					displayName: displayName,
 					nextRuntime: nextRuntime,
 					runNow: runNow,
-					parameters: parameters,
+					parameterDefinition: parameters,
 					jobScheduleId: jobScheduleId,
 					systemCreated: systemCreated,
 					enabled: enabled,
@@ -358,7 +349,7 @@ namespace CoreService
 			return new DataOperationResult<bool>(
 				!Capture.Core.Data.WorkItems.ManualQueueLogic.Remove(
 					this.Cluster,
-					itemId: itemId).HasError());
+					manualQueueItemId: itemId).HasError());
 		}
 
 		#endregion
@@ -419,14 +410,14 @@ namespace CoreService
 					this.Cluster,
 					userId: userId,
 					workerId: workerId,
-					stepId: stepId,
-					roleId: roleId,
+					activityId: stepId,
+					workerDefinitionId: roleId,
 					dueDateFrom: dueDateFrom,
 					dueDateTo: dueDateTo,
 					status: status,
 					workItemType: workItemType,
 					itemId: itemId,
-					stepActive: stepActive,
+					activityActive: stepActive,
 					suspended: suspended,
 					holdId: holdId,
 					holdStatus: holdStatus,
@@ -476,14 +467,14 @@ namespace CoreService
 					this.Cluster,
 					userId: userId,
 					workerId: workerId,
-					stepId: stepId,
-					roleId: roleId,
+					activityId: stepId,
+					workerDefinitionId: roleId,
 					dueDateFrom: dueDateFrom,
 					dueDateTo: dueDateTo,
 					status: status,
 					workItemType: workItemType,
 					itemId: itemId,
-					stepActive: stepActive,
+					activityActive: stepActive,
 					suspended: suspended,
 					holdId: holdId,
 					holdStatus: holdStatus,

@@ -17,7 +17,6 @@ using ApiGenerator.Contracts.Objects;
 using EVVIVO.Events.Contracts;
 using EVVIVO.Logging.Contracts;
 using Timer = System.Timers.Timer;
-using CoreService.Api.Interfaces;
 using System.ServiceModel;
 
 namespace CoreService.Monitor
@@ -89,10 +88,10 @@ namespace CoreService.Monitor
                 paramItemStatus = (ItemStatus)Enum.Parse(typeof(ItemStatus), workItemStatus);
             }
 
-            var ret = WorkQueueLogic.SortableSearch(Cluster, workitemName, input2: null, input3: paramItemStatus, workitemId: workitemId, 
-                lastUpdatedFrom: lastUpdatedFrom, lastUpdatedTo: lastUpdatedTo, userToken: workItemUser, activityDefName: activityDefName, 
-                activityProcessNames: activityProcessNames, orderBy: orderBy.ToString(), orderDirection: direction.ToString(), 
-                rowCount: pageSize, pageNumber: pageNumber);
+            var ret = WorkQueueLogic.SortableSearch(Cluster, workitemName, activityId: null, status: paramItemStatus, itemId: workitemId, 
+                workerTimestampFrom: lastUpdatedFrom, workerLockTimestampTo: lastUpdatedTo, userToken: workItemUser, activityName: activityDefName, 
+                activityProcessNames: activityProcessNames, orderByColumn: orderBy.ToString(), orderByDirection: direction.ToString(), 
+                pageSize: pageSize, pageNumber: pageNumber);
 
             foreach (var monitor in ret.Payload.Item1)
             {
@@ -135,10 +134,10 @@ namespace CoreService.Monitor
                 intWorkItemStatus = (int)(byte)Enum.Parse(typeof(ItemStatus), workItemStatus);
             }
 
-            var ret = Capture.Core.Data.Jobs.ScheduledJobLogic.Search(Cluster, input1: null, input2: jobScriptName, input3: workerId, input4: intWorkItemStatus,
-                jobInstanceId: jobInstanceId, lastUpdatedFrom: lastUpdatedFrom, lastUpdatedTo: lastUpdatedTo, scheduledTimeFrom: null,
-                scheduledTimeTo: null, isChildJob: null,
-                orderBy: orderBy.ToString(), orderDirection: direction.ToString(), rowCount: pageSize, pageNumber: pageNumber);
+            var ret = Capture.Core.Data.Jobs.ScheduledJobLogic.Search(Cluster, name: null, displayName: jobScriptName, lockedWorkerId: workerId, status: intWorkItemStatus,
+                jobInstanceId: jobInstanceId, lastRuntimeFrom: lastUpdatedFrom, lastRuntimeTo: lastUpdatedTo, nextRuntimeFrom: null,
+                nextRuntimeTo: null, systemCreated: null,
+                orderByColumn: orderBy.ToString(), orderByDirection: direction.ToString(), pageSize: pageSize, pageNumber: pageNumber);
             foreach (var workqueue in ret.Payload)
             {
                 var jobMonitorData = new JobMonitorData();

@@ -15,7 +15,7 @@ using DispatchLayer.Contracts.Services;
 using KL.Service.Registration.Extensions;
 using CYRIRIO.SystemsLayer;
 
-namespace CoreService.Batch
+namespace CoreService.Dispatch
 {
     public class BatchServiceFactory
     {

@@ -20,20 +20,20 @@ namespace Capture.Core.Data.Jobs
         [DefaultParamSet(ParamSet = "None")]
         public static ApiReturn<Api.Jobs.ScheduledJob> Add(
             [SessionInject] ApiParameter<ICluster> cluster,
-            [ParamSet("ByObject"), Required, Pipeline] ApiParameter<Api.Jobs.JobScript> jobScript,
-            [ParamSet("ById"), Required, Pipeline] ApiParameter<Guid?> jobScriptId,
-            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> jobScheduleId,
-            ApiParameter<string> name,
-            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.JobSchedule> jobSchedule,
-            [Required] ApiParameter<string> displayName,
-            ApiParameter<DateTime?> nextRuntime,
-            ApiParameter<bool?> runNow,
-            ApiParameter<Api.Configuration.ParameterList> parameterList,
-            ApiParameter<string> parameters,
-            ApiParameter<string> limiter,
-            ApiParameter<bool?> enabled,
-            ApiParameter<Guid?> specifiedId,
-            ApiParameter<bool?> systemCreated)
+            [ParamSet("ByObject"), Required, Pipeline] ApiParameter<Api.Jobs.JobScript> jobScript = null,
+            [ParamSet("ById"), Required, Pipeline] ApiParameter<Guid?> jobScriptId = null,
+            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> jobScheduleId = null,
+            ApiParameter<string> name = null,
+            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.JobSchedule> jobSchedule = null,
+            [Required] ApiParameter<string> displayName = null,
+            ApiParameter<DateTime?> nextRuntime = null,
+            ApiParameter<bool?> runNow = null,
+            ApiParameter<Api.Configuration.ParameterList> parameterList = null,
+            ApiParameter<string> parameters = null,
+            ApiParameter<string> limiter = null,
+            ApiParameter<bool?> enabled = null,
+            ApiParameter<Guid?> specifiedId = null,
+            ApiParameter<bool?> systemCreated = null)
         {
             var returnValue = new ApiReturn<Api.Jobs.ScheduledJob>();
 
@@ -390,8 +390,8 @@ namespace Capture.Core.Data.Jobs
         [ApiMethod(Verb = "Remove", Noun = "ScheduledJob")]
         public static ApiReturn Remove(
             [SessionInject] ApiParameter<ICluster> cluster,
-            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.ScheduledJob> scheduledJob,
-            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> scheduledJobId)
+            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.ScheduledJob> scheduledJob = null,
+            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> scheduledJobId = null)
         {
             var returnValue = new ApiReturn<Api.Jobs.ScheduledJob>();
 
@@ -441,8 +441,8 @@ namespace Capture.Core.Data.Jobs
         [ApiMethod(Verb = "Stop", Noun = "ScheduledJob")]
         public static ApiReturn<Api.Jobs.ScheduledJob> Stop(
             [SessionInject] ApiParameter<ICluster> cluster,
-            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.ScheduledJob> scheduledJob,
-            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> scheduledJobId)
+            [ParamSet("ByObject"), Pipeline] ApiParameter<Api.Jobs.ScheduledJob> scheduledJob = null,
+            [ParamSet("ById"), Pipeline] ApiParameter<Guid?> scheduledJobId = null)
         {
             var returnValue = new ApiReturn<Api.Jobs.ScheduledJob>();
 

@@ -44,10 +44,10 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn<Api.Jobs.JobScheduleMonthly> Add(
             [SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline] [ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule,
-            [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleId,
-            [Required] ApiParameter<int> day,
-            [Required] ApiParameter<bool> lastDay,
-            ApiParameter<Guid?> specifiedId)
+            [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleId = null,
+            [Required] ApiParameter<int> day = null,
+            [Required] ApiParameter<bool> lastDay = null,
+            ApiParameter<Guid?> specifiedId = null)
         {
             var result = new ApiReturn<Api.Jobs.JobScheduleMonthly>();
             try
@@ -97,9 +97,9 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn<Api.Jobs.JobScheduleMonthly[]> Get(
             [SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline] [ParamSet("ByObject")] [Required] ApiParameter<Api.Jobs.JobSchedule> jobSchedule,
-            [Pipeline] [ParamSet("ById")] [Required] ApiParameter<Guid?> jobScheduleId,
-            ApiParameter<Guid?> jobScheduleMonthlyId,
-            ApiParameter<bool?> includeDeleted)
+            [Pipeline] [ParamSet("ById")] [Required] ApiParameter<Guid?> jobScheduleId = null,
+            ApiParameter<Guid?> jobScheduleMonthlyId = null,
+            ApiParameter<bool?> includeDeleted = null)
         {
             var result = new ApiReturn<Api.Jobs.JobScheduleMonthly[]>();
             try
@@ -143,9 +143,9 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn<Api.Jobs.JobScheduleMonthly> Set(
             [SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline] [ParamSet("ByObject")] ApiParameter<Api.Jobs.JobScheduleMonthly> jobScheduleMonthly,
-            [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleMonthlyId,
-            ApiParameter<int?> day,
-            ApiParameter<bool?> lastDay)
+            [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleMonthlyId = null,
+            ApiParameter<int?> day = null,
+            ApiParameter<bool?> lastDay = null)
         {
             var result = new ApiReturn<Api.Jobs.JobScheduleMonthly>();
             try
@@ -224,8 +224,8 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn Remove(
             [SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline] [ParamSet("ByObject")] [Required] ApiParameter<Api.Jobs.JobScheduleMonthly> jobScheduleMonthly,
-            [Pipeline] [ParamSet("ById")] [Required] ApiParameter<Guid?> jobScheduleMonthlyId,
-            ApiParameter<bool> permanent)
+            [Pipeline] [ParamSet("ById")] [Required] ApiParameter<Guid?> jobScheduleMonthlyId = null,
+            ApiParameter<bool> permanent = null)
         {
             var result = new ApiReturn();
             try

@@ -92,7 +92,7 @@ namespace Capture.Core.Data.Configuration
             return ret;
         }
         [ApiMethod(Verb = "Set", Noun = "ServiceEndpoint")]
-        public static ApiReturn<Api.ServiceEndpoint> Set([SessionInject]ApiParameter<ICluster> cluster, [Pipeline][ParamSet("ByObject")]ApiParameter<Api.ServiceEndpoint> serviceEndpoint, [ParamSet("ById")]ApiParameter<int?> serviceEndpointId, ApiParameter<string> machineName, ApiParameter<string> serviceName, ApiParameter<string> tempDirectory)
+        public static ApiReturn<Api.ServiceEndpoint> Set([SessionInject]ApiParameter<ICluster> cluster, [Pipeline][ParamSet("ByObject")]ApiParameter<Api.ServiceEndpoint> serviceEndpoint, [ParamSet("ById")]ApiParameter<int?> serviceEndpointId = null, ApiParameter<string> machineName = null, ApiParameter<string> serviceName = null, ApiParameter<string> tempDirectory = null)
         {
             var ret = new ApiReturn<Api.ServiceEndpoint>();
             try
@@ -137,9 +137,9 @@ namespace Capture.Core.Data.Configuration
                                                             [ParamSet("ServiceEndpoint")]
                                                             ApiParameter<Api.ServiceEndpoint> serviceEndpoint,
                                                             [ParamSet("ServiceName")]
-                                                            ApiParameter<string> serviceName,
+                                                            ApiParameter<string> serviceName = null,
                                                             [ParamSet("ServiceName")]
-                                                            ApiParameter<string> machineName)
+                                                            ApiParameter<string> machineName = null)
         {
             var ret = new ApiReturn<Api.ServiceEndpoint>();
             try

@@ -1,9 +1,7 @@
 using Capture.Core.Data;
 using Capture.Core.Data.Configuration;
 using Capture.Core.Utility;
-using CoreServiceTypes.Attributes;
 using CoreServiceTypes.Common;
-using CoreServiceTypes.Common.LogTrack;
 using DispatchLayer;
 using EVVIVO.Events.Contracts;
 using EVVIVO.Logging.Contracts;
@@ -17,23 +15,22 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.Web.Services;
 using System.Data.Common;
-using CoreService.Services;
 using System.Data.SqlClient;
-using EVVIVO.Portability.CyririoFileSystem;
 using KL.Service.Registration;
-using Capture.Core.Map;
-using CoreServiceTypes.Filtering;
-using Capture.Core.Logic;
 using Capture.Core.Data.Api.Jobs;
 using Capture.Core.Data.Jobs;
 using Capture.Core.Data.Api;
 using Capture.Core.Data.Contracts.Jobs;
-using Kl.Service.Registration.Selectors;
 using KL.PubSub.NATS;
 using CoreServiceTypes;
 
 namespace CoreService
 {
+    using JobSchedule = Capture.Core.Data.Api.Jobs.JobSchedule;
+    using JobScheduleDaily = Capture.Core.Data.Api.Jobs.JobScheduleDaily;
+    using JobScheduleInterval = Capture.Core.Data.Api.Jobs.JobScheduleInterval;
+    using JobScheduleMonthly = Capture.Core.Data.Api.Jobs.JobScheduleMonthly;
+    using JobScheduleWeekly = Capture.Core.Data.Api.Jobs.JobScheduleWeekly;
     public partial class CoreService : ICoreService
     {
         public DataOperationResult<JobScheduleInterval> SetJobScheduleIntervalByObject(JobScheduleInterval jobScheduleInterval)

@@ -4,18 +4,9 @@ using System.Collections.Generic;
 using System.Management.Automation;
 using System.ServiceModel;
 using System.Linq.Expressions;
-using Capture.Core.Data.Contracts.Business;
 using Capture.Core.Data.Configuration;
-using Capture.Core.Data.Runtime;
-using Capture.Core.Data.Api.Runtime.Logging;
-using Capture.Core.Data.Contracts.Base;
 using CoreServiceTypes.Common;
-using Capture.Core.Data.Api.Results;
-using Capture.Core.Data.Contracts.Core;
-using Capture.Core.Data.Business;
 using Capture.Core.Data.Contracts.Configuration;
-using Capture.Core.Data.Base;
-using Capture.Core.Data.Api.Business;
 using System.Web.Services.Description;
 using Capture.Core.Data.Jobs;
 

@@ -1,19 +1,14 @@
 using Autofac;
-using Capture.Core.Core;
 using Capture.Core.Data;
 using Capture.Core.Data.Configuration;
 using Capture.Core.Data.Contracts;
 using Capture.Core.Utility;
-using CoreService.Batch;
-using CoreService.Services;
+using CoreService.Dispatch;
 using CoreServiceTypes;
 using DispatchLayer;
-using DispatchLayer.Cache;
 using DispatchLayer.Contracts;
 using DispatchLayer.DRAROLIO;
-using DispatchLayer.Messaging;
 using EVVIVO.Events.Contracts;
-using EVVIVO.Events.KLBus;
 using EVVIVO.Logging.Contracts;
 using EVVIVO.Portability.Batch;
 using EVVIVO.Portability.Contracts;
@@ -23,13 +18,9 @@ using KL.Service.Registration;
 using KL.Service.Registration.Contracts;
 using KL.Service.Registration.Extensions;
 using KL.Service.Registration.Selectors;
-using CyririoFramework.ConfigurationManagement;
-using CyririoFramework.Logging;
-using CyririoFramework.ServiceLayer.DataStructures;
 using MCF.Communication;
 using CYRIRIO;
 using CYRIRIO.SystemsLayer;
-using CYRIRIO.SystemsLayer.tools;
 using Microsoft.Extensions.Logging.Abstractions;
 using System;
 using System.Collections.Concurrent;
@@ -44,15 +35,11 @@ namespace CoreService
         AddressFilterMode = AddressFilterMode.Any)]
     public partial class CoreService : ICoreService
     {
-        private static Cluster _cluster = null;
         private const string GeneralKey = "General";
         private const string SystemKey = "System";
 
         /// <summary>
         /// PubSub implementation object
         /// </summary>
-        private IPubSub _corePubSub;
-        private IEventRouter _eventRouter;
-        private ILogger _logger;
     }
 }

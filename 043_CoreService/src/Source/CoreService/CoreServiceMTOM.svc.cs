@@ -12,7 +12,7 @@ using DispatchLayer.Contracts.Configuration;
 using DispatchLayer.Contracts.Domain;
 using DispatchLayer.Contracts.Services;
 
-using CoreService.Batch;
+using CoreService.Dispatch;
 using CoreService.Extensions;
 
 using Capture.Core.Data.Configuration;

@@ -11,18 +11,13 @@ using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.Management;
 using Capture.Core.Data.Contracts.WorkItems;
 using Capture.Core.Data.WorkItems;
-using Capture.Core.Data.Workflow;
 using Capture.Core.Utility;
 using CoreService.Extensions;
 using CoreServiceTypes.Common;
-using CoreServiceTypes.Requests;
-using DispatchLayer.DRAROLIO.Sprite;
 using EVVIVO.Events.Contracts;
 using EVVIVO.Events.Contracts.Standard;
 using EVVIVO.Logging.Contracts;
 using KL.PubSub.Contracts;
-using KL.Service.Registration.ServiceLocator;
-using KL.Services.PubSubMessages.Standard.Common;
 using MCF.Communication;
 using System;
 using System.Collections.Generic;
@@ -31,11 +26,9 @@ using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.Timers;
-using CoreService.Wrappers.Contracts;
 
 namespace CoreService
 {

@@ -58,7 +58,7 @@ namespace Capture.Core.Data.Configuration
             [ParamSet("SerializedParameter")]
             ApiParameter<string> parameterDefinition,
             [ParamSet("Parameter")]
-            ApiParameter<List<ParameterBase>> parametersList)
+            ApiParameter<List<ParameterBase>> parametersList = null)
         {
             ApiReturn<Capture.Core.Data.Api.Configuration.ActivityDefinition> retVal = new ApiReturn<Api.Configuration.ActivityDefinition>();
             try
@@ -208,20 +208,20 @@ namespace Capture.Core.Data.Configuration
         public static ApiReturn<Api.Configuration.ActivityDefinition> Set(
             [SessionInject] ApiParameter<Capture.Core.Data.Contracts.Configuration.ICluster> cluster,
             [Pipeline, Required] ApiParameter<Capture.Core.Data.Api.Configuration.ActivityDefinition> activityDefinition,
-            ApiParameter<Guid?> roleId,
-            ApiParameter<int?> version,
-            ApiParameter<string> name,
-            ApiParameter<ActivityScope?> activityScope,
-            ApiParameter<string> scriptBlock,
-            ApiParameter<ActivityType?> activityType,
-            ApiParameter<bool?> active,
-            ApiParameter<string> category,
-            ApiParameter<string> initScript,
-            ApiParameter<bool?> useLegacy,
+            ApiParameter<Guid?> roleId = null,
+            ApiParameter<int?> version = null,
+            ApiParameter<string> name = null,
+            ApiParameter<ActivityScope?> activityScope = null,
+            ApiParameter<string> scriptBlock = null,
+            ApiParameter<ActivityType?> activityType = null,
+            ApiParameter<bool?> active = null,
+            ApiParameter<string> category = null,
+            ApiParameter<string> initScript = null,
+            ApiParameter<bool?> useLegacy = null,
             [ParamSet("Parameter")]
-            ApiParameter<List<ParameterBase>> parameters,
+            ApiParameter<List<ParameterBase>> parameters = null,
             [ParamSet("SerializedParameter")]
-            ApiParameter<string> parameterDefinition
+            ApiParameter<string> parameterDefinition = null
             )
         {
             var retVal = new ApiReturn<Api.Configuration.ActivityDefinition>();
@@ -327,7 +327,7 @@ namespace Capture.Core.Data.Configuration
             ApiParameter<Capture.Core.Data.Api.Configuration.ActivityDefinition> activityDefinition,
             [Pipeline]
             [ParamSet("ById")]
-            ApiParameter<Guid?> activityDefinitionId)
+            ApiParameter<Guid?> activityDefinitionId = null)
         {
             ApiReturn retVal = new ApiReturn();
             try

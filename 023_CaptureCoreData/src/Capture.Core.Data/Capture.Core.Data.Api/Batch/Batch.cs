@@ -111,6 +111,11 @@ namespace Capture.Core.Data.Api.WorkItems
         public Activity Activity { get; internal set; }
 
         /// <summary>
+        /// Gets the activity that follows the current one.
+        /// </summary>
+        public Guid? ActivityNextStep => Activity?.PositiveNextActivity;
+
+        /// <summary>
         /// Gets or sets the role.
         /// </summary>
         /// <value>

@@ -155,8 +155,8 @@ namespace Capture.Core.Data.WorkItems
         [ApiMethod(Verb = "Remove", Noun = "ManualQueue")]
         public static ApiReturn Remove(
             [SessionInject]ApiParameter<ICluster> cluster,
-            [Pipeline, ParamSet("ByObject")]ApiParameter<ManualQueueItem> manualQueueItem,
-            [Pipeline, ParamSet("ById")]ApiParameter<Guid?> manualQueueItemId
+            [Pipeline, ParamSet("ByObject")]ApiParameter<ManualQueueItem> manualQueueItem = null,
+            [Pipeline, ParamSet("ById")]ApiParameter<Guid?> manualQueueItemId = null
             )
         {
             ApiReturn result = new ApiReturn();

@@ -25,24 +25,24 @@ namespace Capture.Core.Data.Jobs
             [Required]
             [Pipeline]
             [ParamSet("ById")]
-            ApiParameter<Guid? > jobScheduleId,
+            ApiParameter<Guid? > jobScheduleId = null,
             [ParamSet("ById")]
-            ApiParameter<TimeSpan? > startTime,
+            ApiParameter<TimeSpan? > startTime = null,
             [ParamSet("ById")]
-            ApiParameter<TimeSpan? > endTime,
+            ApiParameter<TimeSpan? > endTime = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startHour,
+            ApiParameter<int? > startHour = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startMinute,
+            ApiParameter<int? > startMinute = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startSecond,
+            ApiParameter<int? > startSecond = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endHour,
+            ApiParameter<int? > endHour = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endMinute,
+            ApiParameter<int? > endMinute = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endSecond,
-            ApiParameter<Guid? > specifiedId)
+            ApiParameter<int? > endSecond = null,
+            ApiParameter<Guid? > specifiedId = null)
         {
             var output = new ApiReturn<ApiJobScheduleDaily>();
             try
@@ -174,26 +174,26 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn<ApiJobScheduleDaily> Set([SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline]
             [ParamSet("ByObject")]
-            ApiParameter<ApiJobScheduleDaily> jobScheduleDaily,
+            ApiParameter<ApiJobScheduleDaily> jobScheduleDaily = null,
             [Pipeline]
             [ParamSet("ById")]
-            ApiParameter<Guid? > jobScheduleDailyId,
+            ApiParameter<Guid? > jobScheduleDailyId = null,
             [ParamSet("ById")]
-            ApiParameter<TimeSpan? > startTime,
+            ApiParameter<TimeSpan? > startTime = null,
             [ParamSet("ById")]
-            ApiParameter<TimeSpan? > endTime,
+            ApiParameter<TimeSpan? > endTime = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startHour,
+            ApiParameter<int? > startHour = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startMinute,
+            ApiParameter<int? > startMinute = null,
             [ParamSet("ById")]
-            ApiParameter<int? > startSecond,
+            ApiParameter<int? > startSecond = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endHour,
+            ApiParameter<int? > endHour = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endMinute,
+            ApiParameter<int? > endMinute = null,
             [ParamSet("ById")]
-            ApiParameter<int? > endSecond)
+            ApiParameter<int? > endSecond = null)
         {
             var output = new ApiReturn<ApiJobScheduleDaily>();
             try
@@ -306,11 +306,11 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn<ApiJobScheduleDaily> Remove([SessionInject] ApiParameter<ICluster> cluster,
             [Pipeline]
             [ParamSet("ByObject")]
-            ApiParameter<ApiJobScheduleDaily> jobScheduleDaily,
+            ApiParameter<ApiJobScheduleDaily> jobScheduleDaily = null,
             [Pipeline]
             [ParamSet("ById")]
-            ApiParameter<Guid? > jobScheduleDailyId,
-            ApiParameter<bool> permanent)
+            ApiParameter<Guid? > jobScheduleDailyId = null,
+            ApiParameter<bool> permanent = null)
         {
             var output = new ApiReturn<ApiJobScheduleDaily>();
             try

@@ -107,8 +107,8 @@ namespace Capture.Core.Data.Jobs
 
         [ApiMethod(Verb = "Set", Noun = "JobSchedule")]
         public static ApiReturn<Api.Jobs.JobSchedule> Set([SessionInject] ApiParameter<ICluster> cluster,
-            [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule, [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId,
-            ApiParameter<string> name, ApiParameter<string> displayName)
+            [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule = null, [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId = null,
+            ApiParameter<string> name = null, ApiParameter<string> displayName = null)
         {
             var ret = new ApiReturn<Api.Jobs.JobSchedule>();
             try
@@ -158,7 +158,7 @@ namespace Capture.Core.Data.Jobs
 
         [ApiMethod(Verb = "Remove", Noun = "JobSchedule")]
         public static ApiReturn Remove([SessionInject] ApiParameter<ICluster> cluster,
-            [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule, [Pipeline][ParamSet("ById")]ApiParameter<Guid?> jobScheduleId, ApiParameter<bool> permanent)
+            [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule = null, [Pipeline][ParamSet("ById")]ApiParameter<Guid?> jobScheduleId = null, ApiParameter<bool> permanent = null)
         {
             var ret = new ApiReturn<Api.Jobs.JobSchedule>();
             try

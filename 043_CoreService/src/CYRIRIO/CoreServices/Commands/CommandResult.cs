@@ -6,6 +6,7 @@ using Capture.Core.Data.Api.WorkItems;
 
 namespace CoreService
 {
+    using Batch = Capture.Core.Data.Api.WorkItems.Batch;
     [Serializable, System.Runtime.Serialization.KnownType(typeof(RemoveScheduledJobByObjectCommandResult))]
     public class RemoveScheduledJobByObjectCommandResult : ICommandResult
     {
@@ -13,6 +14,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveScheduledJobByObject
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveScheduledJobByObject;
         public RemoveScheduledJobByObjectCommandResult(DataOperationResult<bool> RemoveScheduledJobByObject)
         {
@@ -27,6 +29,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveScheduledJobById
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveScheduledJobById;
         public RemoveScheduledJobByIdCommandResult(DataOperationResult<bool> RemoveScheduledJobById)
         {
@@ -41,6 +44,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopScheduledJobByObject
         /// </summary>
         public DataOperationResult<ScheduledJob> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopScheduledJobByObject;
         public StopScheduledJobByObjectCommandResult(DataOperationResult<ScheduledJob> StopScheduledJobByObject)
         {
@@ -55,6 +59,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopScheduledJobById
         /// </summary>
         public DataOperationResult<ScheduledJob> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopScheduledJobById;
         public StopScheduledJobByIdCommandResult(DataOperationResult<ScheduledJob> StopScheduledJobById)
         {
@@ -69,6 +74,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddHold
         /// </summary>
         public DataOperationResult<Hold> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddHold;
         public AddHoldCommandResult(DataOperationResult<Hold> AddHold)
         {
@@ -83,6 +89,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of GetHold
         /// </summary>
         public DataOperationResult<Hold[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.GetHold;
         public GetHoldCommandResult(DataOperationResult<Hold[]> GetHold)
         {
@@ -97,6 +104,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetHoldByObject
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetHoldByObject;
         public SetHoldByObjectCommandResult(DataOperationResult<bool> SetHoldByObject)
         {
@@ -111,6 +119,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetHoldById
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetHoldById;
         public SetHoldByIdCommandResult(DataOperationResult<bool> SetHoldById)
         {
@@ -125,6 +134,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveHoldByObject
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveHoldByObject;
         public RemoveHoldByObjectCommandResult(DataOperationResult<bool> RemoveHoldByObject)
         {
@@ -139,6 +149,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveHoldById
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveHoldById;
         public RemoveHoldByIdCommandResult(DataOperationResult<bool> RemoveHoldById)
         {
@@ -153,6 +164,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of ReleaseHoldByObject
         /// </summary>
         public DataOperationResult<Batch> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.ReleaseHoldByObject;
         public ReleaseHoldByObjectCommandResult(DataOperationResult<Batch> ReleaseHoldByObject)
         {
@@ -167,6 +179,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of ReleaseHoldById
         /// </summary>
         public DataOperationResult<Batch> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.ReleaseHoldById;
         public ReleaseHoldByIdCommandResult(DataOperationResult<Batch> ReleaseHoldById)
         {
@@ -181,6 +194,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SearchManualQueue
         /// </summary>
         public DataOperationResult<Capture.Core.Data.WorkItems.ManualQueueItem[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SearchManualQueue;
         public SearchManualQueueCommandResult(DataOperationResult<Capture.Core.Data.WorkItems.ManualQueueItem[]> SearchManualQueue)
         {
@@ -195,6 +209,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetWorkItem
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetWorkItem;
         public SetWorkItemCommandResult(DataOperationResult<bool> SetWorkItem)
         {
@@ -209,6 +224,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SearchWorkQueue
         /// </summary>
         public DataOperationResult<Capture.Core.DataLayer.WorkQueue[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SearchWorkQueue;
         public SearchWorkQueueCommandResult(DataOperationResult<Capture.Core.DataLayer.WorkQueue[]> SearchWorkQueue)
         {
@@ -223,6 +239,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetWorkQueue
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetWorkQueue;
         public SetWorkQueueCommandResult(DataOperationResult<bool> SetWorkQueue)
         {
@@ -237,6 +254,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveManualQueue
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveManualQueue;
         public RemoveManualQueueCommandResult(DataOperationResult<bool> RemoveManualQueue)
         {
@@ -251,6 +269,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of DeleteWorkQueue
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.DeleteWorkQueue;
         public DeleteWorkQueueCommandResult(OperationResult DeleteWorkQueue)
         {
@@ -265,6 +284,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveServiceEndpointServiceEndpoint
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveServiceEndpointServiceEndpoint;
         public RemoveServiceEndpointServiceEndpointCommandResult(OperationResult RemoveServiceEndpointServiceEndpoint)
         {
@@ -279,6 +299,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveServiceEndpointServiceName
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveServiceEndpointServiceName;
         public RemoveServiceEndpointServiceNameCommandResult(OperationResult RemoveServiceEndpointServiceName)
         {
@@ -293,6 +314,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddStepDefinitionSerializedParameter
         /// </summary>
         public DataOperationResult<ActivityDefinition> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddStepDefinitionSerializedParameter;
         public AddStepDefinitionSerializedParameterCommandResult(DataOperationResult<ActivityDefinition> AddStepDefinitionSerializedParameter)
         {
@@ -307,6 +329,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddStepDefinitionParameter
         /// </summary>
         public DataOperationResult<ActivityDefinition> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddStepDefinitionParameter;
         public AddStepDefinitionParameterCommandResult(DataOperationResult<ActivityDefinition> AddStepDefinitionParameter)
         {
@@ -321,6 +344,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of GetStepDefinition
         /// </summary>
         public DataOperationResult<ActivityDefinition[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.GetStepDefinition;
         public GetStepDefinitionCommandResult(DataOperationResult<ActivityDefinition[]> GetStepDefinition)
         {
@@ -335,6 +359,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetStepDefinition
         /// </summary>
         public DataOperationResult<ActivityDefinition> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetStepDefinition;
         public SetStepDefinitionCommandResult(DataOperationResult<ActivityDefinition> SetStepDefinition)
         {
@@ -349,6 +374,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveStepDefinition
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveStepDefinition;
         public RemoveStepDefinitionCommandResult(OperationResult RemoveStepDefinition)
         {
@@ -363,6 +389,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddWorkerByObject
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddWorkerByObject;
         public AddWorkerByObjectCommandResult(DataOperationResult<bool> AddWorkerByObject)
         {
@@ -377,6 +404,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddWorkerById
         /// </summary>
         public DataOperationResult<Worker> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddWorkerById;
         public AddWorkerByIdCommandResult(DataOperationResult<Worker> AddWorkerById)
         {
@@ -391,6 +419,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of GetWorker
         /// </summary>
         public DataOperationResult<Worker[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.GetWorker;
         public GetWorkerCommandResult(DataOperationResult<Worker[]> GetWorker)
         {
@@ -405,6 +434,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SetWorker
         /// </summary>
         public DataOperationResult<Worker> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SetWorker;
         public SetWorkerCommandResult(DataOperationResult<Worker> SetWorker)
         {
@@ -419,6 +449,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of InstallWorker
         /// </summary>
         public DataOperationResult<Guid> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.InstallWorker;
         public InstallWorkerCommandResult(DataOperationResult<Guid> InstallWorker)
         {
@@ -433,6 +464,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of UninstallWorker
         /// </summary>
         public DataOperationResult<Guid> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.UninstallWorker;
         public UninstallWorkerCommandResult(DataOperationResult<Guid> UninstallWorker)
         {
@@ -447,6 +479,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of UpdateWorkerExplicitCredentials
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.UpdateWorkerExplicitCredentials;
         public UpdateWorkerExplicitCredentialsCommandResult(OperationResult UpdateWorkerExplicitCredentials)
         {
@@ -461,6 +494,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of UpdateWorkerCredentialObject
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.UpdateWorkerCredentialObject;
         public UpdateWorkerCredentialObjectCommandResult(OperationResult UpdateWorkerCredentialObject)
         {
@@ -475,6 +509,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of RemoveWorker
         /// </summary>
         public OperationResult OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.RemoveWorker;
         public RemoveWorkerCommandResult(OperationResult RemoveWorker)
         {
@@ -489,6 +524,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StartWorkerWorkerSet
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StartWorkerWorkerSet;
         public StartWorkerWorkerSetCommandResult(DataOperationResult<bool> StartWorkerWorkerSet)
         {
@@ -503,6 +539,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StartWorkerWorkerExplicitCredentials
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StartWorkerWorkerExplicitCredentials;
         public StartWorkerWorkerExplicitCredentialsCommandResult(DataOperationResult<bool> StartWorkerWorkerExplicitCredentials)
         {
@@ -517,6 +554,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StartWorkerSpecificExplicitCredentials
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StartWorkerSpecificExplicitCredentials;
         public StartWorkerSpecificExplicitCredentialsCommandResult(DataOperationResult<bool> StartWorkerSpecificExplicitCredentials)
         {
@@ -531,6 +569,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StartWorkerSpecificWorkerSet
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StartWorkerSpecificWorkerSet;
         public StartWorkerSpecificWorkerSetCommandResult(DataOperationResult<bool> StartWorkerSpecificWorkerSet)
         {
@@ -545,6 +584,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopWorkerWorkerSet
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopWorkerWorkerSet;
         public StopWorkerWorkerSetCommandResult(DataOperationResult<bool> StopWorkerWorkerSet)
         {
@@ -559,6 +599,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopWorkerWorkerExplicitCredentials
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopWorkerWorkerExplicitCredentials;
         public StopWorkerWorkerExplicitCredentialsCommandResult(DataOperationResult<bool> StopWorkerWorkerExplicitCredentials)
         {
@@ -573,6 +614,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopWorkerSpecificExplicitCredentials
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopWorkerSpecificExplicitCredentials;
         public StopWorkerSpecificExplicitCredentialsCommandResult(DataOperationResult<bool> StopWorkerSpecificExplicitCredentials)
         {
@@ -587,6 +629,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of StopWorkerSpecificWorkerSet
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.StopWorkerSpecificWorkerSet;
         public StopWorkerSpecificWorkerSetCommandResult(DataOperationResult<bool> StopWorkerSpecificWorkerSet)
         {
@@ -601,6 +644,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SyncWorkerByObject
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SyncWorkerByObject;
         public SyncWorkerByObjectCommandResult(DataOperationResult<bool> SyncWorkerByObject)
         {
@@ -615,6 +659,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of SyncWorkerById
         /// </summary>
         public DataOperationResult<bool> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.SyncWorkerById;
         public SyncWorkerByIdCommandResult(DataOperationResult<bool> SyncWorkerById)
         {
@@ -629,6 +674,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of AddWorkflow
         /// </summary>
         public DataOperationResult<ActivityProcess> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.AddWorkflow;
         public AddWorkflowCommandResult(DataOperationResult<ActivityProcess> AddWorkflow)
         {
@@ -643,6 +689,7 @@ namespace CoreService
         /// Gets or Sets the property operation result of GetWorkflow
         /// </summary>
         public DataOperationResult<ActivityProcess[]> OperationResult;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get { return _command; } set { _command = value; } } private CommandName _command = CommandName.GetWorkflow;
         public GetWorkflowCommandResult(DataOperationResult<ActivityProcess[]> GetWorkflow)
         {

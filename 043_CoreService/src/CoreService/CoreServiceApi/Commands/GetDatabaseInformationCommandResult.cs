@@ -2,7 +2,6 @@ namespace CoreService
 {
 	using System;
 
-	using Capture.Core.Configuration;
 	using Capture.Core.Data.Api.Configuration;
 	using Capture.Core.Data.WorkItems;
 	using Capture.Core.Data;
@@ -19,6 +18,7 @@ namespace CoreService
 	{
         public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Configuration.Databases.DatabaseInformation[]> OperationResult;
 
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command
 		{
 			get => this._command;

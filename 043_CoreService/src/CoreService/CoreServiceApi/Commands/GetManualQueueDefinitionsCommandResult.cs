@@ -3,7 +3,6 @@ namespace CoreService
 	using System;
 	using System.Collections.Generic;
 
-	using Capture.Core.Configuration;
 	using Capture.Core.Data.Api.Configuration;
 	using Capture.Core.Data.WorkItems;
 	using Capture.Core.Data;
@@ -17,6 +16,7 @@ namespace CoreService
 	{
         public CoreServiceTypes.Common.DataOperationResult<System.Collections.Generic.List<Capture.Core.Data.Api.Configuration.ActivityDefinition>> OperationResult;
 
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command
 		{
 			get => this._command;

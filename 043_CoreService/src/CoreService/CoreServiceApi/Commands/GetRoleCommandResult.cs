@@ -2,12 +2,10 @@ namespace CoreService
 {
 	using System;
 
-	using Capture.Core.Configuration;
 	using Capture.Core.Data.Api.Configuration;
 	using Capture.Core.Data.WorkItems;
 	using Capture.Core.Data;
 	using Capture.Core.Data.Api;
-	using Capture.Core.Data.Api.Common;
 
 	using CoreServiceTypes.Common;
 
@@ -19,6 +17,7 @@ namespace CoreService
 	{
         public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.Role[]> OperationResult;
 
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command
 		{
 			get => this._command;

@@ -2,12 +2,10 @@ namespace CoreService
 {
 	using System;
 
-	using Capture.Core.Configuration;
 	using Capture.Core.Data.Api.Configuration;
 	using Capture.Core.Data.WorkItems;
 	using Capture.Core.Data;
 	using Capture.Core.Data.Api;
-	using Capture.Core.Data.Api.Common;
 	using Capture.Core.Data.Configuration;
 
 	using CoreServiceTypes.Common;
@@ -20,6 +18,7 @@ namespace CoreService
 	{
         public CoreServiceTypes.Common.DataOperationResult<Capture.Core.Data.Api.Configuration.ServiceEndpoint[]> OperationResult;
 
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command
 		{
 			get => this._command;

@@ -2,7 +2,6 @@ namespace CoreService
 {
 	using System;
 
-	using Capture.Core.Configuration;
 	using Capture.Core.Data.Api.Configuration;
 	using Capture.Core.Data.WorkItems;
 	using Capture.Core.Data;
@@ -16,6 +15,7 @@ namespace CoreService
 	{
         public CoreServiceTypes.Common.OperationResult OperationResult;
 
+		CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
 		CommandName ICommandResult.Command
 		{
 			get => this._command;

@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddJobScheduleCommandRequest))]
-    public class AddJobScheduleCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddJobScheduleCommandRequest))]
+    public class AddJobScheduleCommandRequest : global::CoreService.ICommandRequest
 	{
 		public string Name;
 		public string DisplayName;

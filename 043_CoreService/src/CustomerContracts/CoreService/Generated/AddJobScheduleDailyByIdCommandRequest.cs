@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddJobScheduleDailyByIdCommandRequest))]
-    public class AddJobScheduleDailyByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddJobScheduleDailyByIdCommandRequest))]
+    public class AddJobScheduleDailyByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScheduleId;
 		public System.Nullable<System.TimeSpan> StartTime;

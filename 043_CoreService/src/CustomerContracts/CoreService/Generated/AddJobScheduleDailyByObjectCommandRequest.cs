@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddJobScheduleDailyByObjectCommandRequest))]
-    public class AddJobScheduleDailyByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddJobScheduleDailyByObjectCommandRequest))]
+    public class AddJobScheduleDailyByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobSchedule JobSchedule;
 		public System.Nullable<System.Guid> SpecifiedId;		

@@ -8,8 +8,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddJobScriptParameterCommandRequest))]
-    public class AddJobScriptParameterCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddJobScriptParameterCommandRequest))]
+    public class AddJobScriptParameterCommandRequest : global::CoreService.ICommandRequest
 	{
 		public string Name;
 		public string ScriptBlock;

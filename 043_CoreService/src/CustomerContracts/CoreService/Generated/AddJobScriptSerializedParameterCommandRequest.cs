@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddJobScriptSerializedParameterCommandRequest))]
-    public class AddJobScriptSerializedParameterCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddJobScriptSerializedParameterCommandRequest))]
+    public class AddJobScriptSerializedParameterCommandRequest : global::CoreService.ICommandRequest
 	{
 		public string Name;
 		public string ScriptBlock;

@@ -7,8 +7,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddScheduledJobByIdCommandRequest))]
-    public class AddScheduledJobByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddScheduledJobByIdCommandRequest))]
+    public class AddScheduledJobByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScriptId;
 		public System.Nullable<System.Guid> JobScheduleId;

@@ -8,8 +8,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.AddScheduledJobByObjectCommandRequest))]
-    public class AddScheduledJobByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.AddScheduledJobByObjectCommandRequest))]
+    public class AddScheduledJobByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScript JobScript;
 		public string Name;

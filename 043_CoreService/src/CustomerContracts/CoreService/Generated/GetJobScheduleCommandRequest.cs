@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetJobScheduleCommandRequest))]
-    public class GetJobScheduleCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetJobScheduleCommandRequest))]
+    public class GetJobScheduleCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public string Name;

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetJobScheduleDailyByIdCommandRequest))]
-    public class GetJobScheduleDailyByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetJobScheduleDailyByIdCommandRequest))]
+    public class GetJobScheduleDailyByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScheduleId;
 		public System.Nullable<System.Guid> Id;

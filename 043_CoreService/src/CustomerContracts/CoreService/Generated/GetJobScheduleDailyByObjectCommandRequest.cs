@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetJobScheduleDailyByObjectCommandRequest))]
-    public class GetJobScheduleDailyByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetJobScheduleDailyByObjectCommandRequest))]
+    public class GetJobScheduleDailyByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobSchedule JobSchedule;
 		public System.Nullable<System.Guid> Id;

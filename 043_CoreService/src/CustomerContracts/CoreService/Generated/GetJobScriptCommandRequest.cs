@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetJobScriptCommandRequest))]
-    public class GetJobScriptCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetJobScriptCommandRequest))]
+    public class GetJobScriptCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public string Name;

@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetScheduledJobByIdCommandRequest))]
-    public class GetScheduledJobByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetScheduledJobByIdCommandRequest))]
+    public class GetScheduledJobByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScriptId;
 		public System.Nullable<System.Guid> JobScheduleId;

@@ -7,8 +7,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.GetScheduledJobByObjectCommandRequest))]
-    public class GetScheduledJobByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.GetScheduledJobByObjectCommandRequest))]
+    public class GetScheduledJobByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScript JobScript;
 		public Capture.Core.Data.Api.Jobs.JobSchedule JobSchedule;

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScheduleByIdCommandRequest))]
-    public class RemoveJobScheduleByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScheduleByIdCommandRequest))]
+    public class RemoveJobScheduleByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScheduleId;
 		public bool Permanent;		

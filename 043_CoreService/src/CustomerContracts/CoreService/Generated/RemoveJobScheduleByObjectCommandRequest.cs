@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScheduleByObjectCommandRequest))]
-    public class RemoveJobScheduleByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScheduleByObjectCommandRequest))]
+    public class RemoveJobScheduleByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobSchedule JobSchedule;
 		public bool Permanent;		

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScheduleDailyByIdCommandRequest))]
-    public class RemoveJobScheduleDailyByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScheduleDailyByIdCommandRequest))]
+    public class RemoveJobScheduleDailyByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public bool Permanent;		

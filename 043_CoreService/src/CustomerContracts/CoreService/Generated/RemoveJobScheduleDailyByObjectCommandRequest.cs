@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScheduleDailyByObjectCommandRequest))]
-    public class RemoveJobScheduleDailyByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScheduleDailyByObjectCommandRequest))]
+    public class RemoveJobScheduleDailyByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScheduleDaily JobScheduleDaily;
 		public bool Permanent;		

@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScriptByIdCommandRequest))]
-    public class RemoveJobScriptByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScriptByIdCommandRequest))]
+    public class RemoveJobScriptByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public bool Permanent;		

@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveJobScriptByObjectCommandRequest))]
-    public class RemoveJobScriptByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveJobScriptByObjectCommandRequest))]
+    public class RemoveJobScriptByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScript JobScript;
 		public bool Permanent;		

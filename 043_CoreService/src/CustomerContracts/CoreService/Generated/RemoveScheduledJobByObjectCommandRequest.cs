@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.RemoveScheduledJobByObjectCommandRequest))]
-    public class RemoveScheduledJobByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.RemoveScheduledJobByObjectCommandRequest))]
+    public class RemoveScheduledJobByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.ScheduledJob ScheduledJob;		
 		CommandName ICommandRequest.Command

@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScheduleByIdCommandRequest))]
-    public class SetJobScheduleByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScheduleByIdCommandRequest))]
+    public class SetJobScheduleByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> JobScheduleId;
 		public string Name;

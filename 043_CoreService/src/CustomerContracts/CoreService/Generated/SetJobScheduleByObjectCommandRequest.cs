@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScheduleByObjectCommandRequest))]
-    public class SetJobScheduleByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScheduleByObjectCommandRequest))]
+    public class SetJobScheduleByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobSchedule JobSchedule;		
 		CommandName ICommandRequest.Command

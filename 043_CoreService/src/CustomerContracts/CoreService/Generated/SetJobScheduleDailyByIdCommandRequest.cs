@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScheduleDailyByIdCommandRequest))]
-    public class SetJobScheduleDailyByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScheduleDailyByIdCommandRequest))]
+    public class SetJobScheduleDailyByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public System.Nullable<System.TimeSpan> StartTime;

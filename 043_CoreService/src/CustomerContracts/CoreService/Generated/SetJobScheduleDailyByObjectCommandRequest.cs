@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScheduleDailyByObjectCommandRequest))]
-    public class SetJobScheduleDailyByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScheduleDailyByObjectCommandRequest))]
+    public class SetJobScheduleDailyByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScheduleDaily JobScheduleDaily;		
 		CommandName ICommandRequest.Command

@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScriptByIdCommandRequest))]
-    public class SetJobScriptByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScriptByIdCommandRequest))]
+    public class SetJobScriptByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> Id;
 		public string Name;

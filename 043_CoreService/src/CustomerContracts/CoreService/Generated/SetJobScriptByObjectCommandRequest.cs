@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScriptByObjectCommandRequest))]
-    public class SetJobScriptByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScriptByObjectCommandRequest))]
+    public class SetJobScriptByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.JobScript JobScript;		
 		CommandName ICommandRequest.Command

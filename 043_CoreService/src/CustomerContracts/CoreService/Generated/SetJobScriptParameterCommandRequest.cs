@@ -7,8 +7,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScriptParameterCommandRequest))]
-    public class SetJobScriptParameterCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScriptParameterCommandRequest))]
+    public class SetJobScriptParameterCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Collections.Generic.List<Capture.Core.Data.Contracts.Configuration.ParameterBase> ParameterList;		
 		CommandName ICommandRequest.Command

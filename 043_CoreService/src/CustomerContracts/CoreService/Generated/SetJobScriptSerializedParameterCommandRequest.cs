@@ -5,8 +5,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetJobScriptSerializedParameterCommandRequest))]
-    public class SetJobScriptSerializedParameterCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetJobScriptSerializedParameterCommandRequest))]
+    public class SetJobScriptSerializedParameterCommandRequest : global::CoreService.ICommandRequest
 	{		
 		CommandName ICommandRequest.Command
 		{

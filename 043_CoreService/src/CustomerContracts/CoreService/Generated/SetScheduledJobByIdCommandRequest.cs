@@ -8,8 +8,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetScheduledJobByIdCommandRequest))]
-    public class SetScheduledJobByIdCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetScheduledJobByIdCommandRequest))]
+    public class SetScheduledJobByIdCommandRequest : global::CoreService.ICommandRequest
 	{
 		public System.Nullable<System.Guid> ScheduledJobId;
 		public string DisplayName;

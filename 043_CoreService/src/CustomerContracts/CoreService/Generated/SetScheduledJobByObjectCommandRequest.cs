@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 namespace CoreService
 {
     [Serializable]
-    [KnownType(typeof(CoreService.SetScheduledJobByObjectCommandRequest))]
-    public class SetScheduledJobByObjectCommandRequest : CoreService.ICommandRequest
+    [KnownType(typeof(global::CoreService.SetScheduledJobByObjectCommandRequest))]
+    public class SetScheduledJobByObjectCommandRequest : global::CoreService.ICommandRequest
 	{
 		public Capture.Core.Data.Api.Jobs.ScheduledJob ScheduledJob;		
 		CommandName ICommandRequest.Command

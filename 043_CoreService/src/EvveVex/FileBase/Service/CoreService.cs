@@ -1,4 +1,3 @@
-using ApiGenerator.Contracts.Messages;
 using ApiGenerator.Contracts.Objects;
 using Capture.Core.Data;
 using Capture.Core.Data.Api.Configuration;
@@ -14,6 +13,10 @@ using CoreServiceTypes.Common;
 
 namespace CoreService
 {
+    using JobSchedule = Capture.Core.Data.Api.Jobs.JobSchedule;
+    using JobScheduleDaily = Capture.Core.Data.Api.Jobs.JobScheduleDaily;
+    using JobScript = Capture.Core.Data.Api.Jobs.JobScript;
+    using ScheduledJob = Capture.Core.Data.Api.Jobs.ScheduledJob;
     public partial class CoreService : ICoreService
     {
         #region JobScheduleDaily
@@ -23,7 +26,7 @@ namespace CoreService
             return new DataOperationResult<JobScheduleDaily>
             (JobScheduleDailyLogic.Set(
                 Cluster,
-                id: id,
+                jobScheduleDailyId: id,
                 startTime: startTime,
                 endTime: endTime,
                 startHour: startHour,
@@ -53,7 +56,7 @@ namespace CoreService
         public DataOperationResult<bool> RemoveJobScheduleDailyById(Guid? id, bool permanent)
         {
             return new DataOperationResult<bool>(!JobScheduleDailyLogic.Remove(Cluster,
-                id: id,
+                jobScheduleDailyId: id,
                 permanent: permanent).HasError());
         }
         #endregion
@@ -81,11 +84,11 @@ namespace CoreService
         {
             return new DataOperationResult<JobSchedule[]>
             (JobScheduleLogic.Get(Cluster,
-                id: id,
+                jobScheduleId: id,
                 name: name,
                 displayName: displayName,
                 includeDeleted: includeDeleted,
-                includeSysCreated: includeSysCreated).Payload);
+                includeSystemCreated: includeSysCreated).Payload);
         }
 
         /// <summary>
@@ -175,7 +178,7 @@ namespace CoreService
         public DataOperationResult<JobScript[]> GetJobScript(Guid? id, string name, bool? includeDeleted, JobType? jobType)
         {
             return new DataOperationResult<JobScript[]>
-                (JobScriptLogic.Get(Cluster, id: id, name: name, includeDeleted: includeDeleted, jobType: jobType).Payload);
+                (JobScriptLogic.Get(Cluster, jobScriptId: id, name: name, includeDeleted: includeDeleted, jobType: jobType).Payload);
         }
 
         public DataOperationResult<bool> SetJobScriptByObject(JobScript jobScript)
@@ -191,7 +194,7 @@ namespace CoreService
         {
             return new DataOperationResult<bool>(!
                 JobScriptLogic.Set(Cluster,
-                    id: id,
+                    jobScriptId: id,
                     name: name,
                     displayName: displayName,
                     scriptBlock: scriptBlock,
@@ -237,7 +240,7 @@ namespace CoreService
         {
             return new DataOperationResult<bool>(!
                 JobScriptLogic.Remove(Cluster,
-                    id: id,
+                    jobScriptId: id,
                     permanent: permanent).HasError());
         }
         #endregion
@@ -294,11 +297,11 @@ namespace CoreService
             return new DataOperationResult<ScheduledJob[]>
                 (ScheduledJobLogic.Get(Cluster,
                     jobScript: jobScript,
-                    id: id,
+                    scheduledJobId: id,
                     jobSchedule: jobSchedule,
                     parameterList: parameterList,
                     parameters: parameters,
-                    type: type).Payload);
+                    jobType: type).Payload);
         }
 
         /// <summary>
@@ -312,10 +315,10 @@ namespace CoreService
                     jobScriptId: jobScriptId,
                     jobSchedule: null,
                     jobScheduleId: jobScheduleId,
-                    id: id,
+                    scheduledJobId: id,
                     parameterList: parameterList,
                     parameters: parameters,
-                    type: type).Payload);
+                    jobType: type).Payload);
         }
         #endregion
     }

@@ -35,11 +35,11 @@ namespace Capture.Core.Data.Jobs
                                                         , ApiParameter<JobType> jobType
                                                         , ApiParameter<JobScope> jobScope
                                                         , [ParamSet("SerializedParameter")]
-                                                          ApiParameter<String> parameterDefinition
+                                                          ApiParameter<String> parameterDefinition = null
                                                         , [ParamSet("Parameter")]
-                                                          ApiParameter<List<ParameterBase>> parameterList
-                                                        , ApiParameter<Boolean> isChildScript
-                                                        , ApiParameter<Boolean> useLegacy)
+                                                          ApiParameter<List<ParameterBase>> parameterList = null
+                                                        , ApiParameter<Boolean> isChildScript = null
+                                                        , ApiParameter<Boolean> useLegacy = null)
         {
             var ret = new ApiReturn<Api.Jobs.JobScript>();
 
@@ -184,19 +184,19 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn Set([SessionInject] ApiParameter<ICluster> cluster
                                     , [Pipeline]
                                       [ParamSet("ByObject")]
-                                      ApiParameter<Api.Jobs.JobScript> jobScript
+                                      ApiParameter<Api.Jobs.JobScript> jobScript = null
                                     , [Pipeline]
                                       [ParamSet("ById")]
-                                      ApiParameter<Guid?> jobScriptId
-                                    , ApiParameter<String> name
-                                    , ApiParameter<String> displayName
-                                    , ApiParameter<String> scriptBlock
-                                    , ApiParameter<JobType?> jobType
-                                    , ApiParameter<JobScope?> jobScope
+                                      ApiParameter<Guid?> jobScriptId = null
+                                    , ApiParameter<String> name = null
+                                    , ApiParameter<String> displayName = null
+                                    , ApiParameter<String> scriptBlock = null
+                                    , ApiParameter<JobType?> jobType = null
+                                    , ApiParameter<JobScope?> jobScope = null
                                     , [ParamSet("SerializedParameter", "ById", "ByObject")]
-                                      ApiParameter<String> parameterDefinition
+                                      ApiParameter<String> parameterDefinition = null
                                     , [ParamSet("Parameter", "ById", "ByObject")]
-                                      ApiParameter<List<ParameterBase>> parameterList)
+                                      ApiParameter<List<ParameterBase>> parameterList = null)
         {
             var ret = new ApiReturn<Api.Jobs.JobScript>();
 
@@ -277,11 +277,11 @@ namespace Capture.Core.Data.Jobs
         public static ApiReturn Remove([SessionInject] ApiParameter<ICluster> cluster
                                        , [Pipeline]
                                          [ParamSet("ByObject")]
-                                         ApiParameter<Api.Jobs.JobScript> jobScript
+                                         ApiParameter<Api.Jobs.JobScript> jobScript = null
                                        , [Pipeline]
                                          [ParamSet("ById")]
-                                         ApiParameter<Guid?> jobScriptId
-                                       , ApiParameter<Boolean> permanent)
+                                         ApiParameter<Guid?> jobScriptId = null
+                                       , ApiParameter<Boolean> permanent = null)
         {
             var ret = new ApiReturn();
 

@@ -37,9 +37,9 @@ public class JobScheduleWeeklyLogic
     [ApiMethod(Verb = "Add", Noun = "JobScheduleWeekly")]
     public static ApiReturn<Api.Jobs.JobScheduleWeekly> Add([SessionInject]ApiParameter<ICluster> cluster,
                                                        [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule,
-                                                       [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId,
-                                                       ApiParameter<Day?> dayOfWeek,
-                                                       ApiParameter<Guid?> specifiedId)
+                                                       [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId = null,
+                                                       ApiParameter<Day?> dayOfWeek = null,
+                                                       ApiParameter<Guid?> specifiedId = null)
     {
         ApiReturn<Api.Jobs.JobScheduleWeekly> authRet = new ApiReturn<Api.Jobs.JobScheduleWeekly>();
         try
@@ -102,9 +102,9 @@ public class JobScheduleWeeklyLogic
     [ApiMethod(Verb = "Get", Noun = "JobScheduleWeekly")]
     public static ApiReturn<Api.Jobs.JobScheduleWeekly[]> Get([SessionInject]ApiParameter<ICluster> cluster,
                                                        [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobSchedule> jobSchedule,
-                                                       [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId,
-                                                       ApiParameter<Guid?> jobScheduleWeeklyId,
-                                                       ApiParameter<bool?> includeDeleted)
+                                                       [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleId = null,
+                                                       ApiParameter<Guid?> jobScheduleWeeklyId = null,
+                                                       ApiParameter<bool?> includeDeleted = null)
     {
         ApiReturn<Api.Jobs.JobScheduleWeekly[]> authRet = new ApiReturn<Api.Jobs.JobScheduleWeekly[]>();
         try
@@ -173,8 +173,8 @@ public class JobScheduleWeeklyLogic
     [ApiMethod(Verb = "Set", Noun = "JobScheduleWeekly")]
     public static ApiReturn<Api.Jobs.JobScheduleWeekly> Set([SessionInject]ApiParameter<ICluster> cluster,
                                                     [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobScheduleWeekly> jobScheduleWeekly,
-                                                    [ParamSet("ById")] ApiParameter<Guid?> jobScheduleWeeklyId,
-                                                    [ParamSet("ById", "ByObject")]ApiParameter<Day?> dayOfWeek)
+                                                    [ParamSet("ById")] ApiParameter<Guid?> jobScheduleWeeklyId = null,
+                                                    [ParamSet("ById", "ByObject")]ApiParameter<Day?> dayOfWeek = null)
     {
         ApiReturn<Api.Jobs.JobScheduleWeekly> authRet = new ApiReturn<Api.Jobs.JobScheduleWeekly>();
         try
@@ -241,8 +241,8 @@ public class JobScheduleWeeklyLogic
     [ApiMethod(Verb = "Remove", Noun = "JobScheduleWeekly")]
     public static ApiReturn Remove([SessionInject]ApiParameter<ICluster> cluster,
                                                     [Pipeline][ParamSet("ByObject")] ApiParameter<Api.Jobs.JobScheduleWeekly> jobScheduleWeekly,
-                                                    [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleWeeklyId,
-                                                    ApiParameter<bool> permanent)
+                                                    [Pipeline][ParamSet("ById")] ApiParameter<Guid?> jobScheduleWeeklyId = null,
+                                                    ApiParameter<bool> permanent = null)
     {
         ApiReturn authRet = new ApiReturn();
         try

@@ -58,7 +58,7 @@ namespace Capture.Core.Data.Configuration
         /// <returns>The created Worker.</returns>
         [ApiMethod(Verb = "Add", Noun = "Worker")]
         public static ApiReturn<Api.Configuration.Worker> Add([SessionInject]ApiParameter<ICluster> cluster, [Pipeline, Required]ApiParameter<Api.Configuration.Role> role, ApiParameter<short> activityProcessThreads, ApiParameter<int> pollingInterval, ApiParameter<short> jobThreads,
-        ApiParameter<string> machineName, ApiParameter<string> serviceName, ApiParameter<string> profile)
+        ApiParameter<string> machineName, ApiParameter<string> serviceName, ApiParameter<string> profile = null)
         {
             var ret = new ApiReturn<Api.Configuration.Worker>();
 
@@ -217,10 +217,10 @@ namespace Capture.Core.Data.Configuration
         /// <returns>The updated Worker.</returns>
         [ApiMethod(Verb = "Set", Noun = "Worker")]
         public static ApiReturn<Api.Configuration.Worker> Set([SessionInject]ApiParameter<ICluster> cluster,
-            [ParamSet("ByObject")]ApiParameter<Api.Configuration.Worker> worker, [ParamSet("ById")]ApiParameter<int?> workerId,
-            ApiParameter<Api.Configuration.Role> role, ApiParameter<short?> activityProcessThreads, ApiParameter<short?> jobThreads,
-            ApiParameter<int?> pollingInterval, ApiParameter<string> machineName, ApiParameter<string> serviceName,
-            ApiParameter<string> profile)
+            [ParamSet("ByObject")]ApiParameter<Api.Configuration.Worker> worker, [ParamSet("ById")]ApiParameter<int?> workerId = null,
+            ApiParameter<Api.Configuration.Role> role = null, ApiParameter<short?> activityProcessThreads = null, ApiParameter<short?> jobThreads = null,
+            ApiParameter<int?> pollingInterval = null, ApiParameter<string> machineName = null, ApiParameter<string> serviceName = null,
+            ApiParameter<string> profile = null)
         {
             var ret = new ApiReturn<Api.Configuration.Worker>();
 

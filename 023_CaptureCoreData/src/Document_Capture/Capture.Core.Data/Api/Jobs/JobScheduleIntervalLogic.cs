@@ -129,8 +129,8 @@ namespace Capture.Core.Data
             [ApiMethod(Verb = "Set", Noun = "JobScheduleInterval")]
             public static ApiReturn<Api.Jobs.JobScheduleInterval> Set([SessionInject] ApiParameter<Capture.Core.Data.Contracts.Configuration.ICluster> cluster,
                                                                          [Pipeline] [ParamSet("ByObject")] ApiParameter<Api.Jobs.JobScheduleInterval> jobScheduleInterval,
-                                                                         [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleIntervalId,
-                                                                         ApiParameter<TimeSpan?> interval)
+                                                                         [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleIntervalId = null,
+                                                                         ApiParameter<TimeSpan?> interval = null)
             {
                 ApiReturn<Api.Jobs.JobScheduleInterval> objNm = new ApiReturn<Api.Jobs.JobScheduleInterval>();
                 try
@@ -208,8 +208,8 @@ namespace Capture.Core.Data
             [ApiMethod(Verb = "Remove", Noun = "JobScheduleInterval")]
             public static ApiReturn Remove([SessionInject] ApiParameter<Capture.Core.Data.Contracts.Configuration.ICluster> cluster,
                                               [Pipeline] [ParamSet("ByObject")] ApiParameter<Api.Jobs.JobScheduleInterval> jobScheduleInterval,
-                                              [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleIntervalId,
-                                              ApiParameter<bool>permanent)
+                                              [Pipeline] [ParamSet("ById")] ApiParameter<Guid?> jobScheduleIntervalId = null,
+                                              ApiParameter<bool>permanent = null)
             {
                 ApiReturn objNm = new ApiReturn();
                 try

@@ -15,6 +15,9 @@ namespace CoreService
     using CoreServiceTypes.Common;
     using Role = Capture.Core.Data.Api.Configuration.Role;
     using ServiceEndpoint = Capture.Core.Data.Api.Configuration.ServiceEndpoint;
+    using Batch = Capture.Core.Data.Api.WorkItems.Batch;
+    using Hold = Capture.Core.Data.Api.WorkItems.Hold;
+    using ManualQueueItem = Capture.Core.Data.WorkItems.ManualQueueItem;
 
     [ServiceContract]
     [ServiceKnownType("GetKnownTypes", typeof(CoreServiceKnownTypes))]

@@ -2,7 +2,6 @@ using ApiGenerator.Contracts.Objects;
 using Autofac;
 using Capture.Core.Data;
 using Capture.Core.Data.Access;
-using Capture.Core.Data.Api.Installation;
 using Capture.Core.Data.Api.WorkItems;
 using Capture.Core.Data.Configuration;
 using Capture.Core.Data.Contracts.Access;
@@ -27,6 +26,7 @@ using KL.Service.Registration.Selectors;
 
 namespace CoreService
 {
+    using Batch = Capture.Core.Data.Api.WorkItems.Batch;
 	/// <summary>
 	/// Primary Core Service methods
 	/// </summary>
@@ -35,8 +35,6 @@ namespace CoreService
 
 		#region Constructors
 
-		IEventRouter _eventRouter;
-		ILogger _logger;
 
 		#endregion
 

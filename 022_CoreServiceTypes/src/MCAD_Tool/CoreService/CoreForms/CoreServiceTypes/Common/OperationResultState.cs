@@ -12,6 +12,10 @@ namespace CoreServiceTypes.Common
         Error,
 
         [EnumMember]
-        CriticalError
+        CriticalError,
+
+        Critical = CriticalError,
+        Fail = Error,
+        Failure = Error
     }
 }

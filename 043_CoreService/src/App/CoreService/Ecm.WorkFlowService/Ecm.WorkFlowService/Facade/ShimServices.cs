@@ -12,7 +12,7 @@ using EVVIVO.Logging.Contracts;
 namespace CoreService.Shim
 {
     [ServiceContract(Namespace = "http://batchvendor.example/BatchService/2006/12")]
-    public class Capture4xShimBatchService : IBatchServiceSoap
+    public class Capture4xShimBatchService
     {
         private static Cluster _cluster;
         private static object _clusterLock = new object();

@@ -9,6 +9,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StartServiceEndpointEndpointSet;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StartServiceEndpointEndpointSetCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StartServiceEndpointEndpointSet)
         {
@@ -21,6 +22,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StartServiceEndpointEndpointExplicitCredentials;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StartServiceEndpointEndpointExplicitCredentialsCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StartServiceEndpointEndpointExplicitCredentials)
         {
@@ -33,6 +35,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StartServiceEndpointSpecificExplicitCredentials;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StartServiceEndpointSpecificExplicitCredentialsCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StartServiceEndpointSpecificExplicitCredentials)
         {
@@ -45,6 +48,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StartServiceEndpointSpecificEndpoint;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StartServiceEndpointSpecificEndpointCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StartServiceEndpointSpecificEndpoint)
         {
@@ -57,6 +61,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StopServiceEndpointEndpointSet;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StopServiceEndpointEndpointSetCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StopServiceEndpointEndpointSet)
         {
@@ -69,6 +74,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StopServiceEndpointEndpointExplicitCredentials;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StopServiceEndpointEndpointExplicitCredentialsCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StopServiceEndpointEndpointExplicitCredentials)
         {
@@ -81,6 +87,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StopServiceEndpointSpecificExplicitCredentials;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StopServiceEndpointSpecificExplicitCredentialsCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StopServiceEndpointSpecificExplicitCredentials)
         {
@@ -93,6 +100,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<bool> OperationResult;
         private CommandName _command = CommandName.StopServiceEndpointSpecificEndpoint;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public StopServiceEndpointSpecificEndpointCommandResult(CoreServiceTypes.Common.DataOperationResult<bool> StopServiceEndpointSpecificEndpoint)
         {
@@ -105,6 +113,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<string> OperationResult;
         private CommandName _command = CommandName.UpdateServiceEndpointExplicitCredentials;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public UpdateServiceEndpointExplicitCredentialsCommandResult(CoreServiceTypes.Common.DataOperationResult<string> UpdateServiceEndpointExplicitCredentials)
         {
@@ -117,6 +126,7 @@ namespace CoreService
     {
         public CoreServiceTypes.Common.DataOperationResult<string> OperationResult;
         private CommandName _command = CommandName.UpdateServiceEndpointCredentialObject;
+        CoreServiceTypes.Common.OperationResult ICommandResult.OperationResult => OperationResult;
         CommandName ICommandResult.Command { get => _command; set => _command = value; }
         public UpdateServiceEndpointCredentialObjectCommandResult(CoreServiceTypes.Common.DataOperationResult<string> UpdateServiceEndpointCredentialObject)
         {

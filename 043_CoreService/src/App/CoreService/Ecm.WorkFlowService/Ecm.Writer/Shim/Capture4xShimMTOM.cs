@@ -11,7 +11,7 @@ using EVVIVO.Logging.Contracts;
 namespace CoreService.Shim
 {
     [ServiceContract(Namespace = "http://batchvendor.example/MTOM/2006/12")]
-    public class Capture4xShimMTOM : IMTOMSoap
+    public class Capture4xShimMTOM
     {
         private string _uploadPath;
 

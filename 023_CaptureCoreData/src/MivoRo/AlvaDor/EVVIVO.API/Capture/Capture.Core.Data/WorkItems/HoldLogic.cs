@@ -74,7 +74,7 @@ namespace Capture.Core.Data.WorkItems
 
         [ApiMethod(Verb = "Set", Noun = "Hold")]
         public static ApiReturn Set([SessionInject]ApiParameter<ICluster> cluster,
-            [Pipeline]ApiParameter<Api.WorkItems.Hold> hold,
+            [Pipeline]ApiParameter<Api.WorkItems.Hold> hold = null,
             [ParamSet("ById")]ApiParameter<Guid?> holdId = null,
             [ParamSet("ById", "ByObject")]ApiParameter<string> displayName = null,
             [ParamSet("ById", "ByObject")]ApiParameter<string> verifyHoldScript = null,

@@ -1,0 +1,16 @@
+using System.Net.NetworkInformation;
+
+namespace Capture.Core.Utility
+{
+    public static class Machine
+    {
+        /// <summary>The machine's fully qualified name: host name and, where it has one, its domain.</summary>
+        public static string GetFQMachine()
+        {
+            var properties = IPGlobalProperties.GetIPGlobalProperties();
+            return string.IsNullOrEmpty(properties.DomainName) || properties.HostName.EndsWith(properties.DomainName)
+                ? properties.HostName
+                : properties.HostName + "." + properties.DomainName;
+        }
+    }
+}
