@@ -10,6 +10,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
+using ColorMode = EVVIVO.ScanHost.Contracts.Configuration.Profile.Enums.ColorMode;
 
 namespace EVVIVO.ScanWorker
 {
@@ -640,7 +641,7 @@ namespace EVVIVO.ScanWorker
                 Value = scanSettings.Type == ScanType.Duplex
             });
 
-            if (scanSettings.Size == PaperSize.ScanAreaDetect)
+            if (scanSettings.Size == PaperSize.Auto)
             {
                 caps.Add(new ScanCapability { Name = TwCapabilityConstant.ICAP_AUTOMATICBORDERDETECTION.ToString(), Value = true });
                 caps.Add(new ScanCapability { Name = TwCapabilityConstant.ICAP_SUPPORTEDSIZES.ToString(), Value = _isPaperStreamIP ? TwSS.MAXSIZE : TwSS.NONE });
@@ -659,9 +660,9 @@ namespace EVVIVO.ScanWorker
         {
             switch (mode)
             {
-                case ColorMode.Lineart:
+                case ColorMode.BlackWhite:
                     return TwPixelType.BW;
-                case ColorMode.Grayscale:
+                case ColorMode.GrayScale:
                     return TwPixelType.Gray;
                 case ColorMode.Color:
                     return TwPixelType.RGB;
@@ -676,7 +677,7 @@ namespace EVVIVO.ScanWorker
             {
                 case PaperSize.Letter:
                     return TwSS.USLETTER;
-                case PaperSize.Tabloid:
+                case PaperSize.DoubleLetter:
                     return TwSS.USLEDGER;
                 case PaperSize.Legal:
                     return TwSS.USLEGAL;
@@ -690,17 +691,17 @@ namespace EVVIVO.ScanWorker
                     return TwSS.A5;
                 case PaperSize.A6:
                     return TwSS.A6;
-                case PaperSize.B4:
+                case PaperSize.ISOB4:
                     return TwSS.ISOB4;
-                case PaperSize.JisB4:
+                case PaperSize.JISB4:
                     return TwSS.JISB4;
-                case PaperSize.B5:
+                case PaperSize.ISOB5:
                     return TwSS.ISOB5;
-                case PaperSize.JisB5:
+                case PaperSize.JISB5:
                     return TwSS.JISB5;
-                case PaperSize.B6:
+                case PaperSize.ISOB6:
                     return TwSS.ISOB6;
-                case PaperSize.JisB6:
+                case PaperSize.JISB6:
                     return TwSS.JISB6;
                 case PaperSize.C4:
                     return TwSS.C4;
