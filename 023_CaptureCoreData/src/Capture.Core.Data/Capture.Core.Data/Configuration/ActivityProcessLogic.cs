@@ -578,7 +578,8 @@ namespace Capture.Core.Data.Configuration
                     Set(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.ActivityProcess>((Capture.Core.Data.Api.Configuration.ActivityProcess)domainActivityProcessCopy), new ApiParameter<Guid?>(), new ApiParameter<Guid?>(domainActivityGuidToNewGuidMapping[(Guid) domainActivityProcess.FirstActivityID].Id), new ApiParameter<WorkItemType?>());
                 }
 
-                clusterPtr.ActivityProcesses.Add(domainActivityProcessCopy);
+                if (clusterPtr.ActivityProcesses.All(p => p.ID != domainActivityProcessCopy.ID))
+                    clusterPtr.ActivityProcesses.Add(domainActivityProcessCopy);
                 apiReturn.Payload = (Capture.Core.Data.Api.Configuration.ActivityProcess)domainActivityProcessCopy;
             }
             catch (Exception exception)

@@ -221,7 +221,7 @@ namespace Capture.Core.Data.Configuration
                     foreach (var activity in 
                         activityProcessDomainObject.Activities
                             .Where(
-                                pa => (idPtr != null || !String.IsNullOrEmpty(namePtr)) && (pa.ID == idPtr || pa.Name.ToLower().Equals(namePtr.ToLower()))
+                                pa => (idPtr != null || !String.IsNullOrEmpty(namePtr)) && (pa.ID == idPtr || string.Equals(pa.Name, namePtr, StringComparison.OrdinalIgnoreCase))
                                     || (idPtr == null && String.IsNullOrEmpty(namePtr))))
                     {
                         activities.Add((ApiActivity) (Activity) activity);
@@ -232,7 +232,7 @@ namespace Capture.Core.Data.Configuration
                     foreach (var activity in
                         clusterPtr.AllActivities
                             .Where(
-                                pa => (idPtr != null || !String.IsNullOrEmpty(namePtr)) && (pa.ID == idPtr || pa.Name.ToLower().Equals(namePtr.ToLower()))
+                                pa => (idPtr != null || !String.IsNullOrEmpty(namePtr)) && (pa.ID == idPtr || string.Equals(pa.Name, namePtr, StringComparison.OrdinalIgnoreCase))
                                     || (idPtr == null && String.IsNullOrEmpty(namePtr))))
                     {
                         activities.Add((ApiActivity) (Activity) activity);
