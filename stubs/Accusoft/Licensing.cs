@@ -44,6 +44,7 @@ namespace Accusoft.ImagXpressSdk
         }
     }
 
+    [Serializable]
     public class LicensingException : Exception
     {
         public LicensingException(string message) : base(message)

@@ -1,6 +1,5 @@
 using ApiGenerator.Contracts.Objects;
 using EVVIVO.FileProcessing.Common.Configuration;
-using EVVIVO.FileProcessing.Common.InputOutput;
 using EVVIVO.ImageProcessing.Barcode;
 using EVVIVO.ImageProcessing.Barcode.Contracts;
 using System.Collections.Generic;

@@ -96,7 +96,7 @@ namespace EVVIVO.IPC.WorkerBase
                 object worker = Activator.CreateInstance(type);
                 try
                 {
-                    var impInterface = ((TypeInfo)type).ImplementedInterfaces.ToArray()[0];
+                    var impInterface = ((TypeInfo)type).ImplementedInterfaces.First(i => i.GenericTypeArguments.Length == 3);
 
                     var requestType = impInterface.GenericTypeArguments[0];
                     var responseType = impInterface.GenericTypeArguments[1];

@@ -18,16 +18,16 @@ namespace EVVIVO.IPC.Host.IOC
 
             builder.Register((context) =>
             {
-                var ilogger = context.Resolve<ILoggerFactory>().Create(typeof(IPCHost));
+                var ilogger = context.Resolve<ILoggerFactory>().Create(typeof(MockHost));
                 IWorkerRegistrationPersistanceService persistanceService;
                 if (context.TryResolve(out persistanceService))
                 {
-                    return new IPCHost(ilogger, persistanceService);
+                    return new MockHost(ilogger, persistanceService);
                 }
                 else
                 {
                     var workerConfigs = context.Resolve<IEnumerable<IWorkerConfig>>();
-                    return new IPCHost(ilogger, workerConfigs);
+                    return new MockHost(ilogger, workerConfigs);
                 }
             }).AsImplementedInterfaces().SingleInstance();
             base.Load(builder);

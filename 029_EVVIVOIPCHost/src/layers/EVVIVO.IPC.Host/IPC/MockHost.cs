@@ -25,6 +25,9 @@ namespace EVVIVO.IPC.Host
         [DllImport("kernel32.dll", SetLastError = true)]
         internal static extern bool GetNamedPipeClientProcessId(IntPtr Pipe, out uint ClientProcessId);
 
+        [DllImport("libc", SetLastError = true)]
+        internal static extern int getsockopt(IntPtr socket, int level, int optionName, byte[] optionValue, ref int optionLength);
+
         public const string WORKER_NAME_ANY = "EVVIVO.IPC.Worker";
         public const string WORKER_NAME_32 = "EVVIVO.IPC.Worker32";
         public const string WORKER_NAME_64 = "EVVIVO.IPC.Worker64";
@@ -301,9 +304,10 @@ namespace EVVIVO.IPC.Host
             {
                 workerStillRegistered = WorkerConfigLookup.ContainsKey(workerConfig.WorkType);
             }
+            var _nextResponseStream = newResponseStream(workerConfig);
             while (_isRunning && workerConfig != null && workerStillRegistered)
             {
-                await ProcessWorkerResponseAsync(workerConfig);
+                _nextResponseStream = await ProcessWorkerResponseAsync(workerConfig, _nextResponseStream);
             }
         }
 
@@ -322,11 +326,18 @@ namespace EVVIVO.IPC.Host
             }
         }
 
-        private async Task ProcessWorkerResponseAsync(IWorkerConfig workerConfig)
+        private NamedPipeServerStream newResponseStream(IWorkerConfig workerConfig)
         {
-            using(var _responseStream = new NamedPipeServerStream(RESPONSE_PIPE_NAME + Uid.ToString() + workerConfig.WorkType, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.WriteThrough | PipeOptions.Asynchronous, 0, 0))
+            return new NamedPipeServerStream(RESPONSE_PIPE_NAME + Uid.ToString() + workerConfig.WorkType, PipeDirection.In, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.WriteThrough | PipeOptions.Asynchronous, 0, 0);
+        }
+
+        private async Task<NamedPipeServerStream> ProcessWorkerResponseAsync(IWorkerConfig workerConfig, NamedPipeServerStream _responseStream)
+        {
+            using(_responseStream)
             {
                 await WaitForConnectionAsync(_responseStream);
+                // Listen again before reading: on Unix a worker's next message would otherwise wait on this server and go with it.
+                var _nextResponseStream = newResponseStream(workerConfig);
                 try
                 {
                     var workResult = ReadObjectFromStream<WorkResult<object>>(_responseStream);
@@ -340,6 +351,7 @@ namespace EVVIVO.IPC.Host
                 {
                     _logger.Error(e.ToString());
                 }
+                return _nextResponseStream;
             }
         }
 
@@ -363,7 +375,16 @@ namespace EVVIVO.IPC.Host
 
         public void DestroyWorkers(string workType = null)
         {
-            
+            lock (WorkerStatuses)
+            {
+                foreach (var status in WorkerStatuses.Where(x => workType == null || x.Key == workType).SelectMany(x => x.Value))
+                {
+                    if (!status.WorkerProcess.HasExited)
+                    {
+                        status.WorkerProcess.Kill();
+                    }
+                }
+            }
         }
 
         private void releasePipe(IWorkerConfig workerConfig)
@@ -402,7 +423,7 @@ namespace EVVIVO.IPC.Host
                                     work.Callback(new WorkResult<object>
                                     {
                                         Status = WorkResultStatus.FAILURE,
-                                        Result = Serialize(new WorkerExitedUnexpectedlyException()),
+                                        Exception = new WorkerExitedUnexpectedlyException(),
                                         WorkId = work.WorkId
                                     });
                                 }
@@ -424,18 +445,29 @@ namespace EVVIVO.IPC.Host
         private Process createNewProcess(ILogger logger, IWorkerConfig config, string installedDirectory, string exe, string[] args)
         {
             var workerName = Path.GetFileNameWithoutExtension(exe);
-
-            var th = new Thread(() =>
-            {
-                WorkerBuilder.BuildAndStartWorker(args);
-            });
-            th.Start();
-            return null;
+            var arguments = string.Join(" ", args.Select(a => "\"" + a + "\""));
+            // Off Windows the worker exe runs under Mono.
+            var startInfo = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments) : new ProcessStartInfo(exe, arguments);
+            startInfo.WorkingDirectory = installedDirectory;
+            startInfo.UseShellExecute = false;
+            startInfo.CreateNoWindow = !config.DebugWorkersInWindows;
+            var proc = new Process { StartInfo = startInfo, EnableRaisingEvents = true };
+            proc.Exited += (sender, e) => workerExited(sender, e, config);
+            proc.Start();
+            logger.Debug($"Started {workerName} as process {proc.Id}");
+            return proc;
         }
 
         public static uint getNamedPipeClientProcessID(NamedPipeServerStream pipeServer)
         {
             uint id;
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // Off Windows the pipe is a Unix socket: its peer credentials (SOL_SOCKET 1, SO_PEERCRED 17) begin with the client's process id.
+                var credentials = new byte[12];
+                var length = credentials.Length;
+                return getsockopt(pipeServer.SafePipeHandle.DangerousGetHandle(), 1, 17, credentials, ref length) == 0 ? BitConverter.ToUInt32(credentials, 0) : 0u;
+            }
             var ans = GetNamedPipeClientProcessId(pipeServer.SafePipeHandle.DangerousGetHandle(), out id);
             return ans ? id : 0u;
         }
@@ -443,7 +475,7 @@ namespace EVVIVO.IPC.Host
         public static void WriteObjectToStream(object value, Stream s)
         {
             JsonSerializer serializer = new JsonSerializer();
-            using (BsonWriter writer = new BsonWriter(s))
+            using (JsonTextWriter writer = new JsonTextWriter(new StreamWriter(s)))
             {
                 serializer.Serialize(writer, value);
             }
@@ -456,7 +488,7 @@ namespace EVVIVO.IPC.Host
 
         public static T ReadObjectFromStream<T>(Stream s)
         {
-            using (BsonReader reader = new BsonReader(s))
+            using (JsonTextReader reader = new JsonTextReader(new StreamReader(s)))
             {
                 JsonSerializer serializer = new JsonSerializer();
                 return serializer.Deserialize<T>(reader);
