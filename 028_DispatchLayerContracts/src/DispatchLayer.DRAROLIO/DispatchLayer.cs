@@ -21,7 +21,8 @@ namespace DispatchLayer
 
         public DispatchLayerSettings()
         {
-            ConnectionStringEncryptionKey = System.Environment.GetEnvironmentVariable("kl_processingconfigstoragekey", System.EnvironmentVariableTarget.Machine);
+            ConnectionStringEncryptionKey = System.Environment.GetEnvironmentVariable("kl_processingconfigstoragekey", System.EnvironmentVariableTarget.Machine)
+                ?? System.Environment.GetEnvironmentVariable("kl_processingconfigstoragekey");
             if (ConnectionStringEncryptionKey is null)
                 throw new Exception("Unable to find environmental variable kl_processingconfigstoragekey");
             

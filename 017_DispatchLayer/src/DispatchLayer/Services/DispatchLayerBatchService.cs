@@ -1,5 +1,4 @@
 using Batch.CYRIRIO.Domain;
-using Batch.CYRIRIO.Domain.Extensions;
 using Batch.CYRIRIO.Domain.Projections;
 using Batch.CYRIRIO.Domain.Services;
 using Batch.CYRIRIO.Services;
@@ -9,13 +8,12 @@ using DispatchLayer.Contracts.Services;
 using DispatchLayer.Contracts.Services.Generated;
 using DispatchLayer.Contracts.Utilities;
 using DispatchLayer.DRAROLIO;
-using DispatchLayer.DRAROLIO.Middleware;
 using DispatchLayer.Utilities;
 using CYRIRIO.Systems.Binary.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Events;
 using CYRIRIO.SystemsLayer;
-using MCF.Communication.Contracts;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
@@ -399,7 +397,7 @@ namespace DispatchLayer.Services
             if (_settings.IsBatchServiceHost) // this must be the authority, cause cache cannot do authority
             {
                var batchService = _session.GetService<IBatchService>();
-               var res = await batchService.RemoveBatchAsync(token.LocationId, token.BatchId, isProcess: token.TokenType == BatchTokenType.Process, deleteStreams: false);
+               var res = await batchService.RemoveBatchAsync(token.LocationId, token.BatchId, remote: token.TokenType == BatchTokenType.Process, force: false);
                return res;
             }
             else // This must be the cache, delete from the batch service
@@ -912,7 +910,7 @@ namespace DispatchLayer.Services
                using (var s = sms.TakeStreamOwnership(streamId))
                {
                   s.Position = 0;
-                  return await svc.AddBatchBlobAsync(token.LocationId, token.BatchId, identifier, s, connectionStringName, seekableStream: true, fileNameHint: fileNameHint, mimeTypeHint: mimeTypeHint);
+                  return await svc.AddBatchBlobAsync(token.LocationId, token.BatchId, identifier, s, connectionStringName, shouldCloseStream: true, fileNameHint: fileNameHint, mimeTypeHint: mimeTypeHint);
                }
             },
             remoteServiceHandler: (remoteService) => remoteService.AddBatchBlobAsync(token, identifier, streamId, connectionStringName, fileNameHint, mimeTypeHint));
@@ -964,6 +962,37 @@ namespace DispatchLayer.Services
              localServiceHandler: localService => localService.GetEvents(token.LocationId, token.BatchId, fromUtcDate),
              remoteServiceHandler: (remoteService) => remoteService.GetEventsAsync(token, fromUtcDate, requestSettings));
          return result;
+      }
+
+      public Task<List<Guid>> AddPageFiles_ByBatchAzureBlobAsync(BatchToken token, Guid documentId, IEnumerable<BlobPageFileInput> files)
+      {
+         return _runLocalOrRemote(
+             writeOp: true,
+             token: token,
+             localServiceHandler: localService => localService.AddPageFiles_ByBatchAzureBlobAsync(token.LocationId, token.BatchId, documentId, files),
+             remoteServiceHandler: remoteService => throw new NotSupportedException("AddPageFiles_ByBatchAzureBlobAsync runs only where the batch is"));
+      }
+
+      public Task<BlobIdentifierWithInfo> StoreStreamForUnlockedBatch(Guid batchId, Stream stream, string connectionStringName, string fileNameHint, string mimeTypeHint, bool shouldCloseStream)
+      {
+         return _session.GetService<IBatchService>().StoreStreamForUnlockedBatch(batchId, stream, connectionStringName, fileNameHint, mimeTypeHint, shouldCloseStream);
+      }
+
+      // Removes the batch here whatever its lock: its lock, and its containers in the cache (and, on the host, in the authority)
+      public async Task<bool> ForceDeleteBatch(Guid batchId)
+      {
+         var rwLock = _readWriteLock.GetLock(batchId.ToString());
+         try {
+            await _readWriteLock.GetWriteLock(rwLock, "ForceDeleteBatch");
+            _session.GetService<IBatchLockService>().RemoveLockToken(batchId, null, "", force: true);
+            if (_settings.IsBatchServiceHost)
+               return await _session.GetService<IBatchService>().RemoveBatchAsync(_batchContainerFileService.GetCacheLocationId(), batchId, force: true);
+            return _batchContainerFileService.RemoveContainerFromCache(batchId);
+         }
+         finally {
+            _readWriteLock.ReleaseWriteLock(rwLock);
+            _readWriteLock.RemoveLock(batchId.ToString());
+         }
       }
    }
 }

@@ -7,7 +7,7 @@ using DispatchLayer.Contracts.Services;
 using DispatchLayer.Contracts.Services.Generated;
 using CYRIRIO.Systems.Nodes.Services;
 using CYRIRIO.SystemsLayer.Domain;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;

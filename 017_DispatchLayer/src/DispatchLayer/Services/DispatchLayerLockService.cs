@@ -14,7 +14,7 @@ using CYRIRIO.Systems.Nodes.Domain.Events;
 using CYRIRIO.Systems.Nodes.Domain.Nodes;
 using CYRIRIO.SystemsLayer;
 using CYRIRIO.SystemsLayer.Domain;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
@@ -691,7 +691,14 @@ namespace DispatchLayer.Services
 
         public Task<BatchTokenWithLocker> GetLocker(Guid batchId)
         {
-            throw new NotImplementedException();
+            if (_settings.IsBatchServiceHost)
+            {
+                var batchLockService = _session.GetService<IBatchLockService>();
+                return Task.FromResult(new BatchTokenWithLocker() { BatchId = batchId, LockUser = batchLockService.GetLocker(batchId), TokenType = BatchTokenType.HOST });
+            }
+
+            var svc = _session.GetService<IDispatchLayerLockService_ConsumerService>();
+            return svc.GetLockerAsync(batchId);
         }
     }
 }

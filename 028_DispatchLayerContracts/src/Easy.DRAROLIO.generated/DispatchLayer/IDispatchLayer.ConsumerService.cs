@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DispatchLayer.Contracts.Domain.Blobs;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using DispatchLayer.Contracts.Services.Generated;
 namespace DispatchLayer.Contracts.Services.Generated
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Batch.CYRIRIO.Services;
 using DispatchLayer.Contracts.Domain;
 using DispatchLayer.Contracts.Services.Generated;

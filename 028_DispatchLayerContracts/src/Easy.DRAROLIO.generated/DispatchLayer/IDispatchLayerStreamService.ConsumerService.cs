@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Batch.CYRIRIO.Services;
 using System.IO;
 using DispatchLayer.Contracts.Services.Generated;

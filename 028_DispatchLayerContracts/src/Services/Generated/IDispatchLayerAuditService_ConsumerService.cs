@@ -4,13 +4,13 @@ using System;
 
 namespace DispatchLayer.Contracts.Services.Generated
 {
-    public class IDispatchLayerAuditService_ConsumerService : global::MCF.Communication.Contracts.Exchange.IConsumerService
+    public class IDispatchLayerAuditService_ConsumerService : global::DRAROLIO.Communication.Contracts.Exchange.IConsumerService
     {
-        private global::MCF.Communication.Contracts.Exchange.IRequestService _clientComm;
+        private global::DRAROLIO.Communication.Contracts.Exchange.IRequestService _clientComm;
 
-        private global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings;
+        private global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings;
 
-        public IDispatchLayerAuditService_ConsumerService(global::MCF.Communication.Contracts.Exchange.IRequestService client, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public IDispatchLayerAuditService_ConsumerService(global::DRAROLIO.Communication.Contracts.Exchange.IRequestService client, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             _clientComm = client;
             _requestSettings = requestSettings;
@@ -25,7 +25,7 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Audit.CYRIRIO.Domain.Projections.AuditProjection)res.Result;
         }
         
-        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> EnableAuditAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
+        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> EnableAuditAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
         {
             IDispatchLayerAuditService_EnableAuditRequest command = new IDispatchLayerAuditService_EnableAuditRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;
@@ -52,7 +52,7 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Audit.CYRIRIO.Domain.Projections.AuditProjection)res.Result;
         }
         
-        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> AddAuditEntryAsync(DispatchLayer.Contracts.Domain.BatchToken token, System.Guid entryId, string category, string name, string description, CYRIRIO.Systems.Nodes.Domain.Properties.PropertyList metadata, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
+        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> AddAuditEntryAsync(DispatchLayer.Contracts.Domain.BatchToken token, System.Guid entryId, string category, string name, string description, CYRIRIO.Systems.Nodes.Domain.Properties.PropertyList metadata, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
         {
             IDispatchLayerAuditService_AddAuditEntryRequest command = new IDispatchLayerAuditService_AddAuditEntryRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;
@@ -79,7 +79,7 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Audit.CYRIRIO.Domain.Projections.AuditProjection)res.Result;
         }
         
-        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> GetAuditAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
+        public async System.Threading.Tasks.Task<Audit.CYRIRIO.Domain.Projections.AuditProjection> GetAuditAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
         {
             IDispatchLayerAuditService_GetAuditRequest command = new IDispatchLayerAuditService_GetAuditRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;

@@ -8,20 +8,20 @@ using CYRIRIO.Systems.Binary.Domain;
 
 namespace DispatchLayer.Contracts.Services.Generated
 {
-    public class IDispatchLayerLockService_ConsumerService : global::MCF.Communication.Contracts.Exchange.IConsumerService
+    public class IDispatchLayerLockService_ConsumerService : global::DRAROLIO.Communication.Contracts.Exchange.IConsumerService
     {
-        private global::MCF.Communication.Contracts.Exchange.IRequestService _clientComm;
+        private global::DRAROLIO.Communication.Contracts.Exchange.IRequestService _clientComm;
 
-        private global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings;
+        private global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings;
 
-        public IDispatchLayerLockService_ConsumerService(global::MCF.Communication.Contracts.Exchange.IRequestService client, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public IDispatchLayerLockService_ConsumerService(global::DRAROLIO.Communication.Contracts.Exchange.IRequestService client, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             _clientComm = client;
             _requestSettings = requestSettings;
         }
 
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CommitBatchAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CommitBatchAsync(DispatchLayer.Contracts.Domain.BatchToken token, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_CommitBatchRequest command = new IDispatchLayerLockService_CommitBatchRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;
@@ -29,13 +29,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchToken)res.Result;
         }
 
-        public DispatchLayer.Contracts.Domain.BatchToken CommitBatch(DispatchLayer.Contracts.Domain.BatchToken token, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public DispatchLayer.Contracts.Domain.BatchToken CommitBatch(DispatchLayer.Contracts.Domain.BatchToken token, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = CommitBatchAsync(token, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CreateBatchAsync(System.Guid batchId, string batchName, bool locally, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CreateBatchAsync(System.Guid batchId, string batchName, bool locally, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_CreateBatchRequest command = new IDispatchLayerLockService_CreateBatchRequest();
             command.batchId = (System.Guid)batchId;
@@ -47,13 +47,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchToken)res.Result;
         }
 
-        public DispatchLayer.Contracts.Domain.BatchToken CreateBatch(System.Guid batchId, string batchName, bool locally, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public DispatchLayer.Contracts.Domain.BatchToken CreateBatch(System.Guid batchId, string batchName, bool locally, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = CreateBatchAsync(batchId, batchName, locally, userToken, preventPurge, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CreateBatchFromExistingAsync(System.Guid batchId, string batchName, bool locally, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Nodes.Domain.Events.StoredNodeEvent> events, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Binary.Domain.BinaryInfo> binaryInfos, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> CreateBatchFromExistingAsync(System.Guid batchId, string batchName, bool locally, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Nodes.Domain.Events.StoredNodeEvent> events, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Binary.Domain.BinaryInfo> binaryInfos, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_CreateBatchFromExistingRequest command = new IDispatchLayerLockService_CreateBatchFromExistingRequest();
             command.batchId = (System.Guid)batchId;
@@ -67,13 +67,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchToken)res.Result;
         }
 
-        public DispatchLayer.Contracts.Domain.BatchToken CreateBatchFromExisting(System.Guid batchId, string batchName, bool locally, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Nodes.Domain.Events.StoredNodeEvent> events, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Binary.Domain.BinaryInfo> binaryInfos, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public DispatchLayer.Contracts.Domain.BatchToken CreateBatchFromExisting(System.Guid batchId, string batchName, bool locally, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Nodes.Domain.Events.StoredNodeEvent> events, System.Collections.Generic.IEnumerable<CYRIRIO.Systems.Binary.Domain.BinaryInfo> binaryInfos, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = CreateBatchFromExistingAsync(batchId, batchName, locally, events, binaryInfos, userToken, preventPurge, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> LockBatchAsync(System.Guid batchId, bool bringLocal, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> LockBatchAsync(System.Guid batchId, bool bringLocal, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_LockBatchRequest command = new IDispatchLayerLockService_LockBatchRequest();
             command.batchId = (System.Guid)batchId;
@@ -84,13 +84,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchToken)res.Result;
         }
 
-        public DispatchLayer.Contracts.Domain.BatchToken LockBatch(System.Guid batchId, bool bringLocal, string userToken = "", bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public DispatchLayer.Contracts.Domain.BatchToken LockBatch(System.Guid batchId, bool bringLocal, string userToken = "", bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = LockBatchAsync(batchId, bringLocal, userToken, preventPurge, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Domain.Projections.BatchProjection> ReadAuthorityBatchProjectionAsync(System.Guid batchId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Domain.Projections.BatchProjection> ReadAuthorityBatchProjectionAsync(System.Guid batchId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ReadAuthorityBatchProjectionRequest command = new IDispatchLayerLockService_ReadAuthorityBatchProjectionRequest();
             command.batchId = (System.Guid)batchId;
@@ -98,13 +98,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Batch.CYRIRIO.Domain.Projections.BatchProjection)res.Result;
         }
 
-        public Batch.CYRIRIO.Domain.Projections.BatchProjection ReadAuthorityBatchProjection(System.Guid batchId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public Batch.CYRIRIO.Domain.Projections.BatchProjection ReadAuthorityBatchProjection(System.Guid batchId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ReadAuthorityBatchProjectionAsync(batchId, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityPageFileByTypeAsync(System.Guid batchId, System.Guid documentId, System.Guid pageId, Batch.CYRIRIO.Domain.Projections.PageFileType pageFileType, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityPageFileByTypeAsync(System.Guid batchId, System.Guid documentId, System.Guid pageId, Batch.CYRIRIO.Domain.Projections.PageFileType pageFileType, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest command = new IDispatchLayerLockService_ReadAuthorityPageFileByTypeRequest();
             command.batchId = (System.Guid)batchId;
@@ -115,13 +115,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Batch.CYRIRIO.Services.StreamToken)res.Result;
         }
 
-        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityPageFileByType(System.Guid batchId, System.Guid documentId, System.Guid pageId, Batch.CYRIRIO.Domain.Projections.PageFileType pageFileType, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityPageFileByType(System.Guid batchId, System.Guid documentId, System.Guid pageId, Batch.CYRIRIO.Domain.Projections.PageFileType pageFileType, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ReadAuthorityPageFileByTypeAsync(batchId, documentId, pageId, pageFileType, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityPageFileAsync(System.Guid batchId, System.Guid documentId, System.Guid pageId, System.Guid pageFileId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityPageFileAsync(System.Guid batchId, System.Guid documentId, System.Guid pageId, System.Guid pageFileId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ReadAuthorityPageFileRequest command = new IDispatchLayerLockService_ReadAuthorityPageFileRequest();
             command.batchId = (System.Guid)batchId;
@@ -132,13 +132,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Batch.CYRIRIO.Services.StreamToken)res.Result;
         }
 
-        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityPageFile(System.Guid batchId, System.Guid documentId, System.Guid pageId, System.Guid pageFileId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityPageFile(System.Guid batchId, System.Guid documentId, System.Guid pageId, System.Guid pageFileId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ReadAuthorityPageFileAsync(batchId, documentId, pageId, pageFileId, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityDocumentFileAsync(System.Guid batchId, System.Guid documentId, System.Guid documentFileId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<Batch.CYRIRIO.Services.StreamToken> ReadAuthorityDocumentFileAsync(System.Guid batchId, System.Guid documentId, System.Guid documentFileId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ReadAuthorityDocumentFileRequest command = new IDispatchLayerLockService_ReadAuthorityDocumentFileRequest();
             command.batchId = (System.Guid)batchId;
@@ -148,13 +148,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (Batch.CYRIRIO.Services.StreamToken)res.Result;
         }
 
-        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityDocumentFile(System.Guid batchId, System.Guid documentId, System.Guid documentFileId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public Batch.CYRIRIO.Services.StreamToken ReadAuthorityDocumentFile(System.Guid batchId, System.Guid documentId, System.Guid documentFileId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ReadAuthorityDocumentFileAsync(batchId, documentId, documentFileId, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> UnlockBatchAsync(DispatchLayer.Contracts.Domain.BatchToken token, bool force = false, bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchToken> UnlockBatchAsync(DispatchLayer.Contracts.Domain.BatchToken token, bool force = false, bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_UnlockBatchRequest command = new IDispatchLayerLockService_UnlockBatchRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;
@@ -164,13 +164,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchToken)res.Result;
         }
 
-        public DispatchLayer.Contracts.Domain.BatchToken UnlockBatch(DispatchLayer.Contracts.Domain.BatchToken token, bool force = false, bool preventPurge = false, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public DispatchLayer.Contracts.Domain.BatchToken UnlockBatch(DispatchLayer.Contracts.Domain.BatchToken token, bool force = false, bool preventPurge = false, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = UnlockBatchAsync(token, force, preventPurge, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<bool> ValidateLockTokenAsync(DispatchLayer.Contracts.Domain.BatchToken token, string userToken = "", global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<bool> ValidateLockTokenAsync(DispatchLayer.Contracts.Domain.BatchToken token, string userToken = "", global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ValidateLockTokenRequest command = new IDispatchLayerLockService_ValidateLockTokenRequest();
             command.token = (DispatchLayer.Contracts.Domain.BatchToken)token;
@@ -179,13 +179,13 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (bool)res.Result;
         }
 
-        public bool ValidateLockToken(DispatchLayer.Contracts.Domain.BatchToken token, string userToken = "", global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public bool ValidateLockToken(DispatchLayer.Contracts.Domain.BatchToken token, string userToken = "", global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ValidateLockTokenAsync(token, userToken, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
         }
         
-        public async System.Threading.Tasks.Task<bool> ValidateBatchExistsAsync(System.Guid batchId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public async System.Threading.Tasks.Task<bool> ValidateBatchExistsAsync(System.Guid batchId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             IDispatchLayerLockService_ValidateBatchExistsRequest command = new IDispatchLayerLockService_ValidateBatchExistsRequest();
             command.batchId = (System.Guid)batchId;
@@ -193,7 +193,7 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (bool)res.Result;
         }
 
-        public bool ValidateBatchExists(System.Guid batchId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
+        public bool ValidateBatchExists(System.Guid batchId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings requestSettings = null)
         {
             var resultTask = ValidateBatchExistsAsync(batchId, requestSettings);
             return resultTask.ConfigureAwait(false).GetAwaiter().GetResult();
@@ -207,7 +207,7 @@ namespace DispatchLayer.Contracts.Services.Generated
             return (DispatchLayer.Contracts.Domain.BatchTokenWithLocker)res.Result;
         }
         
-        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchTokenWithLocker> GetLockerAsync(System.Guid batchId, global::MCF.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
+        public async System.Threading.Tasks.Task<DispatchLayer.Contracts.Domain.BatchTokenWithLocker> GetLockerAsync(System.Guid batchId, global::DRAROLIO.Communication.Contracts.Exchange.IConsumerServiceInstanceSettings _requestSettings = null)
         {
             IDispatchLayerLockService_GetLockerRequest command = new IDispatchLayerLockService_GetLockerRequest();
             command.batchId = (System.Guid)batchId;

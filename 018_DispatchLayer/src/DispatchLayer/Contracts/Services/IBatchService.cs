@@ -6,7 +6,7 @@ using DispatchLayer.Contracts.Domain;
 using DispatchLayer.Contracts.Domain.Blobs;
 using CYRIRIO.Systems.Binary.Domain;
 using CYRIRIO.Systems.Nodes.Domain.Events;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using System;
 using System.Collections.Generic;
 using System.IO;

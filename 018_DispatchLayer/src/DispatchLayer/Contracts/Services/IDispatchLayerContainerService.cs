@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Batch.CYRIRIO.Services;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using System.IO;
 
 namespace DispatchLayer.Contracts.Services

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Batch.CYRIRIO.Services;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using Batch.CYRIRIO.Domain.Projections;
 
 namespace DispatchLayer.Contracts.Services

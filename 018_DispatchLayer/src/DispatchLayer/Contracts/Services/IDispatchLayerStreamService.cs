@@ -1,5 +1,5 @@
 using Batch.CYRIRIO.Services;
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -11,5 +11,10 @@ namespace DispatchLayer.Contracts.Domain
 		/// </summary>
 		Remote,
 		KWork,
+		Process,
+		Authority,
+		Cache,
+		CACHE,
+		HOST,
 	}
 }

@@ -1,4 +1,3 @@
-using Batch.CYRIRIO.Domain.Model;
 using Batch.CYRIRIO.Domain.Projections;
 using Batch.CYRIRIO.Domain.Services;
 using System;

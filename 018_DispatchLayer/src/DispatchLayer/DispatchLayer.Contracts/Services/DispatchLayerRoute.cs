@@ -4,6 +4,7 @@ namespace DispatchLayer.Contracts.Services
 	{
 		Client,
 		Host,
-		Both
+		Both,
+		Bot = Both
 	}
 }

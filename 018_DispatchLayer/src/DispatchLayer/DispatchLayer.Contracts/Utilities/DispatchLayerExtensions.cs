@@ -296,7 +296,7 @@ namespace DispatchLayer.Contracts.Utilities
 
 	        using var s = await getObjectToStore();
 	        
-	        var streamToken = await batchService.MakeStreamAvailableToBatch(batchToken, s, seekToBeginning: false);
+	        var streamToken = await batchService.MakeStreamAvailableToBatch(batchToken, s, closeStream: false);
 	        // note ShouldCloseStream must ALWAYS be true here
 	        await batchService.AddExternalPageFileWithMetadataBatch_ByStream(batchToken, documentId, new List<AddExternalPageFileWithMetadataBatch>
 	        {

@@ -5,8 +5,8 @@ using Batch.CYRIRIO.Domain;
 using Batch.CYRIRIO.Domain.Projections;
 using Batch.CYRIRIO.Domain.Services;
 using DispatchLayer.Contracts.Domain;
-using global::MCF.Communication.Contracts.Exchange;
-using global::MCF.Communication.Contracts.Pipeline;
+using global::DRAROLIO.Communication.Contracts.Exchange;
+using global::DRAROLIO.Communication.Contracts.Pipeline;
 
 namespace DispatchLayer.Contracts.Services.Generated
 {

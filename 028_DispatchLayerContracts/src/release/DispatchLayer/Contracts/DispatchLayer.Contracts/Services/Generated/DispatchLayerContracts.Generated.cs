@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MCF.Communication.Contracts.Exchange;
-using MCF.Communication.Contracts.Pipeline;
+using DRAROLIO.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Pipeline;
 using IO = System.IO;
 namespace DispatchLayer.Contracts.Services.Generated
 {
