@@ -20,12 +20,26 @@ namespace DispatchLayer.Tests
     {
         private static int _nextPort = 17214;
 
+        private static readonly string _folder = Path.Combine(Path.GetTempPath(), "dispatchlayer-tests", Process.GetCurrentProcess().Id.ToString());
+
         static Sessions()
         {
             Environment.SetEnvironmentVariable("kl_processingconfigstoragekey", "dispatch layer tests");
+            // the folders of earlier runs, whose processes are gone
+            foreach (var earlier in Directory.Exists(Path.GetDirectoryName(_folder)) ? Directory.GetDirectories(Path.GetDirectoryName(_folder)) : new string[0])
+            {
+                try
+                {
+                    Process.GetProcessById(int.Parse(Path.GetFileName(earlier)));
+                }
+                catch (ArgumentException)
+                {
+                    Directory.Delete(earlier, true);
+                }
+            }
         }
 
-        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "dispatchlayer-tests", Guid.NewGuid().ToString("N"));
+        public static string NewFolder() => Path.Combine(_folder, Guid.NewGuid().ToString("N"));
 
         public static int FreePort()
         {
