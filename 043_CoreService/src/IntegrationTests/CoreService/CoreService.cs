@@ -18,7 +18,7 @@ using KL.Service.Registration;
 using KL.Service.Registration.Contracts;
 using KL.Service.Registration.Extensions;
 using KL.Service.Registration.Selectors;
-using MCF.Communication;
+using DRAROLIO.Communication;
 using CYRIRIO;
 using CYRIRIO.SystemsLayer;
 using Microsoft.Extensions.Logging.Abstractions;

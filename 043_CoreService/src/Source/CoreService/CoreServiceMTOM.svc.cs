@@ -30,7 +30,7 @@ using EVVIVO.Logging.Contracts;
 using Batch.CYRIRIO.Domain.Projections;
 using Batch.CYRIRIO.Domain.Services;
 
-using MCF.Communication.Contracts.Exchange;
+using DRAROLIO.Communication.Contracts.Exchange;
 
 using Capture.Core.Utility;
 using Capture.Core.Data.Api.Configuration;

@@ -18,7 +18,7 @@ using EVVIVO.Events.Contracts;
 using EVVIVO.Events.Contracts.Standard;
 using EVVIVO.Logging.Contracts;
 using KL.PubSub.Contracts;
-using MCF.Communication;
+using DRAROLIO.Communication;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -15,7 +15,7 @@ using EVVIVO.Logging.Contracts;
 using EVVIVO.Portability.Contracts;
 using KL.Service.Registration;
 using KL.Service.Registration.Extensions;
-using MCF.Communication;
+using DRAROLIO.Communication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
