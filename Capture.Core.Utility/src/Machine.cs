@@ -8,7 +8,8 @@ namespace Capture.Core.Utility
         public static string GetFQMachine()
         {
             var properties = IPGlobalProperties.GetIPGlobalProperties();
-            return string.IsNullOrEmpty(properties.DomainName) || properties.HostName.EndsWith(properties.DomainName)
+            // Linux reports a machine without a domain as "(none)"
+            return string.IsNullOrEmpty(properties.DomainName) || properties.DomainName == "(none)" || properties.HostName.EndsWith(properties.DomainName)
                 ? properties.HostName
                 : properties.HostName + "." + properties.DomainName;
         }

@@ -6,6 +6,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Threading;
 using Autofac;
+using CoreService.Dispatch;
 using CoreService.IOC;
 using CoreService.Shim;
 using EVVIVO.Events;
@@ -19,7 +20,7 @@ using KL.PubSub.Contracts;
 namespace CoreServiceHost
 {
     /// <summary>
-    /// The Core Service's start: hosts CoreService, CoreMonitorService and the Capture 4.x shims on
+    /// The Core Service's start: hosts CoreService, CoreMonitorService, CoreServiceMTOM and the Capture 4.x shims on
     /// BasicHttpBinding (text) under the BaseAddress of CoreServiceHost.exe.config, until Ctrl-C.
     /// </summary>
     public static class Program
@@ -27,6 +28,7 @@ namespace CoreServiceHost
         public static int Main(string[] args)
         {
             var settings = ConfigurationManager.AppSettings;
+            System.IO.Directory.CreateDirectory(settings["UploadPath"] ?? "Uploads");
             using (var container = BuildContainer())
             {
                 var hosts = OpenHosts(container, settings["ServiceName"] ?? "CoreService", new Uri(settings["BaseAddress"] ?? "http://127.0.0.1:8733/"));
@@ -64,7 +66,7 @@ namespace CoreServiceHost
             return builder.Build();
         }
 
-        /// <summary>Opens CoreService, CoreMonitorService and the two shims under the base address.</summary>
+        /// <summary>Opens CoreService, CoreMonitorService, CoreServiceMTOM and the two shims under the base address.</summary>
         public static List<ServiceHost> OpenHosts(IContainer container, string serviceName, Uri baseAddress)
         {
             var logger = container.Resolve<ILogger>();
@@ -75,6 +77,8 @@ namespace CoreServiceHost
                     typeof(global::CoreService.ICoreService), new Uri(baseAddress, "CoreService")),
                 Open(new ServiceHost(new global::CoreService.Monitor.CoreMonitorService(serviceName, router, logger)),
                     typeof(global::CoreService.Monitor.ICoreMonitorService), new Uri(baseAddress, "CoreMonitor")),
+                Open(new ServiceHost(new CoreServiceMTOMHost(new global::CoreService.CoreServiceMTOM(container.Resolve<BatchServiceFactory>(), router, logger))),
+                    typeof(ICoreServiceMTOMSync), new Uri(baseAddress, "CoreServiceMTOM")),
                 Open(new ServiceHost(typeof(Capture4xShimBatchService)), typeof(Capture4xShimBatchService), new Uri(baseAddress, "BatchService")),
                 Open(new ServiceHost(typeof(Capture4xShimMTOM)), typeof(Capture4xShimMTOM), new Uri(baseAddress, "MTOM")),
             };

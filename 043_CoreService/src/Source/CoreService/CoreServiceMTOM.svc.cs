@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 
 using ApiGenerator.Contracts.Objects;
 
-using DispatchLayer.Contracts.Configuration;
 using DispatchLayer.Contracts.Domain;
 using DispatchLayer.Contracts.Services;
 
