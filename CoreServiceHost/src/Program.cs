@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Threading;
 using Autofac;
 using CoreService.Dispatch;
@@ -11,7 +10,6 @@ using CoreService.IOC;
 using CoreService.Shim;
 using EVVIVO.Events;
 using EVVIVO.Events.Contracts;
-using EVVIVO.Events.Contracts.Domain.Enum;
 using EVVIVO.Logging.Contracts;
 using EVVIVO.Logging.Multicast.MsSQLiteProvider;
 using EVVIVO.ScanHost;
@@ -28,7 +26,6 @@ namespace CoreServiceHost
         public static int Main(string[] args)
         {
             var settings = ConfigurationManager.AppSettings;
-            System.IO.Directory.CreateDirectory(settings["UploadPath"] ?? "Uploads");
             using (var container = BuildContainer())
             {
                 var hosts = OpenHosts(container, settings["ServiceName"] ?? "CoreService", new Uri(settings["BaseAddress"] ?? "http://127.0.0.1:8733/"));
@@ -61,7 +58,7 @@ namespace CoreServiceHost
                 .As<Microsoft.Extensions.Logging.ILoggerProvider>().SingleInstance();
             builder.Register(c => new EventRouter(
                     global::CoreService.CoreServiceEventRoutingRuleStrategyProvider.GetRoutingRules(),
-                    Enum.GetValues(typeof(EventCollection)).Cast<EventCollection>().Select(collection => new MemoryEventProvider(collection))))
+                    MemoryEventProvider.ForEveryCollection()))
                 .As<IEventRouter>().SingleInstance();
             return builder.Build();
         }
@@ -71,6 +68,7 @@ namespace CoreServiceHost
         {
             var logger = container.Resolve<ILogger>();
             var router = container.Resolve<IEventRouter>();
+            System.IO.Directory.CreateDirectory(ConfigurationManager.AppSettings["UploadPath"]);
             return new List<ServiceHost>
             {
                 Open(new ServiceHost(new global::CoreService.CoreService(serviceName, container.Resolve<IPubSub>(), router, logger)),

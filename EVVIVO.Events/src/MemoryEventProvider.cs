@@ -24,6 +24,12 @@ namespace EVVIVO.Events
             EventCollection = eventCollection;
         }
 
+        /// <summary>One provider for each event collection.</summary>
+        public static IEnumerable<IEventProvider> ForEveryCollection()
+        {
+            return Enum.GetValues(typeof(EventCollection)).Cast<EventCollection>().Select(collection => new MemoryEventProvider(collection)).ToList();
+        }
+
         public string Identifier => "Memory." + EventCollection;
         public EventProviderSettings Settings { get; } = new EventProviderSettings();
         public EventCollection EventCollection { get; }

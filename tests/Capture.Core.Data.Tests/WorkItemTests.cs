@@ -9,6 +9,10 @@ using Capture.Core.Data.Contracts.WorkItems;
 using Capture.Core.Data.Jobs;
 using Capture.Core.Data.WorkItems;
 using Capture.Core.DataLayer;
+using EVVIVO.Events;
+using EVVIVO.Events.Contracts;
+using EVVIVO.Events.Contracts.Domain.Enum;
+using EVVIVO.Events.Contracts.Objects;
 using Xunit;
 using static Capture.Core.Data.Tests.ApiAssert;
 
@@ -29,6 +33,13 @@ namespace Capture.Core.Data.Tests
             var cluster = _database.Cluster();
             var batch = Ok(BatchLogic.New(cluster, Ok(ActivityProcessLogic.Get(cluster, null, process)).Single(), null, name, 30));
             return Ok(BatchLogic.Save(cluster, batch));
+        }
+
+        /// <summary>The event router a host gives the cluster: events kept in memory, one provider per collection.</summary>
+        private static EventRouter Events()
+        {
+            return new EventRouter(new IEventRoutingRule[0],
+                MemoryEventProvider.ForEveryCollection());
         }
 
         [Fact]
@@ -60,11 +71,12 @@ namespace Capture.Core.Data.Tests
             Ok(HoldLogic.Remove(cluster, null, hold.Id));
             Assert.Empty(Ok(HoldLogic.Get(cluster, hold.Id)));
 
-            var events = new EventRouter();
+            var events = Events();
             cluster.Payload.EventRouter = events;
+            events.WriteEvent(new Dictionary<string, string> { { "batchId", batch.Id.ToString() } }, "processing", "workitem", "update");
             Ok(BatchLogic.Remove(cluster, stored, true));
             Assert.Empty(Ok(BatchLogic.Get(cluster, batch.Id)));
-            Assert.Equal(new[] { batch.Id.ToString() }, events.DeletedBatches);
+            Assert.Empty(events.QueryEvents(EventCollection.Processing, new EventsQuery()).Result);
         }
 
         [Fact]
@@ -89,7 +101,7 @@ namespace Capture.Core.Data.Tests
             Ok(WorkQueueLogic.UnlockWorkQueueItem(cluster, null, second.Id));
             Assert.Null(Ok(WorkQueueLogic.Get(cluster, null, second.Id)).Single().LockWorkerId);
 
-            cluster.Payload.EventRouter = new EventRouter();
+            cluster.Payload.EventRouter = Events();
             Ok(WorkQueueLogic.DeleteWorkQueueItem(cluster, null, first.Id));
             Ok(BatchLogic.PurgeBatch(cluster, second));
             Assert.Empty(Ok(WorkQueueLogic.Get(cluster, "queue-a")).Concat(Ok(WorkQueueLogic.Get(cluster, "queue-b"))));

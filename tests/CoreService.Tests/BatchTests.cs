@@ -11,6 +11,7 @@ using EVVIVO.Logging.Contracts;
 using KL.PubSub.Contracts;
 using KL.PubSub.NATS;
 using Xunit;
+using static CoreService.Tests.Results;
 
 namespace CoreService.Tests
 {
@@ -24,11 +25,6 @@ namespace CoreService.Tests
         {
             _hosting = hosting;
             _service = hosting.CoreService();
-        }
-
-        private static void Ok(OperationResult result)
-        {
-            Assert.True(result.State == OperationResultState.Success, string.Join("; ", result.ResultMessages.Select(m => m.MessageRaw)));
         }
 
         [Fact]

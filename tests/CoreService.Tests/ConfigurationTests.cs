@@ -4,6 +4,7 @@ using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.Jobs;
 using CoreServiceTypes.Common;
 using Xunit;
+using static CoreService.Tests.Results;
 
 namespace CoreService.Tests
 {
@@ -15,12 +16,6 @@ namespace CoreService.Tests
         public ConfigurationTests(CoreServiceHosting hosting)
         {
             _service = hosting.CoreService();
-        }
-
-        private static T Ok<T>(DataOperationResult<T> result)
-        {
-            Assert.True(result.State == OperationResultState.Success, string.Join("; ", result.ResultMessages.Select(m => m.MessageRaw)));
-            return result.Data;
         }
 
         [Fact]

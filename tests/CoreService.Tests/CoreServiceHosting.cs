@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using Autofac;
 using Capture.Core.Data.Tests;
 using CoreService.Monitor;
+using CoreServiceTypes.Common;
 
 namespace CoreService.Tests
 {
@@ -63,6 +65,21 @@ namespace CoreService.Tests
             _hosts.ForEach(h => h.Abort());
             Container.Dispose();
             Database.Dispose();
+        }
+    }
+
+    public static class Results
+    {
+        /// <summary>Asserts the operation succeeded, showing its messages otherwise.</summary>
+        public static void Ok(OperationResult result)
+        {
+            Xunit.Assert.True(result.State == OperationResultState.Success, string.Join("; ", result.ResultMessages.Select(m => m.MessageRaw)));
+        }
+
+        public static T Ok<T>(DataOperationResult<T> result)
+        {
+            Ok((OperationResult)result);
+            return result.Data;
         }
     }
 

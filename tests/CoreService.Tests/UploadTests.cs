@@ -20,7 +20,6 @@ namespace CoreService.Tests
         public RunningBatchService()
         {
             Environment.SetEnvironmentVariable("kl_processingconfigstoragekey", "core service tests");
-            Directory.CreateDirectory("Uploads");
             var folder = Path.Combine(Path.GetTempPath(), "coreservice-batches-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DispatchLayerHost.exe")}\" Host=127.0.0.1 Port=17290 " +
                 $"\"CacheLocation={Path.Combine(folder, "cache")}\" \"AuthorityLocation={Path.Combine(folder, "authority")}\"")

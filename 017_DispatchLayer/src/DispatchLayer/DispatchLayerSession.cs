@@ -17,7 +17,6 @@ using DispatchLayer.IOC;
 using DispatchLayer.Services;
 using EVVIVO.Events;
 using EVVIVO.Events.Contracts;
-using EVVIVO.Events.Contracts.Domain.Enum;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using System;
@@ -64,7 +63,7 @@ namespace DispatchLayer
             builder.Register(c => new StreamManagementService(TimeSpan.FromMinutes(10))).As<IStreamManagementService>().SingleInstance();
 
             // batch events go to an event router that keeps them in memory, one collection each
-            builder.Register(c => new EventRouter(Enumerable.Empty<IEventRoutingRule>(), Enum.GetValues(typeof(EventCollection)).Cast<EventCollection>().Select(e => new MemoryEventProvider(e))))
+            builder.Register(c => new EventRouter(Enumerable.Empty<IEventRoutingRule>(), MemoryEventProvider.ForEveryCollection()))
                 .As<IEventRouter>().SingleInstance();
             builder.RegisterType<DispatchLayerEventRouter>().As<IDispatchLayerEventRouter>().SingleInstance();
 
