@@ -264,18 +264,19 @@ BEGIN
     FROM WorkQueue WHERE ItemID = @ItemID AND LockWorkerID = @WorkerID
 END
 GO
--- A user takes an item from the manual queue (locks it when asked, unless another user holds it).
+-- A user takes an item waiting in a manual activity (ActivityType Manual 1) from the queue (locks it when asked, unless another user holds it).
 CREATE PROCEDURE TryGetManualItem @ItemID uniqueidentifier, @LockItem bit = 0, @UserToken nvarchar(255) = NULL AS
 BEGIN
     IF @LockItem = 1
     BEGIN
         UPDATE WorkQueue SET UserToken = @UserToken, UserLockTimeStamp = GETUTCDATE() WHERE ItemID = @ItemID AND (UserToken IS NULL OR UserToken = @UserToken)
+            AND ActivityID IN (SELECT a.ID FROM Activities a JOIN ActivityDefinitions d ON d.ID = a.DefinitionID WHERE d.ActivityType = 1)
         IF @@ROWCOUNT = 0
             RETURN
     END
     SELECT ItemType, ItemID AS ID, ActivityID AS Activity, Status, ActivityActive, Suspended, DueDate, UserToken, LockWorkerID AS LockWorkerId, LockWorkerChildId, WorkerLockTimeStamp,
         UserLockTimeStamp, ScheduledDeletion, HoldID, HoldStatus, ScheduledHoldVerification
-    FROM WorkQueue WHERE ItemID = @ItemID
+    FROM WorkQueue WHERE ItemID = @ItemID AND ActivityID IN (SELECT a.ID FROM Activities a JOIN ActivityDefinitions d ON d.ID = a.DefinitionID WHERE d.ActivityType = 1)
 END
 GO
 CREATE PROCEDURE LockWorkItem @ItemID uniqueidentifier, @LockWorker bit = 0, @LockUser nvarchar(255) = NULL AS

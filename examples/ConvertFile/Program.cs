@@ -18,27 +18,34 @@ namespace ConvertFile
                 Console.Error.WriteLine("usage: ConvertFile <input file> <output MIME type> <output folder>");
                 return 2;
             }
-            // The OmniPage and Aspose stand-ins are unlicensed until their test-only switches are set; no licence key exists.
-            Kofax.OmniPageCSDK.Objects.Engine.SetLicensedForTesting();
-            Aspose.Licensing.SetLicensedForTesting();
-
             var locator = new FileTypeLocator();
             var inputMimeType = locator.GetMimeTypeFromName(args[0]);
             var extension = args[1] == "application/pdf" ? "pdf" : args[1] == "image/tiff" ? "tif" : "png";
             Directory.CreateDirectory(args[2]);
 
-            using (var factory = new FileProcessingFactory(AppDomain.CurrentDomain.BaseDirectory))
+            try
             {
-                var converter = factory.GetConverterByName(inputMimeType, args[1]);
-                if (converter == null)
+                using (var factory = new FileProcessingFactory(AppDomain.CurrentDomain.BaseDirectory))
                 {
-                    Console.Error.WriteLine($"No plug-in converts {inputMimeType} to {args[1]}.");
-                    return 1;
+                    var converter = factory.GetConverterByName(inputMimeType, args[1]);
+                    if (converter == null)
+                    {
+                        Console.Error.WriteLine($"No plug-in converts {inputMimeType} to {args[1]}.");
+                        return 1;
+                    }
+                    var parameters = converter.GetConvertConfigDefinition().BuildDefaultValues();
+                    var input = locator.GetFileType(inputMimeType, File.OpenRead(args[0]));
+                    foreach (var page in converter.Convert(new[] { input }, i => Path.Combine(args[2], $"page{i + 1}.{extension}"), parameters))
+                        Console.WriteLine(page);
                 }
-                var parameters = converter.GetConvertConfigDefinition().BuildDefaultValues();
-                var input = locator.GetFileType(inputMimeType, File.OpenRead(args[0]));
-                foreach (var page in converter.Convert(new[] { input }, i => Path.Combine(args[2], $"page{i + 1}.{extension}"), parameters))
-                    Console.WriteLine(page);
+            }
+            catch (Exception e)
+            {
+                // a converter whose engine is not licensed fails to load; its refusal is the innermost exception
+                while (e.InnerException != null)
+                    e = e.InnerException;
+                Console.Error.WriteLine(e.Message);
+                return 1;
             }
             return 0;
         }

@@ -46,8 +46,17 @@ namespace CoreService.Tests
             var step = _service.AddStepDefinitionSerializedParameter(null, 1, "Review", ActivityScope.Default, ActivityType.Manual, null, true, role.Id, "", "", "", false, "").Data;
             Assert.Single(_service.GetManualQueueDefinitions().Data, d => d.Id == step.Id);
 
+            var review = _service.AddActivityById(_service.AddWorkflow(null, null, "Review", WorkItemType.Batch).Data.Id, null, null, null, 0, step.Id, "", "", null, "").Data;
+
             var id = Guid.NewGuid();
             _service.CreateWorkItem(id, "manual");
+            // a new batch waits in the entry process's action activity
+            var inAction = _service.TryGetManualBatch(id, "carol");
+            Assert.Null(inAction.Data);
+            Assert.Equal("Batch is not waiting in a manual activity or is locked.", inAction.ResultMessages.First().MessageRaw);
+
+            _service.SetWorkQueue(null, null, null, review.Id, null, null, null, null, null, null, null, null,
+                null, null, null, null, null, null, null, null, null, null, id, null, null, null, null, null, null, null, null, null);
             var taken = _service.TryGetManualBatch(id, "carol");
             Assert.Equal(OperationResultState.Success, taken.State);
             Assert.Equal("carol", taken.Data.LockedUserToken);

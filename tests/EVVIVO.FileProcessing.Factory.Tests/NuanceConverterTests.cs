@@ -66,6 +66,7 @@ namespace EVVIVO.FileProcessing.Factory.Tests
         [Theory]
         [InlineData("application/pdf", 2)]
         [InlineData("image/tiff", 3)]
+        [InlineData("image/jpeg", 1)]
         public void ConvertsEveryPageToPngOfTheAskedWidth(string inputMimeType, int pages)
         {
             var converter = _factory.GetConverterByName(inputMimeType, "image/png");
@@ -144,7 +145,7 @@ namespace EVVIVO.FileProcessing.Factory.Tests
             Assert.Contains("LicensingException: The OmniPage engine is not licensed", UnlicensedProbe.ErrorOfLookup("application/pdf", "image/png", false, true));
         }
 
-        /// <summary>A two-page PDF of 288 x 144 pt pages, or a three-page TIFF of 300 x 150 px pages.</summary>
+        /// <summary>A two-page PDF of 288 x 144 pt pages, a three-page TIFF of 300 x 150 px pages, or such a JPEG that stores no resolution.</summary>
         internal static IFileType TestFile(string mimeType)
         {
             var stream = new MemoryStream();
@@ -163,6 +164,20 @@ namespace EVVIVO.FileProcessing.Factory.Tests
                     document.Save(stream, false);
                 }
                 return new PDFFileType(stream);
+            }
+            if (mimeType == "image/jpeg")
+            {
+                using (var image = new Bitmap(300, 150))
+                {
+                    using (var graphics = Graphics.FromImage(image))
+                    {
+                        graphics.Clear(Color.White);
+                        graphics.FillRectangle(Brushes.Black, 0, 0, 150, 150);
+                    }
+                    image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
+                stream.Position = 0;
+                return new JPGFileType(stream);
             }
             using (var tiff = Tiff.ClientOpen("test", "w", stream, new TiffStream()))
             {
