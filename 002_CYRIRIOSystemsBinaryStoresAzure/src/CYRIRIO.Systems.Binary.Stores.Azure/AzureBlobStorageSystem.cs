@@ -397,6 +397,10 @@ namespace CYRIRIO.Systems.Binary.Stores.Azure.Services
             return DoBlobOperation(connectionStringName, blobId, async (blobContainer) =>
             {
                 var blob = blobContainer.GetBlockBlobReference(blobId);
+                if (!await blob.ExistsAsync())
+                {
+                    return true;
+                }
                 await blob.FetchAttributesAsync();
                 if (blob.Properties.LeaseState == LeaseState.Leased)
                 {
