@@ -34,6 +34,10 @@ namespace EVVIVO.ScanWorker
         {
             Console.WriteLine("begin listening for commands");
             ScanCommand command = this.BeginListeningForCommands();
+            if (command == null)
+            {
+                return;
+            }
 
             var imageCapturer = new TwainImageCapturer(command);
             if (command.GetScanners)
@@ -120,7 +124,7 @@ namespace EVVIVO.ScanWorker
         {
             using (NamedPipeClientStream npss = new NamedPipeClientStream(".", "KLScanResponsePipe", PipeDirection.Out, PipeOptions.None, System.Security.Principal.TokenImpersonationLevel.Identification))
             {
-                npss.Connect(2000); // 2 seconds
+                try { npss.Connect(2000); } catch (TimeoutException) { } // 2 seconds
                 if (npss.IsConnected)
                 {
                     Console.WriteLine(error);
