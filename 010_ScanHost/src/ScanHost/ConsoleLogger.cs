@@ -9,7 +9,7 @@ namespace EVVIVO.ScanHost
 	{
 		public void Log(string message, object[] args, [CallerMemberName] string level = "")
 		{
-			Console.WriteLine(level + " : " + string.Format(message, args));
+			Console.WriteLine(level + " : " + (args == null || args.Length == 0 ? message : string.Format(message, args)));
 		}
 
 		public void Always(string message, params object[] args)
