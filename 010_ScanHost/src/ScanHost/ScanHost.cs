@@ -21,6 +21,7 @@ namespace EVVIVO.ScanHost
 		public const string WORKER_PROCESS_NAME = "EVVIVO.ScanWorker";
 		private static NamedPipeServerStream pipeServer;
 		private static bool _isRunning = false;
+		private static Timer abortTimer;
 
 		public static bool IsRunning()
 		{
@@ -70,6 +71,7 @@ namespace EVVIVO.ScanHost
 					if (response.Abort)
 					{
 						HandleAbort(process, response.Error);
+						throw new Exception(response.Error);
 					}
 					else
 					{
@@ -97,17 +99,26 @@ namespace EVVIVO.ScanHost
 		private static void HandleAbort(Process process, string error)
 		{
 			Timer tmr = null;
-			tmr = new System.Threading.Timer(c =>
+			abortTimer = tmr = new System.Threading.Timer(c =>
 			{
-				process.Refresh();
-				if (!process.HasExited)
+				try
 				{
-					process.Kill();
-					process.Dispose();
-					_isRunning = false;
+					process.Refresh();
+					if (!process.HasExited)
+					{
+						process.Kill();
+						process.Dispose();
+						_isRunning = false;
+					}
 				}
-
-				throw new Exception(error);
+				catch (Exception ex)
+				{
+					Console.WriteLine(ex);
+				}
+				finally
+				{
+					tmr.Dispose();
+				}
 			}, null, 10000, System.Threading.Timeout.Infinite);
 
 		}
@@ -190,7 +201,13 @@ namespace EVVIVO.ScanHost
 				if (logger != null && arg.Data != null)
 					logger.Debug(arg.Data);
 			});
+			pro.ErrorDataReceived += new DataReceivedEventHandler((sender, arg) =>
+			{
+				if (logger != null && arg.Data != null)
+					logger.Error(arg.Data);
+			});
 			pro.BeginOutputReadLine();
+			pro.BeginErrorReadLine();
 			pro.Exited += new EventHandler(scanningEnded);
 			return pro;
 		}
