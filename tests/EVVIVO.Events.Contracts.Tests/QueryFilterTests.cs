@@ -24,7 +24,7 @@ namespace EVVIVO.Events.Contracts.Tests
             either.StringFilters.Add(new QueryFilterString { FilterOperator = FilterOperator.Contains, Value = "WORK" });
             Assert.True(either.MatchesFilter("batch-1"));
             Assert.True(either.MatchesFilter("my workitem"));
-            Assert.False(either.MatchesFilter("Batch-1"));
+            Assert.True(either.MatchesFilter("Batch-1"));
 
             var filters = new QueryColumnFilters { CombineOperator = BinaryOperator.Or };
             filters.Filters.Add(range);

@@ -16,8 +16,8 @@ namespace EVVIVO.Events.Contracts.Domain.Query
                 if ((FilterOperator == FilterOperator.EqualTo && string.Equals(Value, stringValue, System.StringComparison.CurrentCultureIgnoreCase)) ||
                     (FilterOperator == FilterOperator.NotEqualTo && !string.Equals(Value, stringValue, System.StringComparison.CurrentCultureIgnoreCase)) ||
                     (FilterOperator == FilterOperator.Contains && stringValue.IndexOf(Value, System.StringComparison.CurrentCultureIgnoreCase) >= 0) ||
-                    (FilterOperator == FilterOperator.StartsWith && stringValue.StartsWith(Value)) ||
-                    (FilterOperator == FilterOperator.EndsWith && stringValue.EndsWith(Value)))
+                    (FilterOperator == FilterOperator.StartsWith && stringValue.StartsWith(Value, System.StringComparison.CurrentCultureIgnoreCase)) ||
+                    (FilterOperator == FilterOperator.EndsWith && stringValue.EndsWith(Value, System.StringComparison.CurrentCultureIgnoreCase)))
                 {
                     return true;
                 }
