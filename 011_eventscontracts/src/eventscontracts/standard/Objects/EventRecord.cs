@@ -45,6 +45,7 @@ namespace EVVIVO.Events.Contracts.Standard.Objects
 
             // Add current running work item info if available
             var parentEvent = Parent.Value;
+            previousParent = parentEvent;
             if (parentEvent != null)
             {
                 ParentEventId = parentEvent.EventId;
@@ -80,6 +81,9 @@ namespace EVVIVO.Events.Contracts.Standard.Objects
 
             stopEvent.DurationMs = stopEvent.OccurredTime - OccurredTime;
 
+            // The start event's scope has ended; return to the parent that was current before it
+            Parent.Value = previousParent;
+
             return stopEvent;
         }
 
@@ -110,6 +114,7 @@ namespace EVVIVO.Events.Contracts.Standard.Objects
 
         private static string hostName = IPGlobalProperties.GetIPGlobalProperties().HostName;
         private static readonly AsyncLocal<EventRecord> Parent = new AsyncLocal<EventRecord>();
+        private EventRecord previousParent;
     }
 
     public enum EventRecordStatus
