@@ -23,9 +23,9 @@ namespace ApiGenerator.Contracts.GenerationAttributes
 		SOAP,
 
 		Rest = REST,
-		PowerShell,
+		PowerShell = Api + 1,
 		Powershell = PowerShell,
-		Custom,
+		Custom = SOAP + 1,
 		Cmdlet,
 		WebSvc,
 		WebAPI,
