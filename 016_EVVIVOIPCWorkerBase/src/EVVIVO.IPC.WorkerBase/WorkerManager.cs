@@ -158,6 +158,7 @@ namespace EVVIVO.IPC.WorkerBase
                                     }
                                     catch (Exception exception)
                                     {
+                                        Serialize(WorkResult<object>.CreateErrorResult(_work.WorkId, WorkResultStatus.Error, exception, _logger), pipe);
                                         Console.WriteLine($"Error Serializing Response Object {exception}");
                                         Console.WriteLine();
                                         Console.WriteLine(JsonConvert.SerializeObject(message));
