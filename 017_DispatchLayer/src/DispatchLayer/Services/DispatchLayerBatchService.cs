@@ -212,7 +212,7 @@ namespace DispatchLayer.Services
 
 				var svc = _session.GetService<IBatchService>();
 
-				IEnumerable<CYRIRIO.SystemsLayer.Lock> rwLocks = tokens.Select(token=> _readWriteLock.GetLock(token.BatchId.ToString()));
+				IEnumerable<CYRIRIO.SystemsLayer.Lock> rwLocks = tokens.OrderBy(token => token.BatchId).Select(token=> _readWriteLock.GetLock(token.BatchId.ToString()));
 
 				if (writeOp) {
 					try {
