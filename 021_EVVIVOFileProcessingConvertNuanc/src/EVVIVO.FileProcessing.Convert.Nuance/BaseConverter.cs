@@ -69,7 +69,7 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
                 if (convertParameters.BooleanParameters
                         .FirstOrDefault(p => p.Name == nameof(BaseConvertParameterValuesConstants.Condense))?.Value != true)
                 {
-                    return ConvertFiles(streams, convertParameters, settings);
+                    return ConvertFiles(streams, convertParameters, settings).ToList();
                 }
                 return CondenseFiles(streams, convertParameters, settings);
             }
@@ -88,7 +88,7 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
                 if (convertParameters.BooleanParameters
                         .FirstOrDefault(p => p.Name == nameof(BaseConvertParameterValuesConstants.Condense))?.Value != true)
                 {
-                    return ConvertFiles(streams, getPageOutputPath, convertParameters, settings);
+                    return ConvertFiles(streams, getPageOutputPath, convertParameters, settings).ToList();
                 }
                 return CondenseFiles(streams, getPageOutputPath, convertParameters, settings);
             }
@@ -148,6 +148,10 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
             {
                 using (var nuanceFile = GenerateImage(stream, settings, closeStream))
                 {
+                    if (nuanceFile == null)
+                    {
+                        continue;
+                    }
                     var outputFormat = GetOutputType(convertParameters, nuanceFile.GetImageFormat());
                     PageCount += nuanceFile.NuanceImage.PageCount;
 
@@ -246,6 +250,10 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
 
                 using (var nuanceFile = GenerateImage(stream, settings, closeStream))
                 {
+                    if (nuanceFile == null)
+                    {
+                        continue;
+                    }
                     var outputFormat = GetOutputType(convertParameters, nuanceFile.GetImageFormat());
 
                     var indexesToConvert = pagesToConvert == null ?
