@@ -38,15 +38,17 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
 
         protected override Page TransformImage(Page page, ParameterList convertParameters, SettingCollection settings)
         {
+            int width = Width;
+            int colorDepth = ColorDepth;
             if (convertParameters.ContainsIntegerParameterValue("Width"))
-                Width = convertParameters.GetIntegerParameterValue("Width");
+                width = convertParameters.GetIntegerParameterValue("Width");
             if (convertParameters.ContainsIntegerParameterValue("ColorDepth"))
-                ColorDepth = convertParameters.GetIntegerParameterValue("ColorDepth");
+                colorDepth = convertParameters.GetIntegerParameterValue("ColorDepth");
 
-            if (Width > 0)
-                return page[IMAGEINDEX.IMG_ORIGINAL].Transform(GetPNGSize(page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo, Width), (UInt16)ColorDepth);
-            else if (Width <= 0 && page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo.BitsPerPixel != (Int32)ColorDepth)
-                return page[IMAGEINDEX.IMG_ORIGINAL].Transform(page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo.Size, (UInt16)ColorDepth);
+            if (width > 0)
+                return page[IMAGEINDEX.IMG_ORIGINAL].Transform(GetPNGSize(page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo, width), (UInt16)colorDepth);
+            else if (width <= 0 && page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo.BitsPerPixel != (Int32)colorDepth)
+                return page[IMAGEINDEX.IMG_ORIGINAL].Transform(page[IMAGEINDEX.IMG_ORIGINAL].ImageInfo.Size, (UInt16)colorDepth);
             return page;
         }
 
