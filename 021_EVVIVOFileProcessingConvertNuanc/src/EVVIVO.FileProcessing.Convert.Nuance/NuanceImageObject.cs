@@ -36,9 +36,9 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
         public void Dispose()
         {
             Marshal.FreeHGlobal(FilePtr);
-            if (NuanceImage != null)
+            if (_nuanceImage != null)
             {
-                NuanceImage.Dispose();
+                _nuanceImage.Dispose();
             }
         }
 
@@ -70,7 +70,16 @@ namespace EVVIVO.FileProcessing.Convert.Nuance
             }
 
             Marshal.Copy(bytes, 0, FilePtr, Length);
-            NuanceImage = new ImageFile(FileAddress, FILEOPENMODE.FOP_READ, IMF_FORMAT.IMF_AUTO, settings);
+            try
+            {
+                NuanceImage = new ImageFile(FileAddress, FILEOPENMODE.FOP_READ, IMF_FORMAT.IMF_AUTO, settings);
+            }
+            catch
+            {
+                Marshal.FreeHGlobal(FilePtr);
+                FilePtr = IntPtr.Zero;
+                throw;
+            }
         }
 
         /// <summary>
