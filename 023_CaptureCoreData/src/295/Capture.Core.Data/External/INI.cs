@@ -60,12 +60,14 @@ namespace Capture.Core.Data.External
                         else if (section == Sections.General)
                         {
                             var lineVal = line.Split(new Char[] { '=' });
+                            if (lineVal.Length < 2) continue;
                             _general.Add(lineVal[0], lineVal[1]);
                             continue;
                         }
                         else if (section == Sections.Index)
                         {
                             var lineVal = line.Split(new Char[] { '=' });
+                            if (lineVal.Length < 2) continue;
                             _index.Add(lineVal[0], lineVal[1]);
                             continue;
                         }
