@@ -274,13 +274,13 @@ namespace Capture.Core.Data.Configuration
 
                     // verify the new index isn't in use
                     mqcToChangeIndex = mQCollection.FirstOrDefault(x =>
-                            x.Index == indexPtr && x.ActivityDefinitionID == manualQueueColumnPtr.ActivityDefinitionID && x.Id != manualQueueColumnPtr.Id);
+                            x.Index == indexPtr && x.ActivityDefinitionID == (activityDefinitionIdPtr != new Guid() ? activityDefinitionIdPtr : manualQueueColumnPtr.ActivityDefinitionID) && x.Id != manualQueueColumnPtr.Id);
                 }
                 else
                 {
                     // verify the new index isn't in use
                     mqcToChangeIndex = mQCollection.FirstOrDefault(x =>
-                            x.Index == manualQueueColumnPtr.Index && x.ActivityDefinitionID == manualQueueColumnPtr.ActivityDefinitionID && x.Id != manualQueueColumnPtr.Id);
+                            x.Index == manualQueueColumnPtr.Index && x.ActivityDefinitionID == (activityDefinitionIdPtr != new Guid() ? activityDefinitionIdPtr : manualQueueColumnPtr.ActivityDefinitionID) && x.Id != manualQueueColumnPtr.Id);
                 }
 
                 if (mqcToChangeIndex != null)
