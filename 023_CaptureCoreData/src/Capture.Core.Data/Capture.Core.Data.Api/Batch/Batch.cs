@@ -204,7 +204,7 @@ namespace Capture.Core.Data.Api.WorkItems
         /// <param name="lockWorkerChildId">The lock worker child identifier.</param>
         public Batch(bool locked, ItemStatus status, Guid id, int version, Guid? lockWorkerChildId)
         {
-            this._ReadOnly = locked;
+            this._ReadOnly = !locked;
             this.Status = status;
             this.Id = id;
             this.Version = version;
