@@ -34,6 +34,8 @@ namespace Capture.Core.Data.Access
 
         private void OpenConn(SqlConnection conn, bool hasLogged = false, Stopwatch sw = null, DateTime? outageStart = null)
         {
+            while (true)
+            {
             try
             {
                 conn.Open();
@@ -42,6 +44,7 @@ namespace Capture.Core.Data.Access
                     sw.Stop();
                     EventLog.WriteEntry(productname, $"SQL Outage lasted {sw.ElapsedMilliseconds} milliseconds, started {outageStart} UTC", EventLogEntryType.Warning, 10001);
                 }
+                return;
             }
             catch (Exception ex)
             {
@@ -57,9 +60,10 @@ namespace Capture.Core.Data.Access
                         sw = Stopwatch.StartNew();
                         outageStart = DateTime.UtcNow;
                     }
-                    OpenConn(conn, hasLogged, sw, outageStart);
+                    continue;
                 }
                 else throw;
+            }
             }
         }
 
@@ -81,6 +85,8 @@ namespace Capture.Core.Data.Access
             )
         {
             int ret = 0;
+            while (true)
+            {
             try
             {
                 ret = cmd.ExecuteNonQuery();
@@ -106,9 +112,15 @@ namespace Capture.Core.Data.Access
                         outageStart = DateTime.UtcNow;
                     }
 
-                    return ExecuteNonQuery(hasLogged, sw, outageStart);
+                    if (conn.State != System.Data.ConnectionState.Open)
+                    {
+                        conn.Close();
+                        OpenConn(conn, hasLogged);
+                    }
+                    continue;
                 }
                 throw;
+            }
             }
         }
 
@@ -141,6 +153,8 @@ namespace Capture.Core.Data.Access
             DateTime? outageStart = null
             )
         {
+            while (true)
+            {
             try
             {
                 var retObject = cmd.ExecuteScalar();
@@ -166,9 +180,15 @@ namespace Capture.Core.Data.Access
                         outageStart = DateTime.UtcNow;
                     }
 
-                    return ExecuteScalar(hasLogged, sw, outageStart);
+                    if (conn.State != System.Data.ConnectionState.Open)
+                    {
+                        conn.Close();
+                        OpenConn(conn, hasLogged);
+                    }
+                    continue;
                 }
                 throw;
+            }
             }
         }
 
@@ -199,6 +219,8 @@ namespace Capture.Core.Data.Access
             Stopwatch sw = null,
             DateTime? outageStart = null)
         {
+            while (true)
+            {
             try
             {
                 var retObject = cmd.ExecuteReader();
@@ -224,9 +246,15 @@ namespace Capture.Core.Data.Access
                         outageStart = DateTime.UtcNow;
                     }
 
-                    return ExecuteReader(hasLogged, sw, outageStart);
+                    if (conn.State != System.Data.ConnectionState.Open)
+                    {
+                        conn.Close();
+                        OpenConn(conn, hasLogged);
+                    }
+                    continue;
                 }
                 throw;
+            }
             }
         }
 
@@ -262,7 +290,7 @@ namespace Capture.Core.Data.Access
         /// <param name="type">SqlDbType.</param>
         public void AddParameter(string parameterName, object value, System.Data.SqlDbType type)
         {
-            var result = new SqlParameter(parameterName, System.Data.SqlDbType.Structured);
+            var result = new SqlParameter(parameterName, type);
             result.Value = value;
             cmd.Parameters.Add(result);
         }
