@@ -524,7 +524,7 @@ namespace Capture.Core.Data.Configuration
 
                 var domainActivityGuidToNewGuidMapping = new Dictionary<Guid, Capture.Core.Data.Api.Configuration.Activity>();
 
-                domainActivityProcessCopy = new ActivityProcess(clusterPtr.CoreDB, Guid.NewGuid(), domainActivityProcess.ID, 1, copiedNamePtr, domainActivityProcess.ItemType, null, null, null);
+                domainActivityProcessCopy = new ActivityProcess(clusterPtr.CoreDB, specifiedGuidPtr ?? Guid.NewGuid(), domainActivityProcess.ID, 1, copiedNamePtr, domainActivityProcess.ItemType, null, null, null);
                 domainActivityProcessCopy.AddToDB();
 
                 // Copying the activities
@@ -569,13 +569,25 @@ namespace Capture.Core.Data.Configuration
                 // Saving power links back out.
                 foreach (var apiActivityKvp in domainActivityGuidToNewGuidMapping)
                 {
-                    ActivityLogic.Set(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.Activity>(apiActivityKvp.Value), null, null, null, null, null, null, null, null);
+                    var linkSetReturn = ActivityLogic.Set(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.Activity>(apiActivityKvp.Value), null, null, null, null, null, null, null, null);
+                    apiReturn.AppendOutputRecords(linkSetReturn.OutputRecords);
+
+                    if (linkSetReturn.HasErrors())
+                    {
+                        return apiReturn;
+                    }
                 }
 
                 // Set First Activity
                 if (domainActivityProcess.FirstActivityID != null && !(domainActivityProcess.FirstActivityID == Guid.Empty))
                 {
-                    Set(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.ActivityProcess>((Capture.Core.Data.Api.Configuration.ActivityProcess)domainActivityProcessCopy), new ApiParameter<Guid?>(), new ApiParameter<Guid?>(domainActivityGuidToNewGuidMapping[(Guid) domainActivityProcess.FirstActivityID].Id), new ApiParameter<WorkItemType?>());
+                    var firstActivitySetReturn = Set(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.ActivityProcess>((Capture.Core.Data.Api.Configuration.ActivityProcess)domainActivityProcessCopy), new ApiParameter<Guid?>(), new ApiParameter<Guid?>(domainActivityGuidToNewGuidMapping[(Guid) domainActivityProcess.FirstActivityID].Id), new ApiParameter<WorkItemType?>());
+                    apiReturn.AppendOutputRecords(firstActivitySetReturn.OutputRecords);
+
+                    if (firstActivitySetReturn.HasErrors())
+                    {
+                        return apiReturn;
+                    }
                 }
 
                 if (clusterPtr.ActivityProcesses.All(p => p.ID != domainActivityProcessCopy.ID))
@@ -651,7 +663,7 @@ namespace Capture.Core.Data.Configuration
 
                         checkedOutActivityProcess = new ActivityProcess(clusterPtr.CoreDB, Guid.NewGuid(),
                             domainActivityProcess.ID, highestVersion + 1, domainActivityProcess.Name,
-                            domainActivityProcess.ItemType, (Guid)activityGuidMapping[(Guid)domainActivityProcess.FirstActivityID], -1, null);
+                            domainActivityProcess.ItemType, (domainActivityProcess.FirstActivityID == null || domainActivityProcess.FirstActivityID == Guid.Empty) ? domainActivityProcess.FirstActivityID : activityGuidMapping[(Guid)domainActivityProcess.FirstActivityID], -1, null);
                         checkedOutActivityProcess.AddToDB();
                         clusterPtr.ActivityProcesses.Add(checkedOutActivityProcess);
 
@@ -668,13 +680,13 @@ namespace Capture.Core.Data.Configuration
                             apiReturn.AppendOutputRecords(addResult.OutputRecords);
                             if (addResult.HasErrors())
                             {
-                                return apiReturn;
+                                throw new InvalidOperationException("Error adding Activity.");
                             }
 
                             if (addResult.Payload == null)
                             {
                                 apiReturn.AddError(new Exception("Error adding Activity."));
-                                return apiReturn;
+                                throw new InvalidOperationException("Error adding Activity.");
                             }
                         }
 
@@ -691,13 +703,13 @@ namespace Capture.Core.Data.Configuration
 
                                 if (setResult.HasErrors())
                                 {
-                                    return apiReturn;
+                                    throw new InvalidOperationException("Error setting Activity.");
                                 }
 
                                 if (setResult.Payload == null)
                                 {
                                     apiReturn.AddError(new Exception("Error setting Activity."));
-                                    return apiReturn;
+                                    throw new InvalidOperationException("Error setting Activity.");
                                 }
                             }
                         }
@@ -707,13 +719,24 @@ namespace Capture.Core.Data.Configuration
                 {
                     try
                     {
-                        //Delete partial activity process
-                        foreach (Activity activity in checkedOutActivityProcess.Activities)
+                        //Release the checkout on the live activity process
+                        if (domainActivityProcess.CheckOutUserToken != null && domainActivityProcess.CheckOutUserToken == userTokenPtr)
                         {
-                            ActivityLogic.Remove(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.Activity>((Capture.Core.Data.Api.Configuration.Activity)activity), null);
+                            domainActivityProcess.CheckOutUserToken = null;
+                            domainActivityProcess.CheckOutUserId = null;
+                            domainActivityProcess.UpdateInDB();
                         }
 
-                        Remove(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.ActivityProcess>((Capture.Core.Data.Api.Configuration.ActivityProcess)checkedOutActivityProcess), new ApiParameter<Guid?>(), new ApiParameter<bool>());
+                        //Delete partial activity process
+                        if (checkedOutActivityProcess != null)
+                        {
+                            foreach (Activity activity in checkedOutActivityProcess.Activities)
+                            {
+                                ActivityLogic.Remove(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.Activity>((Capture.Core.Data.Api.Configuration.Activity)activity), null);
+                            }
+
+                            Remove(cluster, new ApiParameter<Capture.Core.Data.Api.Configuration.ActivityProcess>((Capture.Core.Data.Api.Configuration.ActivityProcess)checkedOutActivityProcess), new ApiParameter<Guid?>(), new ApiParameter<bool>());
+                        }
                     }
                     catch (Exception exception)
                     {
@@ -728,6 +751,7 @@ namespace Capture.Core.Data.Configuration
                     }
 
                     apiReturn.AddError(new Exception("Error attempting to checkout ActivityProcess."));
+                    checkedOutActivityProcess = null;
                 }
 
                 apiReturn.Payload = (Capture.Core.Data.Api.Configuration.ActivityProcess)checkedOutActivityProcess;
@@ -793,6 +817,15 @@ namespace Capture.Core.Data.Configuration
                     return apiReturn;
                 }
 
+                if (updateInflightPtr.Value && inFlightActivityPtr != null)
+                {
+                    if (domainActivityProcessCheckedOut.Activities.SingleOrDefault(x => x.ID == inFlightActivityPtr.Id) == null)
+                    {
+                        apiReturn.AddError(new Exception("InflightActivity entered does not exist on the current ActivityProcess."));
+                        return apiReturn;
+                    }
+                }
+
                 //Release the checkout on the item and the database object
                 domainActivityProcessCheckedOut.CheckOutUserId = null;
                 domainActivityProcessCheckedOut.CheckOutUserToken = null;
@@ -804,10 +837,6 @@ namespace Capture.Core.Data.Configuration
 
                 if (updateInflightPtr.Value && inFlightActivityPtr != null)
                 {
-                    if (domainActivityProcessCheckedOut.Activities.SingleOrDefault(x => x.ID == inFlightActivityPtr.Id) == null)
-                    {
-                        apiReturn.AddError(new Exception("InflightActivity entered does not exist on the current ActivityProcess."));
-                    }
                     return apiReturn; //We aren't returning the activity process because it hasn't checked in yet.
                 }
 
