@@ -69,6 +69,7 @@ namespace Capture.Core.Data.Configuration
             RetryCount = activity.RetryCount;
             DefinitionID = activity.DefinitionID;
             ActivityParameters = activity.ActivityParameters;
+            MetaData = activity.MetaData;
             ID = activity.ID;
             Name = activity.Name;
             IncrementBatch = activity.IncrementBatch;
@@ -84,6 +85,7 @@ namespace Capture.Core.Data.Configuration
             RetryCount = activityApi.RetryCount;
             DefinitionID = activityApi.DefinitionID;
             ActivityParameters = activityApi.ActivityParameters;
+            MetaData = activityApi.MetaData;
             ID = activityApi.Id;
             Name = activityApi.Name;
             IncrementBatch = activityApi.IncrementBatch;
