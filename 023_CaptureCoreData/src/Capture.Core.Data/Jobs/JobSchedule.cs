@@ -65,6 +65,9 @@ namespace Capture.Core.Data.Jobs
         public JobSchedule(IJobSchedule jobSchedule)
         {
             ManagementDb = new ManagementDB(jobSchedule.ManagementDb.ConnectionString);
+            Name = jobSchedule.Name;
+            DisplayName = jobSchedule.DisplayName;
+            Description = jobSchedule.Description;
 
             InitCollections();
 
