@@ -79,6 +79,7 @@ namespace Capture.Core.Data.Jobs
             if (id == Guid.Empty)
             {
                 Id = Guid.NewGuid();
+                GUID = Id;
             }
             else
             {
