@@ -78,6 +78,7 @@ namespace Capture.Core.Data.Configuration
         {
             ManagementDb = new ManagementDB(((ManagementDB)activityProcess.ManagementDb).ConnectionString);
             ID = activityProcess.ID;
+            BaseId = activityProcess.BaseId;
             Name = activityProcess.Name;
             ItemType = activityProcess.ItemType;
             if (activityProcess.FirstActivity != null)
@@ -99,6 +100,7 @@ namespace Capture.Core.Data.Configuration
         {
             ManagementDb = new ManagementDB(cluster);
             ID = activityProcessApi.Id;
+            BaseId = activityProcessApi.BaseId;
             Name = activityProcessApi.Name;
             ItemType = activityProcessApi.ItemType;
             FirstActivity = new Activity(cluster, activityProcessApi.FirstActivity);
