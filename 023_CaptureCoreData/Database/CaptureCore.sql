@@ -354,7 +354,8 @@ GO
 CREATE PROCEDURE SearchWorkQueue @UserId int = NULL, @WorkerId int = NULL, @LockWorkerChildId uniqueidentifier = NULL, @ActivityID uniqueidentifier = NULL, @RoleId uniqueidentifier = NULL,
     @DueDateFrom datetime = NULL, @DueDateTo datetime = NULL, @Status tinyint = NULL, @WorkItemType tinyint = NULL, @ItemId uniqueidentifier = NULL, @ActivityActive bit = NULL,
     @Suspended bit = NULL, @WorkerLockTimestampFrom datetime = NULL, @WorkerLockTimestampTo datetime = NULL, @UserToken nvarchar(255) = NULL, @ActivityName nvarchar(255) = NULL,
-    @ActivityProcessName nvarchar(255) = NULL, @OrderByColumn nvarchar(50) = NULL, @OrderByDirection nvarchar(4) = NULL, @PageSize int = NULL, @PageNumber int = NULL AS
+    @ActivityProcessName nvarchar(255) = NULL, @OrderByColumn nvarchar(50) = NULL, @OrderByDirection nvarchar(4) = NULL, @PageSize int = NULL, @PageNumber int = NULL,
+    @HoldID uniqueidentifier = NULL, @HoldStatus tinyint = NULL AS
 SELECT COUNT(*) OVER () AS TotalCount, w.BatchName, w.ItemID, w.ItemType, w.ActivityID, w.Status, w.RoleID, w.DueDate, w.LockWorkerID, w.LockWorkerChildId, w.ActivityActive, w.Suspended,
     w.UserLockTimeStamp, w.WorkerLockTimeStamp, w.ScheduledDeletion, w.HoldID, w.HoldStatus, w.ScheduledHoldVerification
 FROM WorkQueue w LEFT JOIN Activities a ON a.ID = w.ActivityID LEFT JOIN ActivityDefinitions d ON d.ID = a.DefinitionID LEFT JOIN ActivityProcesses p ON p.ID = a.ActivityProcessID
@@ -364,6 +365,7 @@ WHERE (@UserId IS NULL OR w.LockUserID = @UserId) AND (@WorkerId IS NULL OR @Wor
     AND (@ItemId IS NULL OR w.ItemID = @ItemId) AND (@ActivityActive IS NULL OR w.ActivityActive = @ActivityActive) AND (@Suspended IS NULL OR w.Suspended = @Suspended)
     AND (@WorkerLockTimestampFrom IS NULL OR w.WorkerLockTimeStamp >= @WorkerLockTimestampFrom) AND (@WorkerLockTimestampTo IS NULL OR w.WorkerLockTimeStamp <= @WorkerLockTimestampTo)
     AND (@UserToken IS NULL OR w.UserToken = @UserToken) AND (@ActivityName IS NULL OR d.Name = @ActivityName) AND (@ActivityProcessName IS NULL OR p.Name = @ActivityProcessName)
+    AND (@HoldID IS NULL OR w.HoldID = @HoldID) AND (@HoldStatus IS NULL OR w.HoldStatus = @HoldStatus)
 ORDER BY CASE WHEN @OrderByDirection = 'DESC' THEN CASE @OrderByColumn WHEN 'BatchName' THEN w.BatchName WHEN 'Status' THEN w.Status ELSE w.DueDate END END DESC,
     CASE WHEN ISNULL(@OrderByDirection, 'ASC') <> 'DESC' THEN CASE @OrderByColumn WHEN 'BatchName' THEN w.BatchName WHEN 'Status' THEN w.Status ELSE w.DueDate END END
 OFFSET ISNULL(@PageNumber, 0) * ISNULL(@PageSize, 2147483647) ROWS FETCH NEXT ISNULL(@PageSize, 2147483647) ROWS ONLY

@@ -129,7 +129,7 @@ namespace Capture.Core.Data.Contracts.Access
         /// <param name="pageSize"></param>
         /// <param name="pageNumber"></param>
         /// <returns></returns>
-        Tuple<List<IWorkQueue>, WorkItemCount> SearchWorkQueue(int? userId, int? workerId, Guid? lockWorkerChildId, Guid? activityId, Guid? roleId, DateTime? dueDateFrom, DateTime? dueDateTo, ItemStatus? status, WorkItemType? workItemType, bool? activityActive, Guid? itemId = null, bool? suspended = null, DateTime? workerTimestampFrom = null, DateTime? workerLockTimestampTo = null, string userToken = null, string activityName = null, string activityProcessName = null, string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null);
+        Tuple<List<IWorkQueue>, WorkItemCount> SearchWorkQueue(int? userId, int? workerId, Guid? lockWorkerChildId, Guid? activityId, Guid? roleId, DateTime? dueDateFrom, DateTime? dueDateTo, ItemStatus? status, WorkItemType? workItemType, bool? activityActive, Guid? itemId = null, bool? suspended = null, DateTime? workerTimestampFrom = null, DateTime? workerLockTimestampTo = null, string userToken = null, string activityName = null, string activityProcessName = null, string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null, Guid? holdId = null, HoldStatus? holdStatus = null);
 
         /// <summary>
         ///     Returns a tuple including a List of IWorkQueueMonitor items as well as a WorkItemCount

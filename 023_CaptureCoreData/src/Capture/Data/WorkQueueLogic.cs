@@ -105,6 +105,8 @@ namespace Capture.Core.DataLayer
                         , orderByDirectionValue
                         , pageSizeValue
                         , pageNumberValue
+                        , holdId: holdIdValue
+                        , holdStatus: holdStatusValue
                     );
 
                 result.Payload = Tuple.Create(searchResult.Item1.Cast<WorkQueue>().ToArray(), searchResult.Item2);
@@ -305,6 +307,8 @@ namespace Capture.Core.DataLayer
                         , orderByDirectionValue
                         , pageSizeValue
                         , pageNumberValue
+                        , holdId: holdIdValue
+                        , holdStatus: holdStatusValue
                     ).Item2.ItemCount;
             }
             catch (Exception ex)

@@ -1214,7 +1214,7 @@ namespace Capture.Core.Data.Access
             DateTime? dueDateFrom, DateTime? dueDateTo, ItemStatus? status, WorkItemType? workItemType, bool? activityActive, Guid? itemId = null, bool? suspended = null,
             DateTime? workerTimestampFrom = null, DateTime? workerLockTimestampTo = null, string userToken = null, string activityName = null
             , string activityProcessName = null,
-            string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null)
+            string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null, Guid? holdId = null, HoldStatus? holdStatus = null)
         {
             var toReturn = new List<IWorkQueue>();
             var workItemCount = new WorkItemCount();
@@ -1241,6 +1241,8 @@ namespace Capture.Core.Data.Access
                 executor.AddParameter("OrderByDirection", orderByDirection);
                 executor.AddParameter("PageSize", pageSize);
                 executor.AddParameter("PageNumber", pageNumber);
+                executor.AddParameter("HoldID", holdId);
+                executor.AddParameter("HoldStatus", holdStatus);
 
                 using (var reader = executor.ExecuteReader())
                 {
