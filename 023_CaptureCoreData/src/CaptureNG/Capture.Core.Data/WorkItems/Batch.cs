@@ -104,7 +104,7 @@ namespace Capture.Core.Data.WorkItems
             this.CreationDate = creationDate;
             this._guid = guid;
             this.BatchID = this.GUID;
-            this.Status = ItemStatus.Created;
+            this.Status = status;
             this.ActivityActive = activityActive;
             this.WorkerId = 0;
         }
