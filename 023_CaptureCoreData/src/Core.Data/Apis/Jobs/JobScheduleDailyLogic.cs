@@ -233,6 +233,10 @@ namespace Capture.Core.Data.Jobs
                     }
                 }
 
+                if (!startTimePtr.HasValue && jobScheduleDailyPtr != null && !startHourPtr.HasValue && !startMinutePtr.HasValue && !startSecondPtr.HasValue)
+                {
+                    startTimePtr = jobScheduleDailyPtr.StartTime;
+                }
                 if (!startTimePtr.HasValue)
                 {
                     if (!startHourPtr.HasValue)
@@ -250,6 +254,10 @@ namespace Capture.Core.Data.Jobs
                     startTimePtr = new TimeSpan(0, startHourPtr.Value, startMinutePtr.Value, startSecondPtr.Value);
                 }
 
+                if (!endTimePtr.HasValue && jobScheduleDailyPtr != null && !endHourPtr.HasValue && !endMinutePtr.HasValue && !endSecondPtr.HasValue)
+                {
+                    endTimePtr = jobScheduleDailyPtr.EndTime;
+                }
                 if (!endTimePtr.HasValue)
                 {
                     if (!endHourPtr.HasValue)
