@@ -110,7 +110,7 @@ namespace Capture.Core.Data.Configuration
 
         private bool TryRemoveActivity(Dictionary<Guid, IActivity> activities, Guid activityId, out IActivity activity)
         {
-            return activities.TryGetValue(activityId, out activity) && activities.Remove(activityId);
+            return activities.TryGetValue(activityId, out activity) && activity != null && activities.Remove(activityId);
         }
 
         private bool HandleActivity(Dictionary<Guid, IActivity> activities, Stack<IActivity> navigateActivities, Guid activityId)
@@ -118,10 +118,11 @@ namespace Capture.Core.Data.Configuration
             if (TryRemoveActivity(activities, activityId, out var activity))
             {
                 navigateActivities.Push(activity);
+                activities[activityId] = null;
                 return true;
             }
 
-            return false;
+            return activities.ContainsKey(activityId);
         }
 
         private bool HandleChildren(Dictionary<Guid, IActivity> activities, Stack<IActivity> navigateActivities, IActivity activity)
@@ -164,7 +165,7 @@ namespace Capture.Core.Data.Configuration
                 return true;
             }
 
-            return activities.Count != 0;
+            return activities.Values.Any(a => a != null);
         }
 
         public IActivityProcess GetActivityProcessWithRetry(Guid activityProcessID, bool checkIncomplete = false, int retryCount = 1, bool exception = false)
