@@ -81,6 +81,7 @@ namespace Capture.Core.Data.Api.Configuration
       oldActivityDefinition.ManualQueueColumns = new List<ManualQueueColumn>();
       oldActivityDefinition.Category = activityDefinition.Category;
       oldActivityDefinition.UseLegacy = activityDefinition.UseLegacy;
+      oldActivityDefinition.InitScript = activityDefinition.InitScript;
 
       foreach (IManualQueueColumn column in activityDefinition.ManualQueueColumns)
       {
