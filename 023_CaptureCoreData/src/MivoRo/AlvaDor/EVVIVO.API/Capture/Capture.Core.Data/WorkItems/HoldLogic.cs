@@ -84,6 +84,11 @@ namespace Capture.Core.Data.WorkItems
             var response = new ApiReturn();
             var clusterValue = cluster.GetApiParameterValue();
             var holdIdValue = holdId.GetApiParameterValue();
+            var holdValue = hold.GetApiParameterValue();
+            if (holdValue != null)
+            {
+                holdIdValue = holdValue.Id;
+            }
             var displayNameValue = displayName.GetApiParameterValue();
             var verifyHoldScriptValue = verifyHoldScript.GetApiParameterValue();
             var postHoldScriptValue = postHoldScript.GetApiParameterValue();
