@@ -426,7 +426,7 @@ BEGIN
 END
 GO
 CREATE PROCEDURE SearchManualQueue @ItemID uniqueidentifier = NULL, @ActivityDefID uniqueidentifier = NULL, @UserID int = NULL, @EntryDateFrom datetime = NULL, @EntryDateTo datetime = NULL,
-    @DisplayField nvarchar(255) = NULL AS
+    @DisplayField nvarchar(255) = NULL, @ActivityID uniqueidentifier = NULL AS
 BEGIN
     DECLARE @columns nvarchar(max) = (SELECT STRING_AGG(CONCAT(', CASE', c.Whens, ' END AS [', c.InternalName, ']'), '') FROM
         (SELECT InternalName, STRING_AGG(CONCAT(' WHEN q.ActivityDefID = ''', CAST(ActivityDefID AS nvarchar(36)), ''' THEN q.NVarChar', ColumnIndex + 1), '') AS Whens
@@ -436,9 +436,10 @@ BEGIN
         ' WHERE (@ItemID IS NULL OR q.ItemID = @ItemID) AND (@ActivityDefID IS NULL OR q.ActivityDefID = @ActivityDefID) AND (@UserID IS NULL OR q.UserID = @UserID)',
         ' AND (@EntryDateFrom IS NULL OR q.EntryDate >= @EntryDateFrom) AND (@EntryDateTo IS NULL OR q.EntryDate <= @EntryDateTo)',
         ' AND (@DisplayField IS NULL OR CONCAT(q.NVarChar1, q.NVarChar2, q.NVarChar3, q.NVarChar4, q.NVarChar5, q.NVarChar6, q.NVarChar7, q.NVarChar8, q.NVarChar9) LIKE CONCAT(''%'', @DisplayField, ''%''))',
+        ' AND (@ActivityID IS NULL OR q.ActivityID = @ActivityID)',
         ' ORDER BY q.ID')
-    EXEC sp_executesql @sql, N'@ItemID uniqueidentifier, @ActivityDefID uniqueidentifier, @UserID int, @EntryDateFrom datetime, @EntryDateTo datetime, @DisplayField nvarchar(255)',
-        @ItemID, @ActivityDefID, @UserID, @EntryDateFrom, @EntryDateTo, @DisplayField
+    EXEC sp_executesql @sql, N'@ItemID uniqueidentifier, @ActivityDefID uniqueidentifier, @UserID int, @EntryDateFrom datetime, @EntryDateTo datetime, @DisplayField nvarchar(255), @ActivityID uniqueidentifier',
+        @ItemID, @ActivityDefID, @UserID, @EntryDateFrom, @EntryDateTo, @DisplayField, @ActivityID
 END
 GO
 CREATE PROCEDURE SetManualQueue @ID int = NULL, @ItemID uniqueidentifier = NULL, @ActivityDefID uniqueidentifier = NULL, @EntryDate datetime = NULL, @UserID int = NULL,

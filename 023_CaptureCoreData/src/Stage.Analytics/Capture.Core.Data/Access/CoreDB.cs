@@ -1145,6 +1145,7 @@ namespace Capture.Core.Data.Access
                 executor.AddParameter("EntryDateFrom", entryDateFrom);
                 executor.AddParameter("EntryDateTo", entryDateTo);
                 executor.AddParameter("DisplayField", displayField);
+                executor.AddParameter("ActivityID", activityId);
                 using (var reader = executor.ExecuteReader())
                 {
                     while (reader.Read())
