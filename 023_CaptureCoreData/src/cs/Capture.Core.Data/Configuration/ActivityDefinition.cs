@@ -93,7 +93,7 @@ namespace Capture.Core.Data.Configuration
         {
             ManagementDb = new ManagementDB(((Sql)coreDb).ConnectionString);
             this.ID = specifiedId == null ? Guid.NewGuid() : specifiedId.Value;
-            this.DefinitionBaseId = specifiedId != null ? specifiedId.Value : (definitionBaseId == null ? System.Guid.NewGuid() : definitionBaseId.Value);
+            this.DefinitionBaseId = definitionBaseId != null ? definitionBaseId.Value : (specifiedId == null ? System.Guid.NewGuid() : specifiedId.Value);
             this.RoleID = roleId;
             this.Version = version;
             this.Name = name;
@@ -112,7 +112,7 @@ namespace Capture.Core.Data.Configuration
         {
             ManagementDb = new ManagementDB(((Sql)coreDb).ConnectionString);
             this.ID = specifiedId == null ? Guid.NewGuid() : specifiedId.Value;
-            this.DefinitionBaseId = specifiedId != null ? specifiedId.Value : (definitionBaseId == null ? System.Guid.NewGuid() : definitionBaseId.Value);
+            this.DefinitionBaseId = definitionBaseId != null ? definitionBaseId.Value : (specifiedId == null ? System.Guid.NewGuid() : specifiedId.Value);
             this.RoleID = roleId;
             this.Version = version;
             this.Name = name;
