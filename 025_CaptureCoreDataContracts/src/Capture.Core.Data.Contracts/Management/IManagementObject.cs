@@ -29,7 +29,7 @@ namespace Capture.Core.Data.Contracts.Management
         Delete = 2
     }
 
-    [global::System.Runtime.Serialization.DataContractAttribute(IsReference = true)]
+    [global::System.Runtime.Serialization.DataContractAttribute]
     public enum ManagementPropertyType : int
     {
         [global::System.Runtime.Serialization.EnumMember]
