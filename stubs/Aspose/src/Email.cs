@@ -67,7 +67,7 @@ namespace Aspose.Email.Mapi
                 _htmlBody = mail.HtmlBody,
                 _textBody = mail.TextBody
             };
-            Enum.TryParse(mail.Headers["Sensitivity"], true, out MapiSensitivity sensitivity);
+            Enum.TryParse(mail.Headers["Sensitivity"]?.Replace("-", ""), true, out MapiSensitivity sensitivity);
             message.Sensitivity = sensitivity;
             message.AddRecipients(mail.To.Mailboxes.Select(m => m.Address), MapiRecipientType.MAPI_TO);
             message.AddRecipients(mail.Cc.Mailboxes.Select(m => m.Address), MapiRecipientType.MAPI_CC);
@@ -195,6 +195,7 @@ namespace Aspose.Email.Mapi
     {
         None,
         Personal,
-        Private
+        Private,
+        CompanyConfidential
     }
 }

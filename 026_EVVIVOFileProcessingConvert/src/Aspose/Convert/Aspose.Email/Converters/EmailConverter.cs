@@ -90,6 +90,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
         public virtual IEnumerable<PPTConvertItem> ConvertFiles(IEnumerable<IFileType> inputFiles, Func<int, string> getPageImagePath, ParameterList convertParameters = null)
         {
             var preparedStreams = new Dictionary<string, Stream>();
+            var pageCount = 0;
             var attachmentOption = (EmailAttachment)Enum.Parse(typeof(EmailAttachment), convertParameters.StringParameters.First(p => p.Name == Attachment).Value);
 
             var streams = Utility.GetStreamCollection(inputFiles);
@@ -108,6 +109,7 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
                         foreach (var record in records)
                         {
                             yield return record;
+                            pageCount++;
                         }
                     }
 
@@ -117,20 +119,18 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
                 }
             }
 
-            var pageCount = 1;
             foreach (var preparedStream in preparedStreams)
             {
                 var fileExt = FileTypeLocator.GetMimeTypeFromName(preparedStream.Key);
                 var converter = ConvertLocator.GetConverter(fileExt, OutputMimeType);
 
                 var pageFile = FileTypeLocator.GetFileType(fileExt, preparedStream.Value);
-                var images = converter.Convert(new[] { pageFile }, i => getPageImagePath(pageCount), convertParameters);
+                var images = converter.Convert(new[] { pageFile }, i => getPageImagePath(pageCount++), convertParameters);
 
                 foreach (var image in images)
                 {
                     yield return new PPTConvertItem(image, new Dictionary<string, string>());
                 }
-                pageCount++;
             }
         }
 
@@ -198,7 +198,11 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
             {
                 Stream newstream = new MemoryStream();
                 attachment.Save(newstream);
-                preparedStreams.Add(attachment.LongFileName, newstream);
+                var name = attachment.LongFileName;
+                var count = 1;
+                while (preparedStreams.ContainsKey(name))
+                    name = Path.GetFileNameWithoutExtension(attachment.LongFileName) + " (" + ++count + ")" + Path.GetExtension(attachment.LongFileName);
+                preparedStreams.Add(name, newstream);
             }
         }
 
@@ -266,6 +270,8 @@ namespace EVVIVO.FileProcessing.Convert.Aspose.Text.Email
                         return "Personal";
                     case MapiSensitivity.Private:
                         return "Private";
+                    case MapiSensitivity.CompanyConfidential:
+                        return "Confidential";
                 }
             }
 
