@@ -126,12 +126,14 @@ namespace EVVIVO.FileProcessing.Convert.Aspose
             switch (compression)
             {
                 case FileCompression.None:
-                    saveCompression = (Int32)EncoderValue.CompressionCCITT4;
+                    saveCompression = (Int32)EncoderValue.CompressionNone;
                     break;
                 case FileCompression.CCITT3:
                     saveCompression = (Int32)EncoderValue.CompressionCCITT3;
                     break;
                 case FileCompression.CCITT4:
+                    saveCompression = (Int32)EncoderValue.CompressionCCITT4;
+                    break;
                 case FileCompression.LZW:
                     saveCompression = (Int32)EncoderValue.CompressionLZW;
                     break;
