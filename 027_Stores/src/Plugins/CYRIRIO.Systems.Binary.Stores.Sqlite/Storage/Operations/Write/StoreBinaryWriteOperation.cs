@@ -183,6 +183,11 @@ namespace CYRIRIO.Systems.Binary.Stores.Sqlite.Storage.Operations.Write
                 op.AddCommandsToTx(connection, transaction);
                 _tcs.SetResult(binaryInfo);
             }
+            catch (Exception ex)
+            {
+                _tcs.TrySetException(ex);
+                throw;
+            }
             finally
             {
                 localStreamWrapper?.Dispose();
