@@ -44,7 +44,7 @@ namespace CYRIRIO.Systems.Binary.Stores.Sqlite.Services
         public async Task<IBinaryStreamWrapper> GetStreamWrapper(string hash, System.Threading.CancellationToken? tok = null)
         {
             var infos = await this.GetBinaryInfoAsync(hash, null, null, tok);
-            var info = infos.Single();
+            var info = infos.First();
             var strat = _fetchStrategies[info.FetchBinaryStrategyId];
             var stream = strat.FetchStreamFromParameterString(info.FetchBinaryStrategyParameters, _parametersCodec);
             return stream;
