@@ -45,8 +45,16 @@ namespace EVVIVO.IPC.Host
                 {
                     if (!_disposing)
                     {
-                        stream.EndWaitForConnection(t);
-                        ReadAndFinalizeStream(stream);
+                        try
+                        {
+                            stream.EndWaitForConnection(t);
+                            ReadAndFinalizeStream(stream);
+                        }
+                        catch (Exception e)
+                        {
+                            _logger.Error(e.ToString());
+                            cleanupPipe(stream);
+                        }
                         spawnNamedPipeServerStream();
                     }
                 },
