@@ -77,6 +77,7 @@ namespace CYRIRIO.Systems.Binary.Domain
         public StreamStreamWrapper(System.IO.Stream stream, bool closeOnDispose = true)
         {
             CloseOnDispose = closeOnDispose;
+            ResetPossible = stream != null && stream.CanSeek;
             _stream = stream;
         }
 
