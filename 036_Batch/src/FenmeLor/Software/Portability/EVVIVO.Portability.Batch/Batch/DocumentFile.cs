@@ -86,7 +86,10 @@ namespace EVVIVO.Portability.Batch
                     _zipRef.Entries.SingleOrDefault(entry => entry.FileName.Equals(this.InternalName, StringComparison.CurrentCultureIgnoreCase)).Extract(this._documentFileStream);
                     if (this._documentFileStream.CanSeek) this._documentFileStream.Position = 0;
                 }
-                return this._documentFileStream;
+                var copy = new MemoryStream();
+                this._documentFileStream.WriteTo(copy);
+                copy.Position = 0;
+                return copy;
             }
             return null;
         }

@@ -89,7 +89,10 @@ namespace EVVIVO.Portability.Batch
                     _zipRef.Entries.SingleOrDefault(entry => entry.FileName.Equals(this.InternalName, StringComparison.CurrentCultureIgnoreCase)).Extract(this._pageFileStream);
                     if (this._pageFileStream.CanSeek) this._pageFileStream.Position = 0;
                 }
-                return this._pageFileStream;
+                var copy = new MemoryStream();
+                this._pageFileStream.WriteTo(copy);
+                copy.Position = 0;
+                return copy;
             }
             return null;
         }
