@@ -54,6 +54,7 @@ namespace EVVIVO.Portability.Batch
         {
             RemoveHelper((Document)document);
             _documents.Remove((Document)document);
+            UpdateIndexes();
         }
 
 
@@ -63,6 +64,7 @@ namespace EVVIVO.Portability.Batch
             var doc = _documents[index];
             RemoveHelper(doc);
             _documents.Remove(doc);
+            UpdateIndexes();
         }
 
         public void Move(int oldIndex, int newIndex)
@@ -72,10 +74,12 @@ namespace EVVIVO.Portability.Batch
             if (newIndex < oldIndex)
             {
                 _documents.Insert(newIndex, doc);
+                UpdateIndexes();
                 return;
             }
 
             _documents.Insert(newIndex, doc);
+            UpdateIndexes();
         }
 
         public void Move(int newIndex, IDocument document)
@@ -86,10 +90,12 @@ namespace EVVIVO.Portability.Batch
             if (newIndex < oldIndex)
             {
                 _documents.Insert(newIndex, doc);
+                UpdateIndexes();
                 return;
             }
 
             _documents.Insert(newIndex, doc);
+            UpdateIndexes();
         }
 
 
