@@ -59,6 +59,7 @@ namespace EVVIVO.Portability.Batch
         {
             RemoveHelper((Page)page);
             _pages.Remove((Page)page);
+            UpdateIndexes();
         }
 
 
@@ -68,6 +69,7 @@ namespace EVVIVO.Portability.Batch
             var doc = _pages[index];
             RemoveHelper(doc);
             _pages.Remove(doc);
+            UpdateIndexes();
         }
 
         public void Move(int oldIndex, int newIndex)
@@ -77,10 +79,12 @@ namespace EVVIVO.Portability.Batch
             if (newIndex < oldIndex)
             {
                 _pages.Insert(newIndex, doc);
+                UpdateIndexes();
                 return;
             }
 
             _pages.Insert(newIndex, doc);
+            UpdateIndexes();
             return;
         }
 
@@ -92,10 +96,12 @@ namespace EVVIVO.Portability.Batch
             if (newIndex < oldIndex)
             {
                 _pages.Insert(newIndex, doc);
+                UpdateIndexes();
                 return;
             }
 
             _pages.Insert(newIndex, doc);
+            UpdateIndexes();
             return;
         }
 
