@@ -98,7 +98,12 @@ namespace EVVIVO.Portability.Batch
 
         public PortableBatch(Stream klpbStream = null)
         {
-            _stream = klpbStream ?? new MemoryStream(EmbeddedResources.emptyContainer);
+            if (klpbStream == null)
+            {
+                klpbStream = new MemoryStream();
+                klpbStream.Write(EmbeddedResources.emptyContainer, 0, EmbeddedResources.emptyContainer.Length);
+            }
+            _stream = klpbStream;
             if (_stream.CanSeek && _stream.Position != 0)
             {
                 _stream.Position = 0;
