@@ -34,6 +34,7 @@ namespace CYRIRIO.Systems.Nodes.Stores.Sqlite.Storage.Operations
             }
             catch (SQLiteException e)
             {
+                _tcs.TrySetException(e);
                 throw new System.Exception("An exception occurred while attempting to cache node state.", e);
             }
         }
