@@ -104,7 +104,7 @@ namespace CYRIRIO.Systems.Nodes.Stores.Sqlite.Storage.Operations.Read
                     {
                         var param = $"${counter++}";
                         clauses.Add($"[GroupingEventId] = {param}");
-                        values.Add(GroupingEventId.Value);
+                        values.Add(GroupingEventId.Value.ToString());
                     }
 
                     if (EventIndex.HasValue)
