@@ -70,6 +70,7 @@ namespace Batch.CYRIRIO.Services
                         eb.AddMetadataNodes(binaryInfoLst[it.Index].Identifier, "PAGEFILE_METADATA", it.Element.MetadataToSet);
                 }
             });
+            if (!completed) throw new Exception("Page files not added");
 
             state = await system.NodeSystem.GetCurrentStateAsync();
 
@@ -115,6 +116,7 @@ namespace Batch.CYRIRIO.Services
 
                 eb.AddPageFileOperations(pageId, binaryInfo, extension, pageFileType);
             });
+            if (!completed) throw new Exception("Page file not added");
 
             state = await system.NodeSystem.GetCurrentStateAsync();
 
@@ -253,11 +255,11 @@ namespace Batch.CYRIRIO.Services
 
             IEnumerable<Guid> pageFiles;
             if (docToMove.Pages != null)
-                pageFiles = docToMove.Pages.SelectMany(x => x.PageFiles).Select(x => x.Id);
+                pageFiles = docToMove.Pages.Where(x => x.PageFiles != null).SelectMany(x => x.PageFiles).Select(x => x.Id);
             else
                 pageFiles = new Guid[0];
 
-            IEnumerable<Guid> externalPages = docToMove.Pages.SelectMany(p =>
+            IEnumerable<Guid> externalPages = docToMove.Pages == null ? new Guid[0] : docToMove.Pages.SelectMany(p =>
             {
                 List<Guid> results = new List<Guid>();
                 if(p.Metadata.TryGetValue("ExternalMetadata", out var metadata))
@@ -316,7 +318,7 @@ namespace Batch.CYRIRIO.Services
                             // the pages keep their ids, their metadata (external files included) and their files
                             eb.AddPageOperations(newDocId, page.Id, page.Index, page.OriginFileName);
                             eb.CopyChildNodes(fromState.GetPageNode(fromBatchId, fromDocumentId, page.Id), page.Id, "PAGE_METADATA");
-                            foreach(var f in page.PageFiles)
+                            if (page.PageFiles != null) foreach(var f in page.PageFiles)
                             {
                                 var bi = bis.First(b => b.Identifier == f.Id);
                                 eb.AddPageFileOperations(page.Id, bi, f.Extension, f.Type).UpsertBatchFileNodes(toState.Node, bi, f.Extension);
