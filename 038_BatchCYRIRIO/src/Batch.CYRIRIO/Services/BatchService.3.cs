@@ -232,6 +232,8 @@ namespace Batch.CYRIRIO.Services
                 var atBuilder = asm.CreateNewOperation(opId, operationName);
                 atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
             });
+            if (!success)
+                throw new Exception("Batch file nodes not committed");
             return binaryInfo;
         }
 
@@ -315,6 +317,8 @@ namespace Batch.CYRIRIO.Services
                     atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
                 }
             });
+            if (!success)
+                throw new Exception("Batch file nodes not committed");
         }
 
 
@@ -385,6 +389,9 @@ namespace Batch.CYRIRIO.Services
                 atBuilder.UpsertBatchFileNodes(currentState.Node, binaryInfo, Path.GetExtension(binaryInfo.FileNameHint));
             });
 
+            if (!success)
+                throw new Exception("Batch file nodes not committed");
+
             return binaryInfo;
         }
 
@@ -406,6 +413,7 @@ namespace Batch.CYRIRIO.Services
                     .CreateNewOperation(Guid.NewGuid(), operationName)
                     .AddUpsertMetadataNodes(node, NodeType_Metadata, metadataToSet);
             });
+            if (!success) throw new Exception("Metadata not set");
 
 
             var state = await ns.GetCurrentStateAsync();
@@ -425,6 +433,7 @@ namespace Batch.CYRIRIO.Services
                     .CreateNewOperation(Guid.NewGuid(), operationName)
                     .RemoveMetadata(node, NodeType_Metadata, metadataToRemove);
             });
+            if (!completed) throw new Exception("Metadata not removed");
 
             var state = await ns.GetCurrentStateAsync();
             return state.ToBatchProjection(batchId);
