@@ -193,7 +193,7 @@ namespace Batch.CYRIRIO.Services
                     DocumentId = documentId,
                     GroupEventType = GroupedEventType.CreateDocument,
                     IterationEventId = Guid.NewGuid(),
-                    PageId = fileAdded.PageId
+                    PageId = finalPageId
                   },
                   SourceNodeId = batchId,
                   Version = 0,
@@ -735,6 +735,7 @@ namespace Batch.CYRIRIO.Services
           );
         }
       );
+      if (!completed) throw new Exception("Page file binary not added to the page");
       state = await system.NodeSystem.GetCurrentStateAsync();
       return state.ToBatchProjection(batchId);
     }
@@ -871,6 +872,7 @@ namespace Batch.CYRIRIO.Services
           );
         }
       );
+      if (!completed) throw new Exception("Page file binary and metadata not added to the page");
       state = await system.NodeSystem.GetCurrentStateAsync();
       return state.ToBatchProjection(batchId);
     }
@@ -1023,6 +1025,7 @@ namespace Batch.CYRIRIO.Services
           }
         }
       );
+      if (!completed) throw new Exception("External page files not added to the document");
       state = await system.NodeSystem.GetCurrentStateAsync();
 
       return binaryInfoLst.Select(x => new BinaryInfoIdentifier() { Hash = x.Hash, Identifier = x.Identifier }).ToList();
