@@ -111,7 +111,7 @@ namespace Batch.CYRIRIO.Services
 			var pageFiles = sourcePage.GetChildrenOfNodeType("PAGEFILE");
 
 			var newPageId = Guid.NewGuid();
-			var nextIdx = docPages.Max(q => q.Index) + 1;
+			var nextIdx = docPages.Select(q => q.Index).DefaultIfEmpty(0).Max() + 1;
 
 			IBinarySystem bs = new BinarySystemSelectClause(BinarySystem.AzureBlobStorage, _blobSettings.BlobConnectionString);
 
