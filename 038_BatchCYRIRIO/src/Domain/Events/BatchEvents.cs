@@ -205,7 +205,7 @@ namespace Batch.CYRIRIO.Domain.Events
             if (scope.TryGetValue("page:" + command.OperationId, out var pageId))
                 operation.AddUpsertMetadataNodes(CurrentState.Node.FindNode((Guid)pageId) ?? new Node { NodeId = (Guid)pageId }, Constants.Page.NodeType_Metadata, values);
             else
-                operation.AddUpsertMetadataNodes(CurrentState.Node.FindNode(DocumentId), Constants.Document.NodeType_Metadata, values);
+                operation.AddUpsertMetadataNodes(CurrentState.Node.FindNode(DocumentId) ?? new Node { NodeId = DocumentId }, Constants.Document.NodeType_Metadata, values);
         }
     }
 }
