@@ -110,6 +110,7 @@ namespace Batch.CYRIRIO.Services
                     eventBuilder = eventBuilder.CopyChildNodes(sourceDocumentNode, newDocumentId, "DOCUMENT_METADATA");
 
             });
+            if (!saved) throw new Exception("Document not copied");
 
             if (returnBatchProjection)
             {
@@ -155,8 +156,10 @@ namespace Batch.CYRIRIO.Services
             var saved = await ns.CommitChangesAsync(async builder =>
             {
 
-                var eventBuilder = builder.CreateNewOperation(Guid.NewGuid(), operationName)
-                    .AddPageOperations(targetDocumentId, newPageId, nextIdx, operationName);
+                var eventBuilder = builder.CreateNewOperation(Guid.NewGuid(), operationName);
+                foreach (var existingPage in docPages.Where(d => d.Index >= nextIdx))
+                    eventBuilder = eventBuilder.SetupUpdateNodeProperties(existingPage.Id, new PropertyList().SetIntegerProperty("Key_Index", existingPage.Index + 1));
+                eventBuilder = eventBuilder.AddPageOperations(targetDocumentId, newPageId, nextIdx, operationName);
 
                 if (pageFiles != null && pageFiles.Any())
                     foreach (var file in pageFiles)
@@ -172,6 +175,7 @@ namespace Batch.CYRIRIO.Services
                     eventBuilder = eventBuilder.CopyChildNodes(sourcePageNode, newPageId, "PAGE_METADATA");
 
             });
+            if (!saved) throw new Exception("Page not copied");
 
             if (returnBatchProjection)
             {
@@ -244,6 +248,7 @@ namespace Batch.CYRIRIO.Services
                     idx++;
                 }
             });
+            if (!saved) throw new Exception("Document not split");
 
             if (returnBatchProjection)
             {
@@ -290,6 +295,7 @@ namespace Batch.CYRIRIO.Services
                     foreach (var (pageNode, md) in pageNodes)
                         op.AddUpsertMetadataNodes(pageNode, "PAGE_METADATA", md);
             });
+            if (!success) throw new Exception("Metadata not set");
 
             if (returnBatchProjection)
             {
