@@ -187,7 +187,7 @@ namespace Batch.CYRIRIO.Services
                 }
             }
 
-            if (deleteSource)
+            if (deleteSource && bi.FetchBinaryStrategyId == BlobStorageFetchBinaryStrategy.StrategyId)
             {
                 var sourceParams = JsonConvert.DeserializeObject<BlobStorageFetchBinaryStrategy.BlobStorageFetchBinaryStrategyParameters>(
                     bi.FetchBinaryStrategyParameters
