@@ -119,6 +119,8 @@ namespace Audit.CYRIRIO.Services
                         historicalData, ((HashOccrance)res).Hash);
             });
 
+            if (!completed) throw new Exception($"{opName} operation failed");
+
             state = await container.NodeSystem.GetCurrentStateAsync();
             return state.GetAuditNode(auditId).ToAuditProjection();
         }
