@@ -45,13 +45,12 @@ namespace EVVIVO.Ocr.Pas.Host
         [OnDeserialized]
         internal void OnDeserializedMethod(StreamingContext context)
         {
-            using (MemoryStream s = new MemoryStream())
-            {
-                s.Write(_image, 0, _image.Length);
-                s.Position = 0;
-                Image = Image.FromStream(s);
-                _image = null;
-            }
+            // The stream stays open for the lifetime of the image, as Image.FromStream requires.
+            MemoryStream s = new MemoryStream();
+            s.Write(_image, 0, _image.Length);
+            s.Position = 0;
+            Image = Image.FromStream(s);
+            _image = null;
         }
     }
 }
