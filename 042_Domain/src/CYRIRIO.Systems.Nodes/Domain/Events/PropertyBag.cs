@@ -129,7 +129,7 @@ namespace CYRIRIO.Systems.Nodes.Domain.Events
                 foreach (var e in byteArrayProperties)
                 {
                     byte[] value;
-                    if (!other.byteArrayProperties.TryGetValue(e.Key, out value) || (value != e.Value)) return false;
+                    if (!other.byteArrayProperties.TryGetValue(e.Key, out value) || (value != e.Value && (value == null || e.Value == null || !value.SequenceEqual(e.Value)))) return false;
                 }
             }
             if (dateTimeProperties != null && other.dateTimeProperties != null)
