@@ -149,7 +149,7 @@ namespace CYRIRIO.Systems.Nodes.Services
         }
         public async Task<bool> CommitChangesAsync(Action<INodeOperationBuilder> actions, CancellationToken? ct = null)
         {
-            NodeState workingState = await GetCurrentStateAsync(true, ct);
+            NodeState workingState = deepCopy(await GetCurrentStateAsync(true, ct));
             var builder = new NodeOperationBuilder();
             actions(builder);
             var evts = builder.BuildEvents();
@@ -161,7 +161,7 @@ namespace CYRIRIO.Systems.Nodes.Services
         }
         public async Task<bool> CommitChangesAsync(Func<INodeOperationBuilder, Task> actions, CancellationToken? ct = null)
         {
-            NodeState workingState = await GetCurrentStateAsync(true, ct);
+            NodeState workingState = deepCopy(await GetCurrentStateAsync(true, ct));
             var builder = new NodeOperationBuilder();
             await actions(builder);
             var evts = builder.BuildEvents();
@@ -202,6 +202,10 @@ namespace CYRIRIO.Systems.Nodes.Services
         {
             if (!DoClone) return ns;
             return new NodeState() { LastEventIndex = ns.LastEventIndex, Occurred = ns.Occurred,Hash = ns.Hash, Node = ns.Node.DeepCopy() };
+        }
+        private static NodeState deepCopy(NodeState ns)
+        {
+            return new NodeState() { LastEventIndex = ns.LastEventIndex, Occurred = ns.Occurred, Hash = ns.Hash, Node = ns.Node.DeepCopy() };
         }
         public async Task<List<StoredNodeEvent>> GetEvents(DateTime? fromUtcDate = null, CancellationToken? ct = null)
         {
@@ -247,7 +251,7 @@ namespace CYRIRIO.Systems.Nodes.Services
                     throw new Exception($"Hash Inconsistent after Event {evt}");
                 if (rs.ContainsKey(state.Hash))
                 {
-                    var ns = clone(state);
+                    var ns = deepCopy(state);
                     foundStates.Add(ns);
                 }
                 if (foundStates.Count == rs.Count) break;
