@@ -12,13 +12,20 @@ namespace CYRIRIO.Systems.Nodes.Domain.Events
     {
         public override DeleteNodeEventParameters Parameters { get; set; }
 
+        static void _RemoveFromLookup(Node n, Dictionary<Guid, Node> allNodesCollection)
+        {
+            allNodesCollection.Remove(n.NodeId);
+            foreach (Node c in n.Children)
+                _RemoveFromLookup(c, allNodesCollection);
+        }
+
         static bool _DeleteNode(Node n, Guid id, Dictionary<Guid, Node> allNodesCollection)
         {
             Node child = n.Children.FirstOrDefault(c => c.NodeId == id);
             if (child != null)
             {
                 n.Children.Remove(child);
-                allNodesCollection.Remove(id);
+                _RemoveFromLookup(child, allNodesCollection);
                 return true;
             }
             else
