@@ -20,10 +20,22 @@ namespace CYRIRIO.Systems.Nodes.Domain.Events
                 return false;
 
             Node oldNode = allNodesCollection[Parameters.NodeId];
+            if (IsSelfOrDescendant(oldNode, allNodesCollection[Parameters.NewParentId]))
+                return false;
             parentNode.Children.Remove(oldNode);
             allNodesCollection[Parameters.NewParentId].Children.Add(oldNode);
 
             return true;
+        }
+
+        private static bool IsSelfOrDescendant(Node node, Node target)
+        {
+            if (node == target)
+                return true;
+            foreach (Node child in node.Children)
+                if (IsSelfOrDescendant(child, target))
+                    return true;
+            return false;
         }
 
         [DataContract]
