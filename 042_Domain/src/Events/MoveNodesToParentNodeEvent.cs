@@ -15,6 +15,13 @@ namespace CYRIRIO.Systems.Nodes.Domain.Events
             if (!allNodesCollection.ContainsKey(Parameters.OldParentId) || !allNodesCollection.ContainsKey(Parameters.NewParentId))
                 return false;
 
+            var oldParentNode = allNodesCollection[Parameters.OldParentId];
+            foreach (var nodeId in Parameters.NodeIds)
+            {
+                if (oldParentNode == null || !allNodesCollection.TryGetValue(nodeId, out Node node) || !oldParentNode.Children.Contains(node))
+                    return false;
+            }
+
             for (int i = 0; i < Parameters.NodeIds.Length; i++)
             {
                 if (!allNodesCollection.ContainsKey(Parameters.NodeIds[i]))
