@@ -22,6 +22,9 @@ namespace CYRIRIO.Systems.Nodes.Domain.Events
             if (Parameters.UpdatedNodeIds.Length == 0)
                 return false;
 
+            if (!allNodesCollection.ContainsKey(Parameters.UpdatedNodeIds[0]))
+                return false;
+
             string propertyKey = Parameters.IntegerPropertyKey;
 
             Node parentNode = allNodesCollection[Parameters.ParentNodeId];
