@@ -36,6 +36,7 @@ namespace CYRIRIO.Systems.Nodes.Services
                 if (!evt.TryApplyChanges(newNode, idx))
                 {
                     yield return null;
+                    yield break;
                 }
 
                 yield return new EventNodeTuple()
