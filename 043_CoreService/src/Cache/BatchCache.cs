@@ -36,7 +36,7 @@ namespace CoreService
 
         public bool Contains(Guid key) => _cache.ContainsKey(key);
         public bool TryGet(Guid key, out BatchToken value) => _cache.TryGetValue(key, out value);
-        public BatchToken Get(Guid key) => _cache[key];
+        public BatchToken Get(Guid key) => _cache.TryGetValue(key, out var value) ? value : default(BatchToken);
         public bool TryAdd(Guid key, BatchToken value) => _cache.TryAdd(key, value);
 
         public void Invalidate() => _cache.Clear();
