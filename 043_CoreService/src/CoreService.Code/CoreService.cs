@@ -78,9 +78,10 @@ namespace CoreService
             {
                 try
                 {
-                    if (String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (!String.IsNullOrEmpty(userToken) && String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         BatchLogic.Remove(Cluster, batch, true);
+                        this._corePubSub.Pub<Guid>($"CoreService.{batchId}.Deleted", this.PUB_IDENTIFIER, batchId);
                     }
                     else
                     {
@@ -97,8 +98,6 @@ namespace CoreService
             {
                 result.ResultMessages.Add(LogError(transactionId, new OperationResultMessage() { MessageRaw = "Failed to delete Batch. Batch does not exist in memory.", State = OperationResultState.Critical }));
             }
-
-            this._corePubSub.Pub<Guid>($"CoreService.{batchId}.Deleted", this.PUB_IDENTIFIER, batchId);
 
             return result;
         }
@@ -261,7 +260,7 @@ namespace CoreService
             {
                 try
                 {
-                    if (String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (!String.IsNullOrEmpty(userToken) && String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         BatchLogic.Save(Cluster, batch);
                     }
@@ -297,6 +296,7 @@ namespace CoreService
                 {
                     Capture.Core.Data.Api.WorkItems.Batch currentBatch = WorkItemUtility.EnsureBatch(Cluster, batch.Id, userToken);
                     if (currentBatch != null &&
+                        !String.IsNullOrEmpty(userToken) &&
                         String.Compare(currentBatch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         BatchLogic.Save(Cluster, batch);
@@ -332,7 +332,7 @@ namespace CoreService
             {
                 try
                 {
-                    if (String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (!String.IsNullOrEmpty(userToken) && String.Compare(batch.LockedUserToken, userToken, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         BatchLogic.Set(Cluster, batch, status, stepId, dueDate, holdId, holdStatus, scheduledHoldVerification);
                         BatchLogic.Save(Cluster, batch);

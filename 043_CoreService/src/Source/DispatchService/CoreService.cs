@@ -246,7 +246,7 @@ namespace CoreService
             {
                 try
                 {
-                    if (string.Compare(batch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    if (!string.IsNullOrEmpty(userToken) && string.Compare(batch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         LogWorkItemStatusChange(batchId, batch.Status, Cluster.CoreDB.Id, null, 0, null, userToken, 0,
                             batch.Activity?.Id,
@@ -317,7 +317,7 @@ namespace CoreService
                 {
                     var storedBatch = Capture.Core.Data.WorkItems.WorkItemUtility.EnsureBatch(Cluster, batch.Id, userToken);
 
-                    if (storedBatch != null
+                    if (storedBatch != null && !string.IsNullOrEmpty(userToken)
                         && string.Compare(storedBatch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0
                         && string.Compare(batch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {

@@ -61,7 +61,7 @@ namespace CoreService
 			{
 				try
 				{
-					var valid = string.Compare(batch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0;
+					var valid = !string.IsNullOrEmpty(userToken) && string.Compare(batch.LockedUserToken, userToken, StringComparison.InvariantCultureIgnoreCase) == 0;
 					if (valid)
 					{
 						BatchLogic.Set(Cluster, batch, status, stepId, dueDate, holdId, holdStatus, scheduledHoldVerification);
