@@ -14,7 +14,7 @@ namespace CoreService.UnitTests.MTOM_2006_12
         void Ping();
 
         [System.Web.Services.WebMethodAttribute()]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute(" ", RequestNamespace="http://alvador.com/MTOM/2006/12", ResponseNamespace="http://alvador.com/MTOM/2006/12", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://alvador.com/MTOM/2006/12/AppendChunk", RequestNamespace="http://alvador.com/MTOM/2006/12", ResponseNamespace="http://alvador.com/MTOM/2006/12", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         void AppendChunk(string FileName, [System.Xml.Serialization.XmlElementAttribute(DataType="base64Binary")] byte[] buffer, long Offset, int BytesRead);
 
         [System.Web.Services.WebMethodAttribute()]
