@@ -80,7 +80,7 @@ namespace CoreService.Monitor
             int? workerId = null;
             if (!string.IsNullOrEmpty(worker))
             {
-                workerId = _cluster.Workers.FirstOrDefault(x => x.ServiceName.Equals(worker)).ID;
+                workerId = _cluster.Workers.FirstOrDefault(x => x.ServiceName.Equals(worker))?.ID;
             }
             ItemStatus? paramItemStatus = null;
             if (workItemStatus != null)
@@ -126,7 +126,7 @@ namespace CoreService.Monitor
             int? workerId = null;
             if (!string.IsNullOrEmpty(worker))
             {
-                workerId = Cluster.Workers.FirstOrDefault(x => x.ServiceName.Equals(worker)).ID;
+                workerId = Cluster.Workers.FirstOrDefault(x => x.ServiceName.Equals(worker))?.ID;
             }
             int? intWorkItemStatus = null;
             if (workItemStatus != null)
