@@ -177,7 +177,7 @@ namespace CoreService
                 else
                 {
                     path = System.IO.Path.Combine(_uploadPath,
-                        string.Format("{0}", appendName));
+                        string.Format("{0}", System.IO.Path.GetFileName(appendName)));
                 }
 
                 FileInfo fileInfo = new FileInfo(path);
