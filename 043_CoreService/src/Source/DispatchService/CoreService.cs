@@ -332,6 +332,8 @@ namespace CoreService
                             .SingleOrDefault(cp => cp.ID == batch.ActivityNextStep);
 
                         Capture.Core.Data.WorkItems.BatchLogic.Lock(Cluster, batch, true, null);
+                        try
+                        {
 
                         Capture.Core.Data.WorkItems.WorkItemsWrapper.SetBatch(Cluster, batch, null, nextStep);
 
@@ -347,7 +349,11 @@ namespace CoreService
                           nextActivityProcess?.ID ?? Guid.Empty, nextActivityProcess?.Name ?? "",
                           nextStep?.ID ?? Guid.Empty, nextActivityDefinition?.Name ?? "", nextActivityDefinition?.ActivityType.ToString() ?? "", batch.Status.ToString());
 
-                        Capture.Core.Data.WorkItems.BatchLogic.Unlock(Cluster, batch, true, true);
+                        }
+                        finally
+                        {
+                            Capture.Core.Data.WorkItems.BatchLogic.Unlock(Cluster, batch, true, true);
+                        }
                     }
                     else
                     {
