@@ -109,6 +109,8 @@ namespace CYRIRIO.Stores.Sqlite.Storage.Services
             _readLock.Wait();
             _writeConnection?.Dispose();
             _readConnection.Dispose();
+            _readLock.Release();
+            _writeLock.Release();
             _disposed.TrySetResult(true);
         }
     }
