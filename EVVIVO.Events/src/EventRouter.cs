@@ -54,7 +54,7 @@ namespace EVVIVO.Events
             var collections = _rules.Where(r => r.CanRoute(workEvent)).Select(r => r.EventCollection).Distinct().ToList();
             if (collections.Count == 0)
             {
-                collections.Add(workEvent.Scopes.Count > 0 && Enum.TryParse(workEvent.Scopes[0], true, out EventCollection named)
+                collections.Add(workEvent.Scopes.Count > 0 && Enum.GetNames(typeof(EventCollection)).Contains(workEvent.Scopes[0], StringComparer.OrdinalIgnoreCase) && Enum.TryParse(workEvent.Scopes[0], true, out EventCollection named)
                     ? named
                     : EventCollection.Events);
             }
