@@ -71,12 +71,14 @@ namespace EVVIVO.Portability.Batch.Tests
                 Assert.Equal("disk", document.Files[0].GetMetadata("File", "Origin"));
                 Assert.Equal(9, document.Files[0].Size);
                 Assert.Equal("pdf bytes", Content(document.Files[0]));
+                Assert.Equal("pdf bytes", Content(document.Files[0]));
                 Assert.Equal("notes", Content(document.Files[1]));
                 var page = Assert.Single(document.Pages);
                 Assert.Equal("front", page.GetMetadata("Page", "Side"));
                 Assert.Equal(PageFileType.Image_TIFF, page.Files[0].Type);
                 Assert.Equal(PageFileType.XML_GenericText, page.Files[1].Type);
                 Assert.Equal("300", page.Files[0].GetMetadata("Image", "Dpi"));
+                Assert.Equal("tiff bytes", Content(page.Files[0]));
                 Assert.Equal("tiff bytes", Content(page.Files[0]));
                 Assert.Equal("<ocr/>", Content(page.Files[1]));
             }
@@ -118,6 +120,7 @@ namespace EVVIVO.Portability.Batch.Tests
             using (var batch = new PortableBatch())
             {
                 batch.Documents.Add().Pages.Add().Files.Add("page.jpg", Text("jpeg"), PageFileType.Image_JPEG);
+                batch.Save();
                 batch.Save(saved);
             }
 
@@ -152,6 +155,8 @@ namespace EVVIVO.Portability.Batch.Tests
                 batch.Documents.Remove(first);
                 second.Pages.Remove(0);
                 second.Files.Remove(second.Files[1]);
+                Assert.Equal(0, second.Index);
+                Assert.Equal(0, second.Pages[0].Index);
                 batch.Save(saved);
             }
 
