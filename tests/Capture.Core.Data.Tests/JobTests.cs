@@ -33,6 +33,9 @@ namespace Capture.Core.Data.Tests
             Assert.Equal("Remove-Item $path", Ok(JobScriptLogic.Get(cluster, script.Id)).Single().Script);
             var stored = Ok(JobScheduleLogic.Get(cluster, schedule.Id)).Single();
             Assert.Equal(TimeSpan.FromHours(5), stored.JobSchedulesDaily.Single().EndTime);
+            stored.JobSchedulesDaily.Single().EndTime = TimeSpan.FromHours(6);
+            Ok(JobScheduleDailyLogic.Set(cluster, stored.JobSchedulesDaily.Single()));
+            Assert.Equal(TimeSpan.FromHours(6), Ok(JobScheduleLogic.Get(_database.Cluster(), schedule.Id)).Single().JobSchedulesDaily.Single().EndTime);
             Assert.Equal(Day.Monday, stored.JobSchedulesWeekly.Single().DayOfWeek);
             Assert.Equal(1, stored.JobSchedulesMonthly.Single().Day);
             Assert.Equal(TimeSpan.FromMinutes(30), stored.JobSchedulesInterval.Single().Interval);

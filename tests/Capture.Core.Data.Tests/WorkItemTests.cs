@@ -66,8 +66,13 @@ namespace Capture.Core.Data.Tests
             Assert.Equal(HoldStatus.CallbackHold, stored.HoldStatus);
             Assert.Equal(hold.Id, stored.HoldId);
             Assert.Null(stored.WorkerLockTimeStamp);
+            Assert.Equal(batch.Id, Ok(WorkQueueLogic.Search(cluster, holdId: hold.Id)).Item1.Single().ItemId);
+            Assert.Empty(Ok(WorkQueueLogic.Search(cluster, holdId: Guid.NewGuid())).Item1);
+            var other = Ok(HoldLogic.Add(cluster, null, "other", "Other", "$true", "", TimeSpan.FromMinutes(5)));
+            Ok(HoldLogic.Set(cluster, other, null, "Other hold"));
             Ok(HoldLogic.Set(cluster, hold, null, "Await all documents"));
             Assert.Equal("Await all documents", Ok(HoldLogic.Get(cluster, hold.Id)).Single().DisplayName);
+            Assert.Equal("Other hold", Ok(HoldLogic.Get(cluster, other.Id)).Single().DisplayName);
             Ok(HoldLogic.Remove(cluster, null, hold.Id));
             Assert.Empty(Ok(HoldLogic.Get(cluster, hold.Id)));
 
