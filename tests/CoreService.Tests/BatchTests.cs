@@ -58,6 +58,7 @@ namespace CoreService.Tests
             using (_hosting.Container.Resolve<IPubSub>().Sub<Guid>($"CoreService.{id}.Deleted", (publisher, batchId) => { if (batchId == id) heard.Set(); }))
             {
                 Ok(_service.CreateWorkItem(id, "batch-2"));
+                Assert.NotEqual(OperationResultState.Success, _service.DeleteBatch(id, "").State);
                 Ok(_service.LockBatch(id, true, "alice"));
                 Ok(_service.DeleteBatch(id, "alice"));
                 Assert.True(heard.Wait(5000));
