@@ -40,8 +40,10 @@ namespace CYRIRIO.SystemsLayer.Tests
             Assert.Equal(state.Hash, events.Last().Hash);
             Assert.Equal(new[] { 2, 1 }, (await nodes.GetEventGroups()).Select(g => g.EventCount));
 
-            var replayed = await nodes.GetSnapshotsAsync(new[] { new HashOccrance { Hash = createdHash } });
-            Assert.Equal("first", replayed.Single().Node.FindNode(BatchId).Properties.GetStringPropertyValue("Name"));
+            var replayed = await nodes.GetSnapshotsAsync(new[] { new HashOccrance { Hash = createdHash }, new HashOccrance { Hash = state.Hash } });
+            Assert.Equal("first", replayed[0].Node.FindNode(BatchId).Properties.GetStringPropertyValue("Name"));
+            Assert.Null(replayed[0].Node.FindNode(DocumentId));
+            Assert.NotNull(replayed[1].Node.FindNode(DocumentId));
 
             string lastHash = state.Hash;
             var rolledBack = await nodes.RollbackToHashOccuranceAsync(new HashOccrance { Hash = createdHash });
@@ -95,6 +97,10 @@ namespace CYRIRIO.SystemsLayer.Tests
                     .AddNewNode("BATCH", Guid.Empty, BatchId)
                     .SetupUpdateNodeProperties(BatchId, new PropertyList().SetStringProperty("Name", "first")));
                 cache.Dispose();
+                // the closed file refuses further work instead of leaving it waiting
+                var late = nodes.GetEvents();
+                Assert.Same(late, await Task.WhenAny(late, Task.Delay(5000)));
+                await Assert.ThrowsAsync<ObjectDisposedException>(() => late);
 
                 using (var con = new SQLiteConnection($"Data Source={Path.Combine(host.Folder, "cache", "batch", BatchId + ".sqlite")}"))
                 {
