@@ -109,6 +109,7 @@ namespace EVVIVO.FileProcessing.Factory.Tests
             mail.From.Add(MailboxAddress.Parse("sender@example.com"));
             mail.To.Add(MailboxAddress.Parse("to@example.com"));
             mail.Cc.Add(MailboxAddress.Parse("cc@example.com"));
+            mail.Headers.Add("Sensitivity", "Company-Confidential");
             var body = new BodyBuilder { TextBody = "Please find the scan attached." };
             using (var scan = new Bitmap(200, 100))
             using (var png = new MemoryStream())
@@ -116,6 +117,7 @@ namespace EVVIVO.FileProcessing.Factory.Tests
                 using (var graphics = Graphics.FromImage(scan))
                     graphics.Clear(Color.Black);
                 scan.Save(png, ImageFormat.Png);
+                body.Attachments.Add("scan.png", png.ToArray(), ContentType.Parse("image/png"));
                 body.Attachments.Add("scan.png", png.ToArray(), ContentType.Parse("image/png"));
             }
             mail.Body = body.ToMessageBody();
@@ -128,16 +130,25 @@ namespace EVVIVO.FileProcessing.Factory.Tests
             parameters.SetIntegerParameter("Width", 850);
             var pages = converter.Convert(new[] { new EMLFileType(new MemoryStream(input.ToArray())) }, parameters).ToList();
 
-            Assert.Equal(2, pages.Count);
+            Assert.Equal(3, pages.Count);
             var message = pages[0].GetMetadata();
             Assert.Equal("Scanned invoice", message["Subject"]);
             Assert.Equal("sender@example.com", message["From"]);
             Assert.Equal("to@example.com", message["To"]);
             Assert.Equal("cc@example.com", message["CC"]);
-            Assert.Equal("1", message["AttachCount"]);
+            Assert.Equal("2", message["AttachCount"]);
+            Assert.Equal("Confidential", message["Sensitivity"]);
             Assert.Equal("scan.png", pages[1].GetMetadata()["AttachmentName"]);
+            Assert.Equal("scan (2).png", pages[2].GetMetadata()["AttachmentName"]);
             using (var attachment = Image.FromStream(pages[1].GetStream()))
                 Assert.Equal(new Size(200, 100), attachment.Size);
+
+            // written to files, the mail's and the attachments' pages each get a path of their own
+            var folder = Path.Combine(Path.GetTempPath(), "mail-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var paths = converter.Convert(new[] { new EMLFileType(new MemoryStream(input.ToArray())) }, i => Path.Combine(folder, i + ".tif"), parameters).ToList();
+            Assert.Equal(3, paths.Distinct().Count());
+            Directory.Delete(folder, true);
         }
 
         [Fact]
