@@ -1,15 +1,28 @@
-using System.Runtime.Serialization;
-using Capture.Core.Data.Contracts.Access;
 using Capture.Core.Data.Contracts.Configuration;
-using Capture.Core.Data.Contracts.Management;
+using System;
 
 namespace Capture.Core.Data.Contracts.WorkItems
 {
-    [DataContract(IsReference = true)]
-    [KnownType(typeof(WorkItemCount))]
-    public class WorkItemCount
+    public interface IBatch : IWorkItem
     {
-        public int ItemCount;
-        public int ErrorItemCount;
+        #region Properties
+
+        string Name { get; set; }
+
+        int SlaMinutes { get; set; }
+
+        DateTime CreationDate { get; set; }
+
+        WorkItemType WorkItemType { get; set; }
+
+        #endregion
+
+        #region Functions
+
+        void Save();
+
+        void Delete();
+
+        #endregion
     }
 }
