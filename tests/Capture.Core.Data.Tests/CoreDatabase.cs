@@ -31,7 +31,7 @@ namespace Capture.Core.Data.Tests
             _server.StandardOutput.ReadLine();
         }
 
-        /// <summary>The cluster as 043 opens it: from the settings.</summary>
+        /// <summary>The cluster as CoreService opens it: from the settings.</summary>
         public ApiParameter<ICluster> Cluster()
         {
             return new ApiParameter<ICluster>(ClusterLogic.Get());

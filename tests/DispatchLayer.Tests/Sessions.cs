@@ -76,7 +76,7 @@ namespace DispatchLayer.Tests
             });
         }
 
-        /// <summary>A client session as 043's BatchServiceFactory makes it, connected to the host on that port.</summary>
+        /// <summary>A client session as CoreService's BatchServiceFactory makes it, connected to the host on that port.</summary>
         public static DispatchLayerSession Client(int port)
         {
             var session = new DispatchLayerSession(new DispatchLayerSettings
