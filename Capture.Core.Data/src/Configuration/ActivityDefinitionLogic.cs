@@ -76,8 +76,8 @@ namespace Capture.Core.Data.Configuration
                 var categoryPtr = GenerateApiHelper.GetApiParameterValue(category, "");
                 var parameterDefinitionPtr = GenerateApiHelper.GetApiParameterValue(parameterDefinition, "");
                 var parameterListPtr = GenerateApiHelper.GetApiParameterValue(parametersList);
-                var initScriptPrt = GenerateApiHelper.GetApiParameterValue(initScript, "");
-                var useLegacyPrt = GenerateApiHelper.GetApiParameterValue(useLegacy, false);
+                var initScriptPtr = GenerateApiHelper.GetApiParameterValue(initScript, "");
+                var useLegacyPtr = GenerateApiHelper.GetApiParameterValue(useLegacy, false);
 
                 if (clusterPtr == null)
                 {
@@ -104,12 +104,12 @@ namespace Capture.Core.Data.Configuration
                 ActivityDefinition definition;
                 if (parameterListPtr != null)
                 {
-                    definition = new ActivityDefinition(clusterPtr.CoreDB, definitionBaseIdPtr, roleIdPtr, versionPtr, namePtr, activityScopesPtr, parameterListPtr, scriptBlockPtr, activityTypePtr, activePtr, categoryPtr, initScriptPrt, specifiedIdPtr, useLegacyPrt);
+                    definition = new ActivityDefinition(clusterPtr.CoreDB, definitionBaseIdPtr, roleIdPtr, versionPtr, namePtr, activityScopesPtr, parameterListPtr, scriptBlockPtr, activityTypePtr, activePtr, categoryPtr, initScriptPtr, specifiedIdPtr, useLegacyPtr);
                 }
                 else
                 {
                     definition = new ActivityDefinition(clusterPtr.CoreDB, definitionBaseIdPtr, roleIdPtr, versionPtr, namePtr, activityScopesPtr,
-                       parameterDefinitionPtr, scriptBlockPtr, activityTypePtr, activePtr, categoryPtr, initScriptPrt, specifiedIdPtr, useLegacyPrt);
+                       parameterDefinitionPtr, scriptBlockPtr, activityTypePtr, activePtr, categoryPtr, initScriptPtr, specifiedIdPtr, useLegacyPtr);
                 }
 
                 definition.AddToDB();
@@ -239,8 +239,8 @@ namespace Capture.Core.Data.Configuration
                 var parametersPtr = GenerateApiHelper.GetApiParameterValue(parameters);
                 var parameterDefnPtr = GenerateApiHelper.GetApiParameterValue(parameterDefinition);
                 var categoryPtr = GenerateApiHelper.GetApiParameterValue(category);
-                var initScriptPrt = GenerateApiHelper.GetApiParameterValue(initScript);
-                var useLegacyPrt = GenerateApiHelper.GetApiParameterValue(useLegacy);
+                var initScriptPtr = GenerateApiHelper.GetApiParameterValue(initScript);
+                var useLegacyPtr = GenerateApiHelper.GetApiParameterValue(useLegacy);
 
                 if (clusterPtr == null)
                 {
@@ -275,8 +275,8 @@ namespace Capture.Core.Data.Configuration
                 reference.SetProperty("ActivityType", activityDefinitionPtr.ActivityType.SetHelper(activityTypePtr));
                 reference.SetProperty("Active", activityDefinitionPtr.Active.SetHelper(activePtr));
                 reference.SetProperty("Category", activityDefinitionPtr.Category.SetHelper(categoryPtr));
-                reference.SetProperty("InitScript", activityDefinitionPtr.InitScript.SetHelper(initScriptPrt));
-                reference.SetProperty("UseLegacy", activityDefinitionPtr.UseLegacy.SetHelper(useLegacyPrt));
+                reference.SetProperty("InitScript", activityDefinitionPtr.InitScript.SetHelper(initScriptPtr));
+                reference.SetProperty("UseLegacy", activityDefinitionPtr.UseLegacy.SetHelper(useLegacyPtr));
 
                 reference.UpdateInDB();
 

@@ -231,7 +231,7 @@ namespace Capture.Core.Data.Configuration
                 {
                     foreach (var activity in
                         clusterPtr.AllActivities
-                            .Where(pa => ((Activity) pa).ActivityProcessID == activityProcessIdPtr)
+                            .Where(pa => pa.ActivityProcessID == activityProcessIdPtr)
                             .Where(
                                 pa => (idPtr != null || !String.IsNullOrEmpty(namePtr)) && (pa.ID == idPtr || string.Equals(pa.Name, namePtr, StringComparison.OrdinalIgnoreCase))
                                     || (idPtr == null && String.IsNullOrEmpty(namePtr))))

@@ -353,8 +353,8 @@ namespace Capture.Core.Data.Configuration
 
         public IWorkItem TryGetManualItem(Guid itemID, bool lockItem, string userToken)
         {
-            var btachQueueItem = CoreDB.GetManualWorkItem(itemID, lockItem, userToken);
-            return ConvertWorkQueue(btachQueueItem);
+            var batchQueueItem = CoreDB.GetManualWorkItem(itemID, lockItem, userToken);
+            return ConvertWorkQueue(batchQueueItem);
         }
 
         private IWorkItem ConvertWorkQueue(IWorkQueue workQueueItem)

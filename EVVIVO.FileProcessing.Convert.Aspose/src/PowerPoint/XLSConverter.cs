@@ -80,7 +80,7 @@ using EVVIVO.FileProcessing.Convert.Common;
             public IEnumerable<Stream> Convert(IEnumerable<Stream> streams, ImageFormat outputType, ParameterList convertParameters = null)
             {
                 int[] pagesToConvert = null;
-                GetParamters(convertParameters, out pagesToConvert, out int maxPagesToConvert, out bool closeStream);
+                GetParameters(convertParameters, out pagesToConvert, out int maxPagesToConvert, out bool closeStream);
 
                 foreach (var s in streams)
                 {
@@ -131,7 +131,7 @@ using EVVIVO.FileProcessing.Convert.Common;
             public IEnumerable<string> Convert(IEnumerable<Stream> streams, ImageFormat outputType, Func<int, string> getImagePath, ParameterList convertParameters = null)
             {
                 int[] pagesToConvert = null;
-                GetParamters(convertParameters, out pagesToConvert, out int maxPagesToConvert, out bool closeStream);
+                GetParameters(convertParameters, out pagesToConvert, out int maxPagesToConvert, out bool closeStream);
                 foreach (var s in streams)
                 {
                     using (closeStream ? s : null)
@@ -178,7 +178,7 @@ using EVVIVO.FileProcessing.Convert.Common;
                 }
             }
 
-            private static void GetParamters(ParameterList convertParameters, out int[] pagesToConvert, out int maxPagesToConvert, out bool closeStream)
+            private static void GetParameters(ParameterList convertParameters, out int[] pagesToConvert, out int maxPagesToConvert, out bool closeStream)
             {
                 pagesToConvert = null;
                 if (convertParameters.ContainsStringParameterValue("PagesToConvertJson"))
