@@ -201,7 +201,7 @@ namespace CYRIRIO.Systems.Nodes.Services
         private NodeState clone(NodeState ns)
         {
             if (!DoClone) return ns;
-            return new NodeState() { LastEventIndex = ns.LastEventIndex, Occurred = ns.Occurred,Hash = ns.Hash, Node = ns.Node.DeepCopy() };
+            return deepCopy(ns);
         }
         private static NodeState deepCopy(NodeState ns)
         {
