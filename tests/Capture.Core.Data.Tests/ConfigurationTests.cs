@@ -53,6 +53,7 @@ namespace Capture.Core.Data.Tests
             var draft = Ok(ActivityProcessLogic.CheckOut(cluster, stored, null, "alice"));
             Errors(ActivityProcessLogic.CheckOut(_database.Cluster(), null, process.Id, "bob"));
             Assert.Equal(2, draft.Version);
+            Assert.Equal(1, Ok(ActivityProcessLogic.Get(_database.Cluster(), null, "Scanning", 1, true)).Single().Version);
             Ok(ActivityProcessLogic.UndoCheckOut(_database.Cluster(), null, draft.Id, "alice"));
             Assert.Single(Ok(ActivityProcessLogic.Get(_database.Cluster(), null, "Scanning")));
 

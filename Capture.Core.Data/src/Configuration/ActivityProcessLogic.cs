@@ -201,7 +201,7 @@ namespace Capture.Core.Data.Configuration
 
                             if (string.IsNullOrEmpty(namePtr) || p.Name.Equals(namePtr, StringComparison.CurrentCultureIgnoreCase))
                             {
-                                if (p.Version >= versionPtr && (includePendingPtr == true || p.CheckOutUserId != -1))
+                                if (p.Version == versionPtr && (includePendingPtr == true || p.CheckOutUserId != -1))
                                 {
                                     return true;
                                 }
