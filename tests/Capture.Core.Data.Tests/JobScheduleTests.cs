@@ -25,6 +25,16 @@ namespace Capture.Core.Data.Tests
         }
 
         [Fact]
+        public void DeletedIntervalIsLeftOut()
+        {
+            var schedule = new JobSchedule();
+            schedule.JobSchedulesInterval.Add(new JobScheduleInterval { Interval = TimeSpan.FromHours(1), Deleted = true });
+            schedule.JobSchedulesDaily.Add(new JobScheduleDaily { StartTime = TimeSpan.FromHours(18), EndTime = TimeSpan.FromHours(18) });
+
+            Assert.Equal(new DateTime(2024, 3, 5, 18, 0, 0), Next(schedule, new DateTime(2024, 3, 5, 7, 0, 0)));
+        }
+
+        [Fact]
         public void DailyRunsAtTheNextStartTime()
         {
             var schedule = new JobSchedule();

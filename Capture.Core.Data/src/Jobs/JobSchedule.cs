@@ -160,7 +160,7 @@ namespace Capture.Core.Data.Jobs
 
             var nextRuntime = AddInterval(lastRuntime.Value);
 
-            if (!JobSchedulesInterval.Any() || !IsValid(nextRuntime))
+            if (!JobSchedulesInterval.Any(j => j.Deleted == false) || !IsValid(nextRuntime))
             {
                 nextRuntime = NextTimeOfDay(nextRuntime);
             }
@@ -182,7 +182,7 @@ namespace Capture.Core.Data.Jobs
         private DateTime AddInterval(DateTime lastRun)
         {
             var nextRun = lastRun;
-            if (JobSchedulesInterval.Any())
+            if (JobSchedulesInterval.Any(j => j.Deleted == false))
             {
                 try
                 {
