@@ -128,6 +128,16 @@ BEGIN
         SELECT @UserTokenId AS UserTokenId
 END
 GO
+-- Moves the items at an activity of the old process to the new first activity, and to its role.
+CREATE PROCEDURE UpdateInflightBatches @OldActivityProcessId uniqueidentifier, @NewActivityId uniqueidentifier AS
+BEGIN
+    DECLARE @NewRole uniqueidentifier = (SELECT d.RoleID FROM Activities a JOIN ActivityDefinitions d ON d.ID = a.DefinitionID WHERE a.ID = @NewActivityId)
+    UPDATE WorkQueue SET ActivityID = @NewActivityId, RoleID = ISNULL(@NewRole, RoleID)
+    WHERE ActivityID IN (SELECT ID FROM Activities WHERE ActivityProcessID = @OldActivityProcessId)
+    IF @@ROWCOUNT > 0
+        SELECT @NewActivityId AS ActivityId
+END
+GO
 CREATE PROCEDURE GetActivityDefinitions AS
 BEGIN
     SELECT ID, CAST(ISNULL(DefinitionBaseId, ID) AS uniqueidentifier) AS DefinitionBaseID, RoleID, ISNULL(Version, 1) AS Version, Name, ActivityScope, ParameterDefinition, ScriptBlock, ActivityType, Category, Active,
@@ -372,13 +382,14 @@ OFFSET ISNULL(@PageNumber, 0) * ISNULL(@PageSize, 2147483647) ROWS FETCH NEXT IS
 GO
 CREATE PROCEDURE SortableSearchWorkQueue @ItemId uniqueidentifier = NULL, @ItemName nvarchar(255) = NULL, @UserToken nvarchar(255) = NULL, @ActivityID uniqueidentifier = NULL,
     @Status tinyint = NULL, @WorkerLockTimestampFrom datetime = NULL, @WorkerLockTimestampTo datetime = NULL, @ActivityName nvarchar(255) = NULL, @OrderByColumn nvarchar(50) = NULL,
-    @OrderByDirection nvarchar(4) = NULL, @PageSize int = NULL, @PageNumber int = NULL, @ActivityProcessNames ActivityProcessNameList READONLY AS
+    @OrderByDirection nvarchar(4) = NULL, @PageSize int = NULL, @PageNumber int = NULL, @LockWorkerID int = NULL, @ActivityProcessNames ActivityProcessNameList READONLY AS
 SELECT COUNT(*) OVER () AS TotalCount, SUM(CASE WHEN w.Status = 100 THEN 1 ELSE 0 END) OVER () AS ErrorCount, w.BatchName, w.ItemID, w.Status, w.WorkerLockTimeStamp,
     d.Name AS ActivityName, p.Name AS ActivityProcessName, w.UserToken, w.LockWorkerID, w.HoldID AS HoldId
 FROM WorkQueue w LEFT JOIN Activities a ON a.ID = w.ActivityID LEFT JOIN ActivityDefinitions d ON d.ID = a.DefinitionID LEFT JOIN ActivityProcesses p ON p.ID = a.ActivityProcessID
 WHERE (@ItemId IS NULL OR w.ItemID = @ItemId) AND (@ItemName IS NULL OR w.BatchName LIKE CONCAT('%', @ItemName, '%')) AND (@UserToken IS NULL OR w.UserToken = @UserToken)
     AND (@ActivityID IS NULL OR w.ActivityID = @ActivityID) AND (@Status IS NULL OR w.Status = @Status) AND (@WorkerLockTimestampFrom IS NULL OR w.WorkerLockTimeStamp >= @WorkerLockTimestampFrom)
     AND (@WorkerLockTimestampTo IS NULL OR w.WorkerLockTimeStamp <= @WorkerLockTimestampTo) AND (@ActivityName IS NULL OR d.Name = @ActivityName)
+    AND (@LockWorkerID IS NULL OR w.LockWorkerID = @LockWorkerID)
     AND (NOT EXISTS (SELECT 1 FROM @ActivityProcessNames) OR p.Name IN (SELECT ActivityProcessName FROM @ActivityProcessNames))
 ORDER BY CASE WHEN @OrderByDirection = 'DESC' THEN CASE @OrderByColumn WHEN 'BatchName' THEN w.BatchName WHEN 'ActivityName' THEN d.Name WHEN 'Status' THEN w.Status ELSE w.DueDate END END DESC,
     CASE WHEN ISNULL(@OrderByDirection, 'ASC') <> 'DESC' THEN CASE @OrderByColumn WHEN 'BatchName' THEN w.BatchName WHEN 'ActivityName' THEN d.Name WHEN 'Status' THEN w.Status ELSE w.DueDate END END

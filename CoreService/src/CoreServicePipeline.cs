@@ -336,7 +336,8 @@ namespace CoreService
 					entryDateFrom: entryDateFrom,
 					entryDateTo: entryDateTo,
 					userId: userId,
-					displayField: displayField).Payload);
+					displayField: displayField,
+					activityId: stepId).Payload);
 		}
 
 		/// <summary>

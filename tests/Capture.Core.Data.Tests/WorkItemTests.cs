@@ -133,6 +133,7 @@ namespace Capture.Core.Data.Tests
             Assert.Equal(ItemStatus.Active, item.Status);
             var other = worker.GetNextWorkItem(role.Id, 4, Guid.NewGuid());
             Assert.Equal(failing.Id, other.GUID);
+            Assert.Equal(batch.Id, Ok(WorkQueueLogic.SortableSearch(cluster, "invoice-", workerId: 3)).Item1.Single().ItemId);
             Assert.Null(worker.GetNextWorkItem(role.Id, 5, Guid.NewGuid()));
             other.Error(new Exception("scanner jam"));
 
@@ -160,6 +161,8 @@ namespace Capture.Core.Data.Tests
             var rest = Ok(WorkQueueLogic.SortableSearch(cluster, "invoice-"));
             Assert.Equal(1, rest.Item2.ErrorItemCount);
             Assert.Equal(failing.Id, rest.Item1.Single().ItemId);
+            Assert.True(worker.CoreDB.UpdateInflightBatches(process.Id, verifying.Id));
+            Assert.Equal(verifying.Id, Ok(WorkQueueLogic.Get(cluster, null, failing.Id)).Single().ActivityId);
             other.Release();
             Ok(ManualQueueLogic.Remove(cluster, null, failing.Id));
         }

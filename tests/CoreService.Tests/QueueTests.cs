@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Capture.Core.Data.Contracts.Configuration;
 using Capture.Core.Data.Contracts.WorkItems;
+using Capture.Core.Data.WorkItems;
 using CoreServiceTypes.Common;
 using Xunit;
 
@@ -10,10 +11,12 @@ namespace CoreService.Tests
     [Collection("core service")]
     public class QueueTests
     {
+        private readonly CoreServiceHosting _hosting;
         private readonly ICoreService _service;
 
         public QueueTests(CoreServiceHosting hosting)
         {
+            _hosting = hosting;
             _service = hosting.CoreService();
         }
 
@@ -64,6 +67,12 @@ namespace CoreService.Tests
             Assert.Null(refused.Data);
             Assert.NotEqual(OperationResultState.Success, refused.State);
             Assert.Empty(_service.SearchManualQueue(id, null, null, null, null, null, null).Data);
+
+            var manual = _hosting.Database.Cluster().Payload.TryGetManualItem(id, true, "carol");
+            manual.ManualQueueFields = new ManualQueueFieldCollection((WorkItem)manual);
+            manual.UpdateManualQueueItem();
+            Assert.Single(_service.SearchManualQueue(id, null, null, null, null, null, review.Id).Data);
+            Assert.Empty(_service.SearchManualQueue(id, null, null, null, null, null, Guid.NewGuid()).Data);
         }
     }
 }

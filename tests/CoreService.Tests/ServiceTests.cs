@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
+using Capture.Core.Data.Configuration;
+using Capture.Core.Data.Contracts.Jobs;
+using Capture.Core.Data.Jobs;
 using CoreServiceTypes.Common;
 using Xunit;
 
@@ -65,6 +68,13 @@ namespace CoreService.Tests
             var batches = monitor.GetBatchMonitorData(workitemId: id).Data;
             Assert.Equal("erin", batches.Single().WorkItemUser);
             Assert.NotNull(monitor.GetJobMonitorData().Data);
+
+            var cluster = _hosting.Database.Cluster();
+            var script = JobScriptLogic.Add(cluster, "Monitored", "Write-Output 1", "Monitored", JobType.Maintenance, JobScope.Cluster, "", null, false, false).Payload;
+            var schedule = JobScheduleLogic.Add(cluster, "Monitored", "Monitored", null, "", false).Payload;
+            foreach (var name in new[] { "monitored-1", "monitored-2" })
+                Assert.NotNull(ScheduledJobLogic.Add(cluster, script, null, null, name, schedule, "Monitored job", DateTime.UtcNow, null, null, "", null, true, null, false).Payload);
+            Assert.Equal(2, monitor.GetJobMonitorData(jobScriptName: "Monitored job", pageSize: 1).Data.Single().TotalItems);
             Assert.Equal("hello", monitor.Echo("hello").Data);
         }
 

@@ -151,7 +151,7 @@ namespace Capture.Core.Data.Contracts.Access
         Tuple<List<IWorkQueueMonitor>, WorkItemCount> SortableSearchWorkQueue(string userToken, Guid? activityId,
           ItemStatus? status, string itemName = null, Guid? itemId = null, DateTime? workerTimestampFrom = null, DateTime? workerLockTimestampTo = null,
           string activityName = null, List<String> activityProcessNames = null, string orderByColumn = null, string orderByDirection = null,
-          int? pageSize = null, int? pageNumber = null);
+          int? pageSize = null, int? pageNumber = null, int? workerId = null);
 
         bool SetManualQueue(int? id = null, Guid? itemId = null, Guid? activityDefId = null, DateTime? entryDate = null, int? userId = null, string nvarchar1 = null, string nvarchar2 = null, string nvarchar3 = null, string nvarchar4 = null, string nvarchar5 = null, string nvarchar6 = null, string nvarchar7 = null, string nvarchar8 = null, string nvarchar9 = null, Guid? activityId = null, List<string> identityTokenAllowList = null);
 

@@ -1282,7 +1282,7 @@ namespace Capture.Core.Data.Access
         public Tuple<List<IWorkQueueMonitor>, WorkItemCount> SortableSearchWorkQueue(string userToken, Guid? activityId, ItemStatus? status, string itemName = null, Guid? itemId = null,
             DateTime? workerTimestampFrom = null, DateTime? workerLockTimestampTo = null, string activityName = null
             , List<string> activityProcessNames = null
-        , string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null)
+        , string orderByColumn = null, string orderByDirection = null, int? pageSize = null, int? pageNumber = null, int? workerId = null)
         {
             var toReturn = new List<IWorkQueueMonitor>();
             var workItemCount = new WorkItemCount();
@@ -1302,6 +1302,7 @@ namespace Capture.Core.Data.Access
                 executor.AddParameter("OrderByDirection", orderByDirection);
                 executor.AddParameter("PageSize", pageSize);
                 executor.AddParameter("PageNumber", pageNumber);
+                executor.AddParameter("LockWorkerID", workerId);
 
                 var table = new DataTable();
                 table.Columns.Add("ActivityProcessName", typeof(string));
@@ -1618,7 +1619,7 @@ namespace Capture.Core.Data.Access
         public bool UpdateInflightBatches(Guid oldActivityProcessId, Guid newFirstActivity)
         {
             var output = false;
-            using (var executor = GetExecutor("CheckOutActivityProcess"))
+            using (var executor = GetExecutor("UpdateInflightBatches"))
             {
                 executor.AddParameter("OldActivityProcessId", oldActivityProcessId);
                 executor.AddParameter("NewActivityId", newFirstActivity);

@@ -134,6 +134,7 @@ namespace Capture.Core.DataLayer
             , ApiParameter<string> orderByDirection = null
             , ApiParameter<int?> pageSize = null
             , ApiParameter<int?> pageNumber = null
+            , ApiParameter<int?> workerId = null
             )
         {
             ApiReturn<Tuple<WorkQueueMonitor[], WorkItemCount>> result
@@ -156,6 +157,7 @@ namespace Capture.Core.DataLayer
                 var orderByDirectionValue = orderByDirection.GetApiParameterValue("DESC");
                 var pageSizeValue = pageSize.GetApiParameterValue(int.MaxValue);
                 var pageNumberValue = pageNumber.GetApiParameterValue(0);
+                var workerIdValue = workerId.GetApiParameterValue();
 
                 //Check for required parameters
                 if (clusterValue == null)
@@ -177,6 +179,7 @@ namespace Capture.Core.DataLayer
                     , orderByDirection: orderByDirectionValue
                     , pageSize: pageSizeValue
                     , pageNumber: pageNumberValue
+                    , workerId: workerIdValue
                     );
 
                 result.Payload = Tuple.Create(searchResult.Item1.Cast<WorkQueueMonitor>().ToArray(), searchResult.Item2);

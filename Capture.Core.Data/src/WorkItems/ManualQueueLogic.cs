@@ -36,7 +36,8 @@ namespace Capture.Core.Data.WorkItems
             ApiParameter<DateTime?> entryDateFrom = null,
             ApiParameter<DateTime?> entryDateTo = null,
             ApiParameter<int?> userId = null,
-            ApiParameter<string> displayField = null
+            ApiParameter<string> displayField = null,
+            ApiParameter<Guid?> activityId = null
         )
         {
             ICluster clusterParam = cluster.GetApiParameterValue();
@@ -46,6 +47,7 @@ namespace Capture.Core.Data.WorkItems
             DateTime? entryDateToParam = entryDateTo.GetApiParameterValue();
             int? userIdParam = userId.GetApiParameterValue();
             string displayFieldParam = displayField.GetApiParameterValue();
+            Guid? activityIdParam = activityId.GetApiParameterValue();
 
            
             return new ApiReturn<ManualQueueItem[]>(
@@ -56,7 +58,8 @@ namespace Capture.Core.Data.WorkItems
                         entryDateFromParam,
                         entryDateToParam,
                         userIdParam,
-                        displayFieldParam).Cast<ManualQueueItem>().ToArray());
+                        displayFieldParam,
+                        activityIdParam).Cast<ManualQueueItem>().ToArray());
         }
 
         /// <summary>

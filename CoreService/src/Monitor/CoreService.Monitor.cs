@@ -91,7 +91,7 @@ namespace CoreService.Monitor
             var ret = WorkQueueLogic.SortableSearch(Cluster, workitemName, activityId: null, status: paramItemStatus, itemId: workitemId, 
                 workerTimestampFrom: lastUpdatedFrom, workerLockTimestampTo: lastUpdatedTo, userToken: workItemUser, activityName: activityDefName, 
                 activityProcessNames: activityProcessNames, orderByColumn: orderBy.ToString(), orderByDirection: direction.ToString(), 
-                pageSize: pageSize, pageNumber: pageNumber);
+                pageSize: pageSize, pageNumber: pageNumber, workerId: workerId);
 
             foreach (var monitor in ret.Payload.Item1)
             {
@@ -138,6 +138,10 @@ namespace CoreService.Monitor
                 jobInstanceId: jobInstanceId, lastRuntimeFrom: lastUpdatedFrom, lastRuntimeTo: lastUpdatedTo, nextRuntimeFrom: null,
                 nextRuntimeTo: null, systemCreated: null,
                 orderByColumn: orderBy.ToString(), orderByDirection: direction.ToString(), pageSize: pageSize, pageNumber: pageNumber);
+            var total = Capture.Core.Data.Jobs.ScheduledJobLogic.SearchCount(Cluster, name: null, displayName: jobScriptName, lockedWorkerId: workerId, status: intWorkItemStatus,
+                jobInstanceId: jobInstanceId, lastRuntimeFrom: lastUpdatedFrom, lastRuntimeTo: lastUpdatedTo, nextRuntimeFrom: null,
+                nextRuntimeTo: null, systemCreated: null,
+                orderByColumn: orderBy.ToString(), orderByDirection: direction.ToString(), pageSize: pageSize, pageNumber: pageNumber).Payload;
             foreach (var workqueue in ret.Payload)
             {
                 var jobMonitorData = new JobMonitorData();
@@ -150,7 +154,7 @@ namespace CoreService.Monitor
                 jobMonitorData.Worker = jobWorker == null ? string.Empty : jobWorker.ServiceName;
                 jobMonitorData.LastRunDate = workqueue.LastRun;
                 jobMonitorData.NextRunDate = workqueue.NextRuntime;
-                jobMonitorData.TotalItems = ret.Payload.Count;
+                jobMonitorData.TotalItems = total;
                 jobMonitorData.WorkItemStatus = workqueue.Status.ToString();
                 retValue.Data.Add(jobMonitorData);
             }
