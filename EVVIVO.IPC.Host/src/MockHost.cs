@@ -64,16 +64,16 @@ namespace EVVIVO.IPC.Host
 
         public void RegisterWorker(IWorkerConfig configuration)
         {
+            var dllPath = configuration.DllPath;
+            if (!File.Exists(dllPath))
+            {
+                throw new FileNotFoundException($"IPC Host could not find the dll {dllPath}");
+            }
             WorkerConfigLookup.Add(configuration.WorkType, configuration);
             WorkerStatuses.Add(configuration.WorkType, new List<WorkerStatus>());
             if (_workerPersistanceService != null)
             {
                 _workerPersistanceService.StoreWorkerRegistration(configuration);
-            }
-            var dllPath = configuration.DllPath;
-            if (!File.Exists(dllPath))
-            {
-                throw new FileNotFoundException($"IPC Host could not find the dll {dllPath}");
             }
             if (configuration.IPCMode == IPCMode.DEDICATED)
             {

@@ -89,6 +89,7 @@ namespace EVVIVO.IPC.Host.Tests
         [Fact]
         public void WorkerReportsProgressAndReturnsTheBarcodesOfAPage()
         {
+            Assert.Throws<FileNotFoundException>(() => Register("missing.dll"));
             Register(typeof(LicensedImageProcessingWorker).Assembly.Location);
 
             Assert.NotNull(Send(TestPage.Make()));
