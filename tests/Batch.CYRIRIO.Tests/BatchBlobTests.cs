@@ -54,6 +54,13 @@ namespace Batch.CYRIRIO.Tests
                 Assert.Equal(new[] { clusterPage }, pages);
                 Assert.Equal("cluster scan", await BatchFileTests.Read(svc.GetPageFileAsync(host.Cache, batchId, doc, clusterPage, PageFileType.Image_JPEG)));
 
+                // moved to another container, each file leaves its own blob behind
+                var other = "moved-" + Guid.NewGuid().ToString("N");
+                host.Resolve<IBlobConnectionStringManager>().AddConnectionString("AZURE_BLOB", other, Azurite.ConnectionString, other);
+                await svc.MigrateAllLocationsHash(host.Cache, batchId, true, other);
+                Assert.False(await blobs.ExistsAsync(name, batchId + "/cluster1/scan.jpg"));
+                Assert.Equal("cluster scan", await BatchFileTests.Read(svc.GetPageFileAsync(host.Cache, batchId, doc, clusterPage, PageFileType.Image_JPEG)));
+
                 var blob = await svc.AddBatchBlobAsync(host.Cache, batchId, Guid.NewGuid(), BatchFileTests.Text("batch blob"), name, fileNameHint: "extra.txt");
                 Assert.Equal("batch blob", await BatchFileTests.Read(svc.GetBatchBlobAsync(host.Cache, batchId, blob)));
                 var unlocked = await svc.StoreStreamForUnlockedBatch(batchId, BatchFileTests.Text("later"), name, "later.txt", "text/plain", true);

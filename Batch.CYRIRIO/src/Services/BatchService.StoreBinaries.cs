@@ -302,7 +302,7 @@ namespace Batch.CYRIRIO.Services
                         var sourceParams = JsonConvert.DeserializeObject<BlobStorageFetchBinaryStrategy.BlobStorageFetchBinaryStrategyParameters>(inputBinaryInfo.FetchBinaryStrategyParameters);
 
                         var bms = _blobStorageSystems[sourceParams.BlobStorageSystemId];
-                        var sourceBlobId = bms.GetBlobId(inputBinaryInfo.Hash, batchId.ToString(), inputBinaryInfo.LengthHint ?? 0, inputBinaryInfo.MimeTypeHint, inputBinaryInfo.FileNameHint);
+                        var sourceBlobId = sourceParams.BlobId;
                         await bms.DeleteBlobAsync(sourceParams.ConnectionStringName, sourceBlobId);
                     }
                 }

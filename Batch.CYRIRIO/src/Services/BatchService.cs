@@ -193,7 +193,7 @@ namespace Batch.CYRIRIO.Services
                     bi.FetchBinaryStrategyParameters
                 );
                 var bms = _blobStorageSystems[sourceParams.BlobStorageSystemId];
-                var sourceBlobId = bms.GetBlobId(bi.Hash, batchId.ToString(), bi.LengthHint ?? len, bi.MimeTypeHint, bi.FileNameHint);
+                var sourceBlobId = sourceParams.BlobId;
                 await bms.DeleteBlobAsync(sourceParams.ConnectionStringName, sourceBlobId);
                 // delete the source blob only after the info was re-stored to the new ID
             }
