@@ -31,6 +31,7 @@ namespace DispatchLayerHost
                 CacheLocation = setting("CacheLocation"),
                 AuthorityLocation = setting("AuthorityLocation")
             };
+            settings.AuthToken = setting("AuthToken") ?? settings.AuthToken;
             var loggerProvider = new MsLoggerProviderInterop(LogLevel.Information, new ConsoleLogger());
             using (var session = new DispatchLayerSession(settings, loggerProvider: loggerProvider))
             {

@@ -81,5 +81,26 @@ namespace DispatchLayer.Tests
                 await Assert.ThrowsAnyAsync<WebSocketException>(() => socket.ConnectAsync(new Uri($"ws://127.0.0.1:{_host.Port}/batch_service_ws"), CancellationToken.None));
             }
         }
+
+        [Fact]
+        public async Task HostTakesTheTokenOfItsSettings()
+        {
+            using (var host = Sessions.Host())
+            {
+                var settings = (DispatchLayerSettings)host.Settings;
+                settings.AuthToken = "deployment token";
+                var server = new Uri($"ws://127.0.0.1:{settings.Port}/batch_service_ws");
+                using (var socket = new ClientWebSocket())
+                {
+                    socket.Options.SetRequestHeader("x-auth-token", "AUTH_TOKEN_PLACEHOLDER");
+                    await Assert.ThrowsAnyAsync<WebSocketException>(() => socket.ConnectAsync(server, CancellationToken.None));
+                }
+                using (var socket = new ClientWebSocket())
+                {
+                    socket.Options.SetRequestHeader("x-auth-token", "deployment token");
+                    await socket.ConnectAsync(server, CancellationToken.None);
+                }
+            }
+        }
     }
 }

@@ -91,6 +91,7 @@ namespace CoreService.Dispatch
                     CacheLocation = _cacheLocation,
                     WaitForResponseTimeoutMS = _responseTimeout,
                 };
+                setup.AuthToken = ConfigurationManager.AppSettings["BatchServiceAuthToken"] ?? setup.AuthToken;
 
                 if (_batchServiceDispatcher != null)
                 {

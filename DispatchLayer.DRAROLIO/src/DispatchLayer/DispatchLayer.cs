@@ -16,6 +16,7 @@ namespace DispatchLayer
         public Guid? ClientIdentity { get; set; } = Guid.NewGuid();
         public string ClientIdKey { get; set; } = "x-client-guid";
         public string AuthKey { get; set; } = "x-auth-token";
+        public string AuthToken { get; set; } = "AUTH_TOKEN_PLACEHOLDER";
         public int PurgeCacheFileAfterInactiveMinutes { get; set; } = 1440;
         public int? MaxConcurrentHandlers { get; set; }
 

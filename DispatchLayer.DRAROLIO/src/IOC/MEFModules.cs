@@ -34,14 +34,28 @@ namespace DispatchLayer.DRAROLIO.IOC
 
     public class TestClientAuthenticationValueGetter : IClientAuthenticationValueGetter
     {
+        private readonly DispatchLayerSettings _settings;
+
+        public TestClientAuthenticationValueGetter(DispatchLayerSettings settings)
+        {
+            _settings = settings;
+        }
+
         public string GetAuthorizationCode()
         {
-            return "AUTH_TOKEN_PLACEHOLDER";
+            return _settings.AuthToken;
         }
     }
 
     public class TestHostAuthenticator : IHostAuthenticator
     {
+        private readonly DispatchLayerSettings _settings;
+
+        public TestHostAuthenticator(DispatchLayerSettings settings)
+        {
+            _settings = settings;
+        }
+
         public void AddHostTicket(global::DRAROLIO.Communication.Authentication.AuthenticationValues fullTicket)
         {
             throw new NotImplementedException();
@@ -54,7 +68,7 @@ namespace DispatchLayer.DRAROLIO.IOC
 
         public bool ValidateValue(string token)
         {
-            return "AUTH_TOKEN_PLACEHOLDER" == token;
+            return _settings.AuthToken == token;
         }
     }
 
