@@ -143,13 +143,11 @@ namespace Batch.CYRIRIO.Services
                 return p;
             }
 
-            long len = 0;
             if (connectionStringName == null)
             {
                 using (var sw = await system.BinarySystem.GetStreamWrapper(bi))
                 {
                     var stream = await sw.GetStreamAsync();
-                    len = stream.Length;
                     // If connectionStringName is null, we're going to store locally instead
                     var binaryInfo = await _storeBinary_byLocalAsync(
                         stream,
@@ -167,7 +165,6 @@ namespace Batch.CYRIRIO.Services
                 using (var sw = await system.BinarySystem.GetStreamWrapper(bi))
                 {
                     var stream = await sw.GetStreamAsync();
-                    len = stream.Length;
                     // notice that the binaryInfo info will keep its identifier.
                     // if any binaries or documents or any other object currently references the identifier, they will now
                     // automatically refer to the new binary place, this is no different than if a new version is stored for a document etc.
